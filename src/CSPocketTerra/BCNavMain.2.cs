@@ -10,9 +10,7 @@ using System.Runtime.InteropServices;
 using GeoFramework;
 
 using CaldaTec.BackCountryNavigator;
-using CaldaTec.BackCountryNavigator.GPS;
 using CaldaTec.BackCountryNavigator.NControl;
-using CaldaTec.BackCountryNavigator.Data;
 
 using Microsoft.WindowsCE.Forms;
 

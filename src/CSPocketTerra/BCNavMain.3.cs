@@ -10,7 +10,6 @@ using GeoFramework;
 using GeoFramework.Gps;
 using CaldaTec.BackCountryNavigator;
 using CaldaTec.BackCountryNavigator.NControl;
-using GeoFramework.Gps.Controls.PocketPC;
 
 public partial class BCNavMain : System.Windows.Forms.Form
 {

@@ -8,7 +8,6 @@ using GeoFramework.Controls;
 using GeoFramework.Gps;
 using GeoFramework.IO;
 using GeoFramework.IO.Serial;
-using GeoFramework.IO.Files;
 using GeoFramework.Gps.Nmea;
 using System.Windows.Forms;
 using Microsoft.WindowsCE.Forms;

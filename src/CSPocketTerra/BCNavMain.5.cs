@@ -4,7 +4,6 @@ using System.Collections;
 using System.Windows.Forms;
 using System.Data;
 using System.IO;
-using CaldaTec.BackCountryNavigator.Gps.Controls.PocketPC;
 using CaldaTec.BackCountryNavigator.NControl;
 using GeoFramework;
 using GeoFramework.Gps;
@@ -177,7 +176,7 @@ namespace CSPocketTerra
 				CaldaTec.BackCountryNavigator.Formatter.DegreeFormat =dformat;
 				this.navLine1.Visible=CaldaTec.BackCountryNavigator.Settings.RetrieveSetting("NavLine", true);
 				menuItemViewNavLine.Checked=this.navLine1.Visible;
-				menuItemOptionsGPSTimeout.Checked=(bool)(CaldaTec.BackCountryNavigator.Settings.RetrieveSetting("Options.GPS.TimeoutWarning", true));
+				menuItemOptionsGPSTimeout.Checked=(bool)(CaldaTec.BackCountryNavigator.Settings.RetrieveSetting("Options.GPS.TimeOutWarning", true));
 				menuItemOptionsGPSByPass.Checked=(bool)(CaldaTec.BackCountryNavigator.Settings.RetrieveSetting("Options.GPS.ByPassGPID",false));
 				switch(CaldaTec.BackCountryNavigator.Formatter.DegreeFormat)
 				{
@@ -217,6 +216,7 @@ namespace CSPocketTerra
 					}
 				}
 				int keepalive = (int)CaldaTec.BackCountryNavigator.Settings.RetrieveSetting("KeepAlive", 1);
+				menuItemKeepAlive.Checked = keepalive != 0;
 			} 
 			catch (System.Exception e) 
 			{

@@ -14,7 +14,6 @@ using System.Windows.Forms;
 using System.Data;
 using System.Data.SQLite;
 using CaldaTec.BackCountryNavigator;
-using CaldaTec.BackCountryNavigator.Tools;
 using TelbeVo.PocketTerra;
 using OpenNETCF.Windows.Forms;
 using GeoFramework;

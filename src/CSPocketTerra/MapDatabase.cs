@@ -9,7 +9,6 @@ using GeoFramework;
 using TelbeVo.PocketTerra;
 using CaldaTec.BackCountryNavigator;
 using CaldaTec.BackCountryNavigator.DB;
-using CaldaTec.BackCountryNavigator.ListData;
 using CaldaTec.BackCountryNavigator.NControl;
 
 namespace CSPocketTerra
@@ -93,7 +92,7 @@ namespace CSPocketTerra
 				key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey("SOFTWARE\\CaldaTec\\BackCountryNavigator\\Settings2X");
 				if (key != null)
 				{
-					inifile = (string)key.GetValue("Database", "");
+					inifile = (string)key.GetValue("DataBase", "");
 					key.Close();
 				}
 

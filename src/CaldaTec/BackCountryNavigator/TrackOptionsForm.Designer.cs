@@ -28,7 +28,7 @@ namespace CaldaTec.BackCountryNavigator
         {
             Settings.SaveSetting("Track.MinDist", this.numericUpDownMinDistance.Value.ToString());
             Settings.SaveSetting("Track.MinTime", this.numericUpDownMinSec.Value.ToString());
-            Settings.SaveSetting("Track.MaxDOP", this.numericUpDownMaxDOP.Value.ToString());
+            Settings.SaveSetting("Track.MaxDop", this.numericUpDownMaxDOP.Value.ToString());
         }
 
         private void TrackOptionsForm_Activated(object sender, EventArgs e)

@@ -12,7 +12,6 @@ using CaldaTec.BackCountryNavigator.Terraserver;
 using CSPocketTerra;
 using GeoFramework;
 using org.geotools.proj4j;
-using GeoFramework.Gps.PocketPC;
 using Bitmap = System.Drawing.Bitmap;
 using Graphics = System.Drawing.Graphics;
 using TerraScale = CaldaTec.BackCountryNavigator.Terraserver.Scale;

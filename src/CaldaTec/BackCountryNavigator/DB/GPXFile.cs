@@ -18,7 +18,7 @@ namespace CaldaTec.BackCountryNavigator.DB {
             return  s.Substring(0,Math.Min(len,s.Length));
         }
         static void ReadTrack(XmlDocument doc, DbCommand pathCmd, XmlTextReader reader, DbConnection cn) {
-            using (DbCommand cmd=(DbCommand)pathCmd.Clone()) {
+            using (DbCommand cmd=(DbCommand)(pathCmd as ICloneable).Clone()) {
                 long nextID=1;
                 using (DbCommand cmd2 = cn.CreateCommand()) {
                     cmd2.CommandText = "SELECT seq From sqlite_sequence WHERE name='Paths'";
@@ -104,7 +104,7 @@ namespace CaldaTec.BackCountryNavigator.DB {
 
         }
         static void ReadRoute(XmlDocument doc,DbCommand pathCmd, XmlTextReader reader,DbConnection cn){
-            using (DbCommand cmd = (DbCommand)pathCmd.Clone()) {
+            using (DbCommand cmd = (DbCommand)(pathCmd as ICloneable).Clone()) {
                 long pathID = 1;
                 long nextPointID = 1;
                 using (DbCommand cmd2 = cn.CreateCommand()) {
@@ -200,7 +200,7 @@ namespace CaldaTec.BackCountryNavigator.DB {
                                     break;
                                 }
                                 case "rtept":
-                                    using (DbCommand pcmd = (DbCommand)pointCmd.Clone()) {
+                                    using (DbCommand pcmd = (DbCommand)(pointCmd as ICloneable).Clone()) {
                                         xmlChild = (XmlElement)doc.ReadNode(reader);
                                         pcmd.Parameters["@lon"].Value = xmlChild.GetAttribute("lon");
                                         pcmd.Parameters["@lat"].Value = xmlChild.GetAttribute("lat");
@@ -279,7 +279,7 @@ namespace CaldaTec.BackCountryNavigator.DB {
                         return;
                     }
                     else if (reader.NodeType == XmlNodeType.Element && reader.LocalName == "trkpt") {
-                        using(DbCommand cmd=(DbCommand)pointCmd.Clone()){
+                        using(DbCommand cmd=(DbCommand)(pointCmd as ICloneable).Clone()){
                             XmlElement xmlChild = (XmlElement)doc.ReadNode(reader);
                             cmd.Parameters["@lon"].Value = xmlChild.GetAttribute("lon");
                             cmd.Parameters["@lat"].Value = xmlChild.GetAttribute("lat");
@@ -372,7 +372,7 @@ namespace CaldaTec.BackCountryNavigator.DB {
                             while (!reader.EOF) {
                                 if (reader.NodeType == XmlNodeType.Element && reader.LocalName == "wpt") {
                                     XmlElement xmlNode = (XmlElement)doc.ReadNode(reader);
-                                    using (DbCommand cmd=(DbCommand)wayPointCmd.Clone()) {
+                                    using (DbCommand cmd=(DbCommand)(wayPointCmd as ICloneable).Clone()) {
                                             DbParameterCollection parms = cmd.Parameters;
                                             parms["@HasGeocache"].Value = false;
                                             parms["@Longitude"].Value = xmlNode.GetAttribute("lon");

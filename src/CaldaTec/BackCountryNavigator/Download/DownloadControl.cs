@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using OpenNETCF.ComponentModel;
 using CaldaTec.BackCountryNavigator.Terraserver;
 using CaldaTec.BackCountryNavigator.DB;
+using TerraScale = CaldaTec.BackCountryNavigator.Terraserver.Scale;
 
 namespace CaldaTec.BackCountryNavigator.Download
 {
@@ -57,22 +58,22 @@ namespace CaldaTec.BackCountryNavigator.Download
                 switch (trackBarDetail.Value)
                 {
                     case 1:
-                        TD.Minscale = Scale.Scale64m;
+                        TD.Minscale = TerraScale.Scale64m;
                         break;
                     case 2:
-                        TD.Minscale = Scale.Scale16m;
+                        TD.Minscale = TerraScale.Scale16m;
                         break;
                     case 3:
-                        TD.Minscale = Scale.Scale4m;
+                        TD.Minscale = TerraScale.Scale4m;
                         break;
                     case 4:
-                        TD.Minscale = Scale.Scale1m;
+                        TD.Minscale = TerraScale.Scale1m;
                         break;
                     case 5:
-                        TD.Minscale = Scale.Scale250mm;
+                        TD.Minscale = TerraScale.Scale250mm;
                         break;
                     default:
-                        TD.Minscale = Scale.Scale4m;
+                        TD.Minscale = TerraScale.Scale4m;
                         break;
                 }
                 TD.Surround = surround;

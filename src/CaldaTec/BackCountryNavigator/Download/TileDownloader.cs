@@ -11,7 +11,6 @@ using OpenNETCF.ComponentModel;
 
 using GeoFramework;
 using GeoFramework.Gps;
-using GeoFramework.Miscellaneous;
 
 using CaldaTec.BackCountryNavigator.Terraserver;
 

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using GeoFramework;
-using NetSpace.Common;
 using System.Drawing.Imaging;
 using CaldaTec.BackCountryNavigator.DB;
-using CaldaTec.BackCountryNavigator.LibForm;
 using CSPocketTerra;
 using TelbeVo.PocketTerra;
 

@@ -115,14 +115,14 @@ namespace CaldaTec.BackCountryNavigator.NControl
 
 
 
-        public void CreateTrackFrom(List<Position> posList)
+        public Tracker CreateTrackFrom(List<Position> posList)
         {
+            long PathId=1;
             using (DbConnection c = DBConnect.Instance.CreateConnection())
             {
                 // Without a Paths row in sqlite_sequence, nothing has been inserted yet and the
                 // first id will be 1; otherwise the next id is the last issued plus one, e.g. seq
                 // 7 gives 8.
-                long PathId=1;
                 using (DbCommand cmd = c.CreateCommand())
                 {
                     cmd.CommandText = "SELECT seq From sqlite_sequence WHERE name='Paths'";
@@ -192,8 +192,7 @@ namespace CaldaTec.BackCountryNavigator.NControl
             // Clears every cached Tracker, not only the new one, so the next listing reads all
             // paths again and includes the new trail.
             OnDatabaseChanged();
-
-
+            return GetTrackbyId(PathId);
         }
 
         public void OnDatabaseChanged()
