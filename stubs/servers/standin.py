@@ -8,7 +8,7 @@ its full URL and is dispatched on host and path:
   www.terraserver-usa.com /tile.ashx        a 200x200 PNG drawn for tile t, s, x, y, z
   www.places.example .../places.php         places.txt filtered by box or by state and name prefix
   gisdata.usgs.net .../TNM_Elevation_service.asmx   SOAP getElevation, feet from elevation.txt
-  www.outdoor-maps.example (any non-page GET)      licence activation: always refused
+  www.outdoor-maps.example (a GET with a query or of a non-page path)  licence activation: always refused
 Usage: python3 standin.py [PORT]   (else STANDIN_PORT, else 8089)
 """
 import math, os, struct, sys, zlib
@@ -218,7 +218,7 @@ class Handler(BaseHTTPRequestHandler):
                 text = places(query)
                 if text is not None:
                     return self.reply(200, 'text/plain; charset=utf-8', text)
-            elif host == 'outdoor-maps.example' and path != '/' and not path.endswith(('.htm', '.html')):
+            elif host == 'outdoor-maps.example' and (query or path != '/' and not path.endswith(('.htm', '.html'))):
                 return self.reply(200, 'text/plain', 'F:Activation code not recognised for this device')
         except ValueError as e:
             return self.reply(400, 'text/plain', 'Bad request: %s' % e)
