@@ -1208,7 +1208,6 @@ namespace TelbeVo.PocketTerra
         /// <returns>Position in UTM Local Map</returns>
         public Position PixelsToUser(Point Pixels)
         {
-            var a = new XYPoint();
             //subtract width/2 for translation ZeroPosition into thew center of the display region
             double cx = (Pixels.X) - (Width/2);
             //Note that since the Ypoints count down, they must be reversed for proper calculation
