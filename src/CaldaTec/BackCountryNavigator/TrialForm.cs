@@ -292,7 +292,7 @@ namespace CaldaTec.BackCountryNavigator
 			}
 
 			// For Get call, we need several parameters in addition to ActicationCode.
-            FileInfo AssyFile = new FileInfo(Assembly.GetExecutingAssembly().GetName().CodeBase);
+            FileInfo AssyFile = new FileInfo(Assembly.GetExecutingAssembly().Location);
 
 			DateTime InstallDate = trialchecker.InstallDate;
 			TimeSpan TimeInstalled = DateTime.Now.Subtract(InstallDate);
@@ -370,6 +370,19 @@ namespace CaldaTec.BackCountryNavigator
 				CSPocketTerra.Logger.E(GetType(), "Activation Failed", ex);
 				MessageBox.Show("Unable to activate this software at the present time. Please try again later. " + ex.Message,
 					"Activation Failure");
+			}
+		}
+
+		// The activation request: an HTTP GET on the program's web site with the device id, the code,
+		// the days installed, the program file's length and the owner; the reply is "<c>:<text>".
+		private string ActivateByGet(string deviceId, string code, float days, int fileLength, string owner)
+		{
+			string url = String.Format(System.Globalization.CultureInfo.InvariantCulture,
+				"http://www.outdoor-maps.example/activate?deviceid={0}&code={1}&days={2}&filelength={3}&owner={4}",
+				Uri.EscapeDataString(deviceId ?? ""), Uri.EscapeDataString(code), days, fileLength, Uri.EscapeDataString(owner));
+			using(System.Net.WebClient web = new System.Net.WebClient())
+			{
+				return web.DownloadString(url);
 			}
 		}
 
