@@ -1,7 +1,8 @@
 // Replacement of org.geotools.proj4j (Proj, XY), written from the project's callers. It hands the
 // projection on to ProjNET. The callers pass PROJ command-line arguments for a transverse Mercator
-// on WGS84 in metres ("+proj=tmerc +ellps=WGS84 +units=m"), with the central meridian +lon_0 in
-// radians as they compute it, and "-I" for the inverse (metres to degrees of longitude, latitude).
+// on WGS84 in metres ("+proj=tmerc +ellps=WGS84 +units=m", the only ones they pass, so fixed here),
+// with the central meridian +lon_0 in radians as they compute it, and "-I" for the inverse (metres
+// to degrees of longitude and latitude).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -33,25 +34,14 @@ namespace org.geotools.proj4j
             foreach (string arg in argv)
             {
                 string[] pair = arg.Split('=');
-                if (arg == "-I")
+                switch (pair[0])
                 {
-                    inverse = true;
-                }
-                else if (pair.Length == 2)
-                {
-                    double value;
-                    if (!double.TryParse(pair[1], NumberStyles.Float, CultureInfo.InvariantCulture, out value))
-                    {
-                        continue;
-                    }
-                    switch (pair[0])
-                    {
-                        case "+lon_0": parameters.Add(new ProjectionParameter("central_meridian", value * 180 / Math.PI)); break;
-                        case "+lat_0": parameters.Add(new ProjectionParameter("latitude_of_origin", value)); break;
-                        case "+k": parameters.Add(new ProjectionParameter("scale_factor", value)); break;
-                        case "+x_0": parameters.Add(new ProjectionParameter("false_easting", value)); break;
-                        case "+y_0": parameters.Add(new ProjectionParameter("false_northing", value)); break;
-                    }
+                    case "-I": inverse = true; break;
+                    case "+lon_0": parameters.Add(new ProjectionParameter("central_meridian", Number(pair[1]) * 180 / Math.PI)); break;
+                    case "+lat_0": parameters.Add(new ProjectionParameter("latitude_of_origin", Number(pair[1]))); break;
+                    case "+k": parameters.Add(new ProjectionParameter("scale_factor", Number(pair[1]))); break;
+                    case "+x_0": parameters.Add(new ProjectionParameter("false_easting", Number(pair[1]))); break;
+                    case "+y_0": parameters.Add(new ProjectionParameter("false_northing", Number(pair[1]))); break;
                 }
             }
             CoordinateSystemFactory factory = new CoordinateSystemFactory();
@@ -62,6 +52,11 @@ namespace org.geotools.proj4j
             CoordinateTransformationFactory transforms = new CoordinateTransformationFactory();
             transform = inverse ? transforms.CreateFromCoordinateSystems(tmerc, wgs84).MathTransform
                                 : transforms.CreateFromCoordinateSystems(wgs84, tmerc).MathTransform;
+        }
+
+        private static double Number(string text)
+        {
+            return double.Parse(text, CultureInfo.InvariantCulture);
         }
 
         public XY ProcessXY(XY point)
