@@ -834,10 +834,6 @@ namespace CSPocketTerra
 			this.dataGrid1.Name = "dataGrid1";
 			this.dataGrid1.Size = new System.Drawing.Size(240, 217);
 			this.dataGrid1.TabIndex = 4;
-			this.dataGrid1.TableStyles.Add(this.dataGridTableStylePlaces);
-			this.dataGrid1.TableStyles.Add(this.dataGridTableStyleWayPoints);
-			this.dataGrid1.TableStyles.Add(this.dataGridTableStyleTracks);
-			this.dataGrid1.TableStyles.Add(this.dataGridTableStyleEmpty);
 			this.dataGrid1.CurrentCellChanged += new System.EventHandler(this.dataGrid1_CurrentCellChanged);
 			this.dataGrid1.KeyDown += new System.Windows.Forms.KeyEventHandler(this.dataGrid1_KeyDown);
 			// 
@@ -953,6 +949,10 @@ namespace CSPocketTerra
 			// dataGridTableStyleEmpty
 			// 
 			this.dataGridTableStyleEmpty.MappingName = "Empty";
+			this.dataGrid1.TableStyles.Add(this.dataGridTableStylePlaces);
+			this.dataGrid1.TableStyles.Add(this.dataGridTableStyleWayPoints);
+			this.dataGrid1.TableStyles.Add(this.dataGridTableStyleTracks);
+			this.dataGrid1.TableStyles.Add(this.dataGridTableStyleEmpty);
 			// 
 			// panelListButtons
 			// 
