@@ -1,6 +1,10 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using GeoFramework.Gps.Nmea;
 using CaldaTec.BackCountryNavigator.DB;
 using Xunit;
 
@@ -26,13 +30,51 @@ namespace CSPocketTerra.Tests
                 key.SetValue("DataBase", mapFile);
         }
 
-        /// <summary>A main form on a new, empty map file.</summary>
+        /// <summary>
+        /// A main form on a new, empty map file, on a thread with the Windows Forms context (as under
+        /// Application.Run) and with its window handle, which the GPS handlers' Invoke needs.
+        /// </summary>
         public static BCNavMain Start()
         {
             string mapFile = NewFileName(".db3");
             DBConnect.CreateDatabase(mapFile);
             Remember(mapFile);
-            return new BCNavMain();
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            BCNavMain main = new BCNavMain();
+            IntPtr handle = main.Handle;
+            return main;
+        }
+
+        /// <summary>Runs the message loop until the condition holds or ten seconds pass; gives the condition.</summary>
+        public static bool Pump(Func<bool> until)
+        {
+            DateTime end = DateTime.Now.AddSeconds(10);
+            while (!until() && DateTime.Now < end)
+            {
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+            return until();
+        }
+
+        /// <summary>
+        /// A fix at lat, lon (northern, western hemisphere) with that horizontal dilution, read by the
+        /// form's GPS receiver from a stream as from a device; returns once the form has the position.
+        /// </summary>
+        public static void Fix(BCNavMain main, double lat, double lon, double hdop = 1.2)
+        {
+            string body = string.Format(System.Globalization.CultureInfo.InvariantCulture,
+                "GPGGA,120000.00,{0:00}{1:00.0000},N,{2:000}{3:00.0000},W,1,06,{4:0.0},1200.0,M,-19.6,M,,",
+                (int)lat, (lat % 1) * 60, (int)-lon, (-lon % 1) * 60, hdop);
+            int sum = 0;
+            foreach (char c in body)
+                sum ^= c;
+            NmeaInterpreter receiver = Get<NmeaInterpreter>(main, "GpsReceiver");
+            receiver.Stop();
+            receiver.BaseStream = new MemoryStream(Encoding.ASCII.GetBytes("$" + body + "*" + sum.ToString("X2") + "\r\n"));
+            receiver.Start();
+            Assert.True(Pump(() => Math.Abs(Get<GeoFramework.Position>(main, "curPosition").Latitude.DecimalDegrees - lat) < 1e-5
+                && Math.Abs(Get<GeoFramework.Position>(main, "curPosition").Longitude.DecimalDegrees - lon) < 1e-5));
         }
 
         public static T Get<T>(object o, string name)

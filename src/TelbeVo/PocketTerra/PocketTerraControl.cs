@@ -744,7 +744,7 @@ namespace TelbeVo.PocketTerra
             switch (UIMode)
             {
                 case UIModeEnum.Pan:
-                    if (bPanStarted)
+                    if (bPanStarted && e.Button != MouseButtons.None) // no button: the press ended elsewhere (in a context menu)
                     {
                         if (!PanFlag) //This is because there are spurious mouse move events that need to be filtered out
                         {

@@ -41,6 +41,7 @@ namespace GeoFramework.Gps.Nmea
 		private bool isFixed;
 		private Satellites satellites = new Satellites(new int[0], new int[0]);
 		private readonly List<int> inView = new List<int>();
+		private List<int> used = new List<int>();
 
 		public event DistanceEventHandler AltitudeChanged;
 		public event DistanceEventHandler HorizontalPositionErrorChanged;
@@ -244,14 +245,14 @@ namespace GeoFramework.Gps.Nmea
 			}
 			if (isFixed)
 				SetFixMethod(f[2] == "3" ? FixMethod.Fix3D : f[2] == "2" ? FixMethod.Fix2D : FixMethod.Invalid);
-			List<int> used = new List<int>();
+			used = new List<int>();
 			for (int i = 3; i < 15; i++)
 			{
 				int prn;
 				if (int.TryParse(f[i], NumberStyles.Integer, Invariant, out prn))
 					used.Add(prn);
 			}
-			SetFixedSatellites(used);
+			SetFixedSatellites();
 			SetDop(ref meanDop, f[15], MeanDilutionOfPrecisionChanged);
 			SetHorizontalDop(f[16]);
 			if (SetDop(ref verticalDop, f[17], VerticalDilutionOfPrecisionChanged) && VerticalPositionErrorChanged != null)
@@ -274,7 +275,10 @@ namespace GeoFramework.Gps.Nmea
 					inView.Add(prn);
 			}
 			if (number == messages)
+			{
 				satellites = new Satellites(inView.ToArray(), satellites.FixedSatellites);
+				SetFixedSatellites();
+			}
 		}
 
 		private void SetFixed(bool value)
@@ -324,15 +328,17 @@ namespace GeoFramework.Gps.Nmea
 			return true;
 		}
 
-		private void SetFixedSatellites(List<int> used)
+		/// <summary>A satellite has a fix while it is both used (GSA) and tracked (GSV), whichever came last.</summary>
+		private void SetFixedSatellites()
 		{
 			IList<int> before = satellites.FixedSatellites;
-			satellites = new Satellites(satellites.TrackedSatellites, used.ToArray());
-			foreach (int prn in used)
+			List<int> now = used.FindAll(satellites.TrackedSatellites.Contains);
+			satellites = new Satellites(satellites.TrackedSatellites, now.ToArray());
+			foreach (int prn in now)
 				if (!before.Contains(prn) && SatelliteFixObtained != null)
 					SatelliteFixObtained(this, new SatelliteEventArgs());
 			foreach (int prn in before)
-				if (!used.Contains(prn) && SatelliteFixLost != null)
+				if (!now.Contains(prn) && SatelliteFixLost != null)
 					SatelliteFixLost(this, new SatelliteEventArgs());
 		}
 

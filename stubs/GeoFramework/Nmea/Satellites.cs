@@ -17,7 +17,7 @@ namespace GeoFramework.Gps
 		/// <summary>Satellites in view whose signal is received (GSV).</summary>
 		public ReadOnlyCollection<int> TrackedSatellites { get; private set; }
 
-		/// <summary>Satellites used in the fix (GSA).</summary>
+		/// <summary>Satellites used in the fix (GSA) that are tracked.</summary>
 		public ReadOnlyCollection<int> FixedSatellites { get; private set; }
 	}
 
