@@ -602,6 +602,16 @@ namespace CSPocketTerra
 				this.contextMenuList.Show(this.dataGrid1, new Point(0,0));
 			}
 		}
+		// Mono's DataGrid and its cell editor take Enter as a dialog key before any KeyDown: hand it on here.
+		protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+		{
+			if(keyData==Keys.Enter && this.dataGrid1.ContainsFocus)
+			{
+				dataGrid1_KeyDown(this.dataGrid1, new KeyEventArgs(keyData));
+				return true;
+			}
+			return base.ProcessCmdKey(ref msg, keyData);
+		}
 
 		#region FILE MENU
 		private void menuItem11_Click(object sender, System.EventArgs e)

@@ -224,8 +224,8 @@ namespace CSPocketTerra
 		{
 			this.BindingContext[this.tab].EndCurrentEdit();
 		    this.da.Update(this.ds);
-		    this.da.Dispose();
             this.cb.Dispose();
+		    this.da.Dispose();
 		}
 
 		private void PlaceID_Closed(object sender, System.EventArgs e)
