@@ -3,6 +3,10 @@ using System.Data;
 using System.Data.SQLite;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
+using CaldaTec.BackCountryNavigator.DB;
+using GeoFramework;
+using TelbeVo.PocketTerra;
 using CaldaTec.BackCountryNavigator.NControl;
 using Xunit;
 
@@ -43,6 +47,29 @@ namespace CSPocketTerra.Tests
                     "Stillglass Tarn", "Bobcat Rock Camp", "Icefall Overlook" },
                     places.Rows.Cast<DataRow>().Select(r => (string)r["NM"]));
                 Assert.Equal(-121.64, (double)places.Rows[3]["X1"]);
+            }
+        }
+
+        [Fact]
+        public void DownloadPlacesStoresThePlacesInViewOnceAskedAndShowsThem()
+        {
+            using (BCNavMain main = Program.Start())
+            {
+                PocketTerraControl map = Program.Get<PocketTerraControl>(main, "pocketTerraControl1");
+                map.Center = new Position(new Latitude(46.78), new Longitude(-121.74));
+                map.MapScale = 16;
+                MapDatabase mapDB = Program.Get<MapDatabase>(main, "mapDB");
+                var places = new DataTable();
+                Assert.Equal(new[] { "Download Places Data" }, Program.Answer(main, "buttonDownloadPlaces_Click", DialogResult.No));
+                mapDB.GetAllPlaces(places);
+                Assert.Empty(places.Rows);
+
+                Program.Answer(main, "buttonDownloadPlaces_Click", DialogResult.Yes);
+                mapDB.GetAllPlaces(places);
+                Assert.Equal(new[] { "Greywater Lodge", "Larkspur Meadows", "Stillglass Tarn" },
+                    places.Rows.Cast<DataRow>().Select(r => (string)r["NM"]));
+                Assert.True(mapDB.Places);
+                Assert.True(Program.Get<MenuItem>(main, "menuItemPlaces").Checked);
             }
         }
 

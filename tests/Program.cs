@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Windows.Forms;
 using CaldaTec.BackCountryNavigator.DB;
 using Xunit;
 
@@ -56,6 +58,29 @@ namespace CSPocketTerra.Tests
         public static void Click(object form, string handler)
         {
             Call(form, handler, form, EventArgs.Empty);
+        }
+
+        /// <summary>Runs a handler of the form whose path asks through message boxes, answering each box
+        /// as it shows; gives the boxes' captions in order.</summary>
+        public static List<string> Answer(object form, string handler, DialogResult answer)
+        {
+            var captions = new List<string>();
+            using (var timer = new Timer { Interval = 50 })
+            {
+                timer.Tick += delegate
+                {
+                    foreach (Form box in Application.OpenForms)
+                        if (box.Modal && box.GetType().Name == "MessageBoxForm" && box.DialogResult == DialogResult.None)
+                        {
+                            captions.Add(box.Text);
+                            box.DialogResult = answer;
+                            break;
+                        }
+                };
+                timer.Start();
+                Click(form, handler);
+            }
+            return captions;
         }
     }
 }

@@ -1,4 +1,7 @@
 using System;
+using System.ComponentModel;
+using System.Windows.Forms;
+using CaldaTec.BackCountryNavigator;
 using TrialVersionDotNet;
 using Xunit;
 
@@ -19,6 +22,48 @@ namespace CSPocketTerra.Tests
             Assert.Equal(0, checker.Check(null));
             Assert.Equal(0, checker.Unlock());
             Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(key);
+        }
+
+        // Registration: the code typed, then the focus leaving the box (its Validating check).
+        static TrialForm Registration(TrialChecker checker, string code)
+        {
+            var form = new TrialForm(new Control());
+            form.Checker = checker;
+            Program.Get<TextBox>(form, "textBoxCode").Text = code;
+            Program.Call(form, "textBoxCode_Validating", form, new CancelEventArgs());
+            return form;
+        }
+
+        [Fact]
+        public void ActivateWithAWellFormedCodeIsRefusedByTheLicenceServer()
+        {
+            string key = @"Software\CSPocketTerra.Tests\" + Guid.NewGuid();
+            var checker = new TrialChecker(true, 21, "", "", key, "");
+            checker.Check(null);
+            using (TrialForm form = Registration(checker, "1A2B3C4D5E6F7081"))
+            {
+                Assert.Equal(new[] { "Activating", "Activation Failed" },
+                    Program.Answer(form, "buttonRegister_Click", DialogResult.OK));
+                Assert.Equal(21, checker.Check(null));
+            }
+            Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(key);
+        }
+
+        [Fact]
+        public void CodeCheckTakesSixteenHexDigitsReadingOAsZeroAndLAsOne()
+        {
+            var checker = new TrialChecker(true, 21, "", "", @"Software\CSPocketTerra.Tests\unused", "");
+            foreach (var (typed, shown, valid) in new[] {
+                ("O123456789ABCDEL", "0123456789abcde1", true),
+                ("0123456789abcde", "0123456789abcde", false),
+                ("0123456789abcdeg", "0123456789abcdeg", false) })
+                using (TrialForm form = Registration(checker, typed))
+                {
+                    Assert.Equal(shown, Program.Get<TextBox>(form, "textBoxCode").Text);
+                    Assert.Equal(valid, Program.Get<bool>(form, "bValidCode"));
+                }
+            using (TrialForm form = Registration(checker, "12345xyz"))
+                Assert.Equal(new[] { "Code invalid" }, Program.Answer(form, "buttonRegister_Click", DialogResult.OK));
         }
     }
 }
