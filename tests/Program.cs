@@ -106,7 +106,7 @@ namespace CSPocketTerra.Tests
         public static List<string> Answer(object form, string handler, DialogResult answer)
         {
             var captions = new List<string>();
-            using (var timer = new Timer { Interval = 50 })
+            using (var timer = new System.Windows.Forms.Timer { Interval = 50 })
             {
                 timer.Tick += delegate
                 {
