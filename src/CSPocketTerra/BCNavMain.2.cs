@@ -1095,7 +1095,7 @@ namespace CSPocketTerra
 			// 
 			// WayPtLon
 			// 
-			this.WayPtLon.Font = new System.Drawing.Font("Tahoma", 9F, System.Drawing.FontStyle.Regular);
+			this.WayPtLon.Font = new System.Drawing.Font("Tahoma", 10F, System.Drawing.FontStyle.Regular);
 			this.WayPtLon.Location = new System.Drawing.Point(149, 133);
 			this.WayPtLon.Name = "WayPtLon";
 			this.WayPtLon.Size = new System.Drawing.Size(80, 15);
@@ -1103,7 +1103,7 @@ namespace CSPocketTerra
 			// 
 			// Altitude
 			// 
-			this.Altitude.Font = new System.Drawing.Font("Tahoma", 9F, System.Drawing.FontStyle.Regular);
+			this.Altitude.Font = new System.Drawing.Font("Tahoma", 10F, System.Drawing.FontStyle.Regular);
 			this.Altitude.Location = new System.Drawing.Point(5, 100);
 			this.Altitude.Name = "Altitude";
 			this.Altitude.Size = new System.Drawing.Size(56, 15);
@@ -1111,7 +1111,7 @@ namespace CSPocketTerra
 			// 
 			// WayPtLat
 			// 
-			this.WayPtLat.Font = new System.Drawing.Font("Tahoma", 9F, System.Drawing.FontStyle.Regular);
+			this.WayPtLat.Font = new System.Drawing.Font("Tahoma", 10F, System.Drawing.FontStyle.Regular);
 			this.WayPtLat.Location = new System.Drawing.Point(149, 118);
 			this.WayPtLat.Name = "WayPtLat";
 			this.WayPtLat.Size = new System.Drawing.Size(80, 15);
@@ -1159,7 +1159,7 @@ namespace CSPocketTerra
 			// 
 			// BearingWpt
 			// 
-			this.BearingWpt.Font = new System.Drawing.Font("Tahoma", 9F, System.Drawing.FontStyle.Regular);
+			this.BearingWpt.Font = new System.Drawing.Font("Tahoma", 10F, System.Drawing.FontStyle.Regular);
 			this.BearingWpt.Location = new System.Drawing.Point(185, 68);
 			this.BearingWpt.Name = "BearingWpt";
 			this.BearingWpt.Size = new System.Drawing.Size(48, 16);
@@ -1176,7 +1176,7 @@ namespace CSPocketTerra
 			// 
 			// RangeWpt
 			// 
-			this.RangeWpt.Font = new System.Drawing.Font("Tahoma", 9F, System.Drawing.FontStyle.Regular);
+			this.RangeWpt.Font = new System.Drawing.Font("Tahoma", 10F, System.Drawing.FontStyle.Regular);
 			this.RangeWpt.Location = new System.Drawing.Point(181, 36);
 			this.RangeWpt.Name = "RangeWpt";
 			this.RangeWpt.Size = new System.Drawing.Size(56, 16);
@@ -1185,7 +1185,7 @@ namespace CSPocketTerra
 			// 
 			// Speed
 			// 
-			this.Speed.Font = new System.Drawing.Font("Tahoma", 9F, System.Drawing.FontStyle.Regular);
+			this.Speed.Font = new System.Drawing.Font("Tahoma", 10F, System.Drawing.FontStyle.Regular);
 			this.Speed.Location = new System.Drawing.Point(5, 36);
 			this.Speed.Name = "Speed";
 			this.Speed.Size = new System.Drawing.Size(56, 16);
@@ -1202,7 +1202,7 @@ namespace CSPocketTerra
 			// 
 			// Bearing
 			// 
-			this.Bearing.Font = new System.Drawing.Font("Tahoma", 9F, System.Drawing.FontStyle.Regular);
+			this.Bearing.Font = new System.Drawing.Font("Tahoma", 10F, System.Drawing.FontStyle.Regular);
 			this.Bearing.Location = new System.Drawing.Point(5, 68);
 			this.Bearing.Name = "Bearing";
 			this.Bearing.Size = new System.Drawing.Size(56, 16);
@@ -1219,7 +1219,7 @@ namespace CSPocketTerra
 			// 
 			// Latitude
 			// 
-			this.Latitude.Font = new System.Drawing.Font("Tahoma", 9F, System.Drawing.FontStyle.Regular);
+			this.Latitude.Font = new System.Drawing.Font("Tahoma", 10F, System.Drawing.FontStyle.Regular);
 			this.Latitude.Location = new System.Drawing.Point(33, 118);
 			this.Latitude.Name = "Latitude";
 			this.Latitude.Size = new System.Drawing.Size(84, 15);
@@ -1236,7 +1236,7 @@ namespace CSPocketTerra
 			// 
 			// Longitude
 			// 
-			this.Longitude.Font = new System.Drawing.Font("Tahoma", 9F, System.Drawing.FontStyle.Regular);
+			this.Longitude.Font = new System.Drawing.Font("Tahoma", 10F, System.Drawing.FontStyle.Regular);
 			this.Longitude.Location = new System.Drawing.Point(33, 133);
 			this.Longitude.Name = "Longitude";
 			this.Longitude.Size = new System.Drawing.Size(84, 15);
