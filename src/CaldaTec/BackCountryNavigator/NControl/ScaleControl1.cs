@@ -128,7 +128,7 @@ namespace CaldaTec.BackCountryNavigator.NControl
             Index = 4;
             for (int i = 0; i < scales.Length; i++)
             {
-                if (System.Math.Round(scales[i] * multiplier) <= attemptedscale)
+                if (scales[i] * multiplier <= attemptedscale)
                 {
                     Index = i;
                     break;
