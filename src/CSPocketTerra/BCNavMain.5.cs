@@ -113,6 +113,7 @@ namespace CSPocketTerra
 			this.navLine1.GotoPosition = null;
 			found = null;
 			
+			this.mapDB.SelectLayer.DisplayType = SelectionDisplayType.SinglePoint;
 			this.menuItemViewSelectPoint.Checked = true;
 			this.menuItemViewSelectLine.Checked = false;
 			this.menuItemViewSelectRectangles.Checked = false;
