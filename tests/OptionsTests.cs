@@ -52,6 +52,7 @@ namespace CSPocketTerra.Tests
             // The colour handlers save the colour chosen in their dialog as these settings.
             Settings.SaveSetting("Color.Ruler", Color.Red.ToArgb());
             Settings.SaveSetting("Color.GPSCircle", Color.Green.ToArgb());
+            Settings.SaveSetting("Color.LabelBackColor", Color.Yellow.ToArgb());
             try
             {
                 using (BCNavMain main = Program.Start())
@@ -66,6 +67,10 @@ namespace CSPocketTerra.Tests
                     Assert.Equal(Color.Red.ToArgb(), Program.Get<MapDatabase>(main, "mapDB").SelectLayer.DrawColor.ToArgb());
                     Assert.Equal(Color.Green.ToArgb(), Program.Get<Pen>(main, "P2").Color.ToArgb());
                     Assert.False(Program.Get<MenuItem>(main, "menuItemKeepAlive").Checked);
+                    MapDatabase mapDB = Program.Get<MapDatabase>(main, "mapDB");
+                    mapDB.PlacesLabels = true;
+                    PocketTerraControl map = Program.Get<PocketTerraControl>(main, "pocketTerraControl1");
+                    Assert.Equal(Color.Yellow.ToArgb(), ((PointLayer)map.Layers["Places"]).LabelBackColor.ToArgb());
                 }
             }
             finally
@@ -73,6 +78,8 @@ namespace CSPocketTerra.Tests
                 Settings.SaveSetting("Color.Ruler", Color.Cyan.ToArgb());
                 Settings.SaveSetting("Color.GPSCircle", Color.Black.ToArgb());
                 Settings.SaveSetting("KeepAlive", 1);
+                Settings.SaveSetting("Color.LabelBackColor", Color.Transparent.ToArgb());
+                Formatter.LabelBackColor = Color.Transparent;
             }
         }
 

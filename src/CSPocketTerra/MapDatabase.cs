@@ -555,7 +555,7 @@ namespace CSPocketTerra
 			ptlayer.SymbolLinkField = "WayPointType";
 			ptlayer.MovingLayer = false;
 			ptlayer.LabelField = "Name";
-			ptlayer.LabelBackColor = System.Drawing.Color.White;
+			ptlayer.LabelBackColor = Formatter.LabelBackColor;
 
 			ptlayer.Symbols = NamedSymbolResolver.GetInstance().SymbolList;
 
@@ -1138,7 +1138,7 @@ namespace CSPocketTerra
 				{
 					PointLayer l = (PointLayer) pocketTerraControl1.Layers["Places"];
 					l.LabelField = "NM";
-					l.LabelBackColor = System.Drawing.Color.White;
+					l.LabelBackColor = Formatter.LabelBackColor;
 					l.LabelColor = System.Drawing.Color.Black;
 					l.LabelAlignment = VectorLayer.LabelAlignmentEnum.BottomCenter;
 				}
