@@ -48,6 +48,7 @@ namespace CSPocketTerra
 			//
 			InitializeComponent();
             m_formParent = ctrlParent;
+            PlaceDataGrid.DataSource = new DataTable(); // Mono's DataGrid throws on losing focus without a data source
 		}
 
 		/// <summary>
@@ -454,7 +455,7 @@ namespace CSPocketTerra
 						using (DbCommand cmd = cnct.CreateCommand())
 						{
 							cmd.CommandText = "INSERT OR IGNORE INTO Places (PlaceID,NM,TF,County,Quadname,State,X1,Y1,X2,Y2,EL) " +
-								"VALUES (@PlaceID,@NM,@TF,@County,@Quadname,@State,@X1,@Y1,@X2,@Y2,@EL)";
+								"VALUES (@PlaceID,@NM,@TF,@County,@QuadName,@State,@X1,@Y1,@X2,@Y2,@EL)";
 							foreach (DataColumn dc in dtbMod.Columns)
 							{
 								string name = dc.ColumnName;

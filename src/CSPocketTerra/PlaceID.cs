@@ -222,10 +222,11 @@ namespace CSPocketTerra
 
 		private void PlaceID_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
+			if (e.Cancel) return;	// a field failed validation: the form stays open
 			this.BindingContext[this.tab].EndCurrentEdit();
 		    this.da.Update(this.ds);
-		    this.da.Dispose();
-            this.cb.Dispose();
+		    this.cb.Dispose();
+            this.da.Dispose();
 		}
 
 		private void PlaceID_Closed(object sender, System.EventArgs e)

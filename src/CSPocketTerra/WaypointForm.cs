@@ -524,7 +524,7 @@ namespace CSPocketTerra
                         tabPageGeoCache.Visible = HasGeocache;
                         if (HasGeocache)
                         {
-                            Boolean IsHtmlLongDescription = (Boolean)cfgrd["IsHtmlLongDescription"];
+                            Boolean IsHtmlLongDescription = cfgrd["IsHtmlLongDescription"] is Boolean && (Boolean)cfgrd["IsHtmlLongDescription"];
                             String LongDescription = cfgrd["LongDescription"].ToString();
                             hint = cfgrd["EncodedHint"].ToString();
                             labelCacheTitle.Text = cfgrd["CacheName"].ToString();
@@ -563,6 +563,7 @@ namespace CSPocketTerra
 			Description.Text = "";
 			Latitude.Text =  position.Latitude.ToString(CaldaTec.BackCountryNavigator.Formatter.DegreeFormat);
 			Longitude.Text = position.Longitude.ToString(CaldaTec.BackCountryNavigator.Formatter.DegreeFormat);
+			GNISElevation.Text = elevation.ToString();
 			tabPageGeoCache.Visible = false;
 		}
 

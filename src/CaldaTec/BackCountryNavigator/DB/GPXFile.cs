@@ -29,7 +29,7 @@ namespace CaldaTec.BackCountryNavigator.DB {
                 StringBuilder sb = new StringBuilder();
                 DbParameterCollection parms = cmd.Parameters;
                 parms["@PathType"].Value = "trail";
-                parms["@Active"].Value=1; // visible
+                parms["@active"].Value=1; // visible
                 parms["@color"].Value = Convert.ToUInt32(0xffff00ff);
                 parms["@Points"].Value = DBNull.Value;
                 while (!reader.EOF) {
@@ -149,7 +149,7 @@ namespace CaldaTec.BackCountryNavigator.DB {
                     StringBuilder sb = new StringBuilder();
                     DbParameterCollection parms = cmd.Parameters;
                     parms["@PathType"].Value = "trail";
-                    parms["@Active"].Value=1; // visible
+                    parms["@active"].Value=1; // visible
                     parms["@color"].Value = 0x00ffffff;
                     parms["@Points"].Value = DBNull.Value;
                     while (!reader.EOF) {
@@ -541,7 +541,7 @@ namespace CaldaTec.BackCountryNavigator.DB {
                                     w.WriteStartElement("wpt");
                                     w.WriteAttributeString("lat", r["Latitude"].ToString());
                                     w.WriteAttributeString("lon", r["Longitude"].ToString());
-                                    w.WriteElementString("ele", r["Elevation"].ToString());
+                                    if (r["Elevation"] != DBNull.Value) w.WriteElementString("ele", new Distance((double)r["Elevation"], DistanceUnit.Feet).ToMeters().Value.ToString());
                                     w.WriteElementString("name", r["Name"].ToString());
                                     w.WriteElementString("cmt", r["Comment"].ToString());
                                     w.WriteElementString("desc", r["Description"].ToString());
@@ -597,7 +597,7 @@ namespace CaldaTec.BackCountryNavigator.DB {
                                             }
                                         }
                                     }
-                                    w.WriteEndElement();
+                                    w.WriteFullEndElement(); // an empty <trkseg /> would hide the next track from the import
                                     w.WriteEndElement();
                                 }
                             }
