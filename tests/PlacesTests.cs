@@ -1,14 +1,21 @@
 using System;
+using System.ComponentModel;
 using System.Data;
 using System.Data.SQLite;
+using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
+using CaldaTec.BackCountryNavigator.DB;
 using CaldaTec.BackCountryNavigator.NControl;
+using GeoFramework;
+using TelbeVo.PocketTerra;
 using Xunit;
 
 namespace CSPocketTerra.Tests
 {
-    // The places jobs against the stand-in places server (the README's test command sets it as http_proxy).
+    // The places jobs against the stand-in places server (the README's test command sets it as http_proxy),
+    // and the place forms as the main form opens them; closing a form runs its Closing handler.
     public class PlacesTests
     {
         // The Places table as MapDatabase makes it in a new map file.
@@ -59,6 +66,51 @@ namespace CSPocketTerra.Tests
                 DataRow found = Assert.Single(dsetDB.Tables["Places"].Rows.Cast<DataRow>());
                 Assert.Equal("Mount Adair", found["NM"]);
                 Assert.Equal(46.202, (double)found["Y1"]);
+            }
+        }
+
+        [Fact]
+        public void FindStoresTheChosenPlaceAndTheMapCentresOnIt()
+        {
+            using (BCNavMain main = Program.Start())
+            using (PlaceFinder pf = new PlaceFinder(main))                // Data > Find...
+            {
+                pf.Insertion = true;
+                pf.Show();
+                pf.PlaceName.Text = "Grey";
+                pf.State.Text = "WA";
+                Program.Click(pf, "FindButton_Click");
+                Program.Get<DataGrid>(pf, "PlaceDataGrid").CurrentRowIndex = 1;
+                Program.Call(pf, "PlaceFinder_Closing", pf, new CancelEventArgs());  // OK
+                Assert.Equal(new[] { "1002|Greywater Lodge|Greywater Peak|46.786" }, Program.Rows("SELECT PlaceID, NM, QuadName, Y1 FROM Places"));
+                PocketTerraControl map = Program.Get<PocketTerraControl>(main, "pocketTerraControl1");
+                map.Center = new Position(new Longitude(pf.Longitude.Text), new Latitude(pf.Latitude.Text));
+                MapDatabase.FeaturesFound found = Program.Get<MapDatabase>(main, "mapDB").FeatureQuery(new Point(map.Width / 2, map.Height / 2), false);
+                Assert.Equal(FeatureTypeEnum.Place, found.FeatureType);
+                Assert.Equal("Greywater Lodge: ", found.NameLine);
+            }
+        }
+
+        [Fact]
+        public void EditingAPlaceSavesElevationAndCommentOnceTheyAreValid()
+        {
+            using (BCNavMain main = Program.Start())
+            {
+                DBConnect.Instance.ExecuteNonQuery("INSERT INTO Places (PlaceID, NM, TF, County, QuadName, State, X1, Y1, EL)"
+                    + " VALUES (?, ?, ?, ?, ?, ?, ?, ?, ?)", 1001, "Greywater Peak", "summit", "Pierce", "Greywater Peak", "WA", -121.76, 46.853, 11900.0);
+                using (PlaceID pid = new PlaceID(main))                      // Select > Description on a place
+                {
+                    pid.EditPlace(Program.Get<MapDatabase>(main, "mapDB"), 1001);
+                    pid.Show();
+                    TextBox elevation = Program.Get<TextBox>(pid, "GNISElevation"), comment = Program.Get<TextBox>(pid, "GNISComment");
+                    Assert.Equal("11900", elevation.Text);
+                    Program.Call(pid, "PlaceID_Closing", pid, new CancelEventArgs(true));  // a field failed validation
+                    elevation.Text = "11910";
+                    comment.Text = "Register replaced";
+                    pid.ValidateChildren();                                  // leaving each field
+                    Program.Call(pid, "PlaceID_Closing", pid, new CancelEventArgs());
+                }
+                Assert.Equal(new[] { "11910|Register replaced" }, Program.Rows("SELECT EL, Comment FROM Places"));
             }
         }
     }

@@ -1,6 +1,9 @@
 using System;
+using System.Data;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using CaldaTec.BackCountryNavigator.DB;
 using Xunit;
 
@@ -19,6 +22,12 @@ namespace CSPocketTerra.Tests
             return Path.Combine(Path.GetTempPath(), "bcnav-" + Guid.NewGuid().ToString("N") + extension);
         }
 
+        /// <summary>A file of tests/data (example GPX and LOC files).</summary>
+        public static string Data(string name, [CallerFilePath] string here = "")
+        {
+            return Path.Combine(Path.GetDirectoryName(here), "data", name);
+        }
+
         /// <summary>The map file that the program reopens at start (MapDatabase.FindInitDatabase).</summary>
         public static void Remember(string mapFile)
         {
@@ -33,6 +42,16 @@ namespace CSPocketTerra.Tests
             DBConnect.CreateDatabase(mapFile);
             Remember(mapFile);
             return new BCNavMain();
+        }
+
+        /// <summary>The rows of a query on the open map file, each as its values joined by '|'.</summary>
+        public static string[] Rows(string sql)
+        {
+            DataTable table = new DataTable();
+            using (var da = DBConnect.Instance.CreateDataAdapter(sql))
+            using (da.SelectCommand.Connection)
+                da.Fill(table);
+            return table.Rows.Cast<DataRow>().Select(r => string.Join("|", r.ItemArray)).ToArray();
         }
 
         public static T Get<T>(object o, string name)
