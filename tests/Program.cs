@@ -1,11 +1,14 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using GeoFramework.Gps.Nmea;
+using System.Runtime.CompilerServices;
 using CaldaTec.BackCountryNavigator.DB;
 using Xunit;
 
@@ -22,6 +25,12 @@ namespace CSPocketTerra.Tests
         public static string NewFileName(string extension)
         {
             return Path.Combine(Path.GetTempPath(), "bcnav-" + Guid.NewGuid().ToString("N") + extension);
+        }
+
+        /// <summary>A file of tests/data (example GPX and LOC files).</summary>
+        public static string Data(string name, [CallerFilePath] string here = "")
+        {
+            return Path.Combine(Path.GetDirectoryName(here), "data", name);
         }
 
         /// <summary>The map file that the program reopens at start (MapDatabase.FindInitDatabase).</summary>
@@ -76,6 +85,16 @@ namespace CSPocketTerra.Tests
             receiver.Start();
             Assert.True(Pump(() => Math.Abs(Get<GeoFramework.Position>(main, "curPosition").Latitude.DecimalDegrees - lat) < 1e-5
                 && Math.Abs(Get<GeoFramework.Position>(main, "curPosition").Longitude.DecimalDegrees - lon) < 1e-5));
+        }
+
+        /// <summary>The rows of a query on the open map file, each as its values joined by '|'.</summary>
+        public static string[] Rows(string sql)
+        {
+            DataTable table = new DataTable();
+            using (var da = DBConnect.Instance.CreateDataAdapter(sql))
+            using (da.SelectCommand.Connection)
+                da.Fill(table);
+            return table.Rows.Cast<DataRow>().Select(r => string.Join("|", r.ItemArray)).ToArray();
         }
 
         public static T Get<T>(object o, string name)
