@@ -10,17 +10,15 @@ namespace GeoFramework.Controls
 	/// A compass dial turned by Rotation (that direction is drawn at the top) with a needle
 	/// pointing at Value.
 	/// </summary>
-	public class Compass : Control
+	public class Compass : PolarControl
 	{
 		private Azimuth value = Azimuth.North;
 		private Azimuth rotation = Azimuth.North;
 
 		public Compass()
 		{
-			DoubleBuffered = true;
-			SetStyle(ControlStyles.ResizeRedraw, true);
-			AngleLabelFont = DirectionLabelFont = Font;
-			AngleLabelColor = MajorTickColor = MinorTickColor = DirectionTickColor = DirectionLabelColor = Color.Black;
+			AngleLabelFont = Font;
+			AngleLabelColor = DirectionTickColor = Color.Black;
 			NorthNeedleFillColor = Color.Red;
 			SouthNeedleFillColor = Color.White;
 			NorthNeedleOutlineColor = SouthNeedleOutlineColor = Color.Black;
@@ -43,33 +41,23 @@ namespace GeoFramework.Controls
 
 		public Color AngleLabelColor { get; set; }
 		public Font AngleLabelFont { get; set; }
-		public Color DirectionLabelColor { get; set; }
-		public Font DirectionLabelFont { get; set; }
 		public Color DirectionTickColor { get; set; }
-		public Color MajorTickColor { get; set; }
-		public Color MinorTickColor { get; set; }
 		public Color NorthNeedleFillColor { get; set; }
 		public Color NorthNeedleOutlineColor { get; set; }
 		public Color SouthNeedleFillColor { get; set; }
 		public Color SouthNeedleOutlineColor { get; set; }
 
-		/// <summary>Kept for the designer: angles run clockwise; the polar radius at the centre and at the dial's edge.</summary>
-		public PolarCoordinateOrientation Orientation { get; set; }
-		public float CenterR { get; set; }
-		public float MaximumR { get; set; }
-
 		/// <summary>Kept for the designer: the dial is drawn on the UI thread as Value and Rotation change.</summary>
 		public bool IsUsingRealTimeData { get; set; }
-		public System.Threading.ThreadPriority ThreadPriority { get; set; }
 
 		protected override void OnPaint(PaintEventArgs e)
 		{
 			base.OnPaint(e);
 			Graphics g = e.Graphics;
 			g.SmoothingMode = SmoothingMode.AntiAlias;
-			float radius = Math.Min(ClientSize.Width, ClientSize.Height) / 2F - 1;
-			PointF center = new PointF(ClientSize.Width / 2F, ClientSize.Height / 2F);
-			if (radius <= 0)
+			PointF center;
+			float radius;
+			if (!Dial(out center, out radius))
 				return;
 
 			using (Pen ring = new Pen(DirectionTickColor))
@@ -81,26 +69,25 @@ namespace GeoFramework.Controls
 				Color color = direction ? DirectionTickColor : major ? MajorTickColor : MinorTickColor;
 				float length = radius * (direction ? 0.16F : major ? 0.11F : 0.06F);
 				using (Pen pen = new Pen(color, direction ? 2F : 1F))
-					g.DrawLine(pen, At(center, angle, radius), At(center, angle, radius - length));
+					g.DrawLine(pen, Turned(center, angle, radius), Turned(center, angle, radius - length));
 				if (direction)
-					DrawLabel(g, directions[angle / 90], DirectionLabelFont, DirectionLabelColor, At(center, angle, radius * 0.68F));
+					DrawLabel(g, directions[angle / 90], DirectionLabelFont, DirectionLabelColor, Turned(center, angle, radius * 0.68F));
 				else if (major)
-					DrawLabel(g, angle.ToString(), AngleLabelFont, AngleLabelColor, At(center, angle, radius * 0.7F));
+					DrawLabel(g, angle.ToString(), AngleLabelFont, AngleLabelColor, Turned(center, angle, radius * 0.7F));
 			}
 
 			double needle = (double)value;
 			float width = radius * 0.09F;
-			PointF tip = At(center, needle, radius * 0.55F), tail = At(center, needle + 180, radius * 0.55F);
-			PointF left = At(center, needle - 90, width), right = At(center, needle + 90, width);
+			PointF tip = Turned(center, needle, radius * 0.55F), tail = Turned(center, needle + 180, radius * 0.55F);
+			PointF left = Turned(center, needle - 90, width), right = Turned(center, needle + 90, width);
 			DrawNeedleHalf(g, new[] { tip, left, right }, NorthNeedleFillColor, NorthNeedleOutlineColor);
 			DrawNeedleHalf(g, new[] { tail, left, right }, SouthNeedleFillColor, SouthNeedleOutlineColor);
 		}
 
 		/// <summary>The point at distance from center in compass direction degrees, dial turned by Rotation.</summary>
-		private PointF At(PointF center, double degrees, float distance)
+		private PointF Turned(PointF center, double degrees, float distance)
 		{
-			double turned = (degrees - (double)rotation) * Math.PI / 180;
-			return new PointF(center.X + distance * (float)Math.Sin(turned), center.Y - distance * (float)Math.Cos(turned));
+			return At(center, degrees - (double)rotation, distance);
 		}
 
 		private static void DrawLabel(Graphics g, string text, Font font, Color color, PointF at)

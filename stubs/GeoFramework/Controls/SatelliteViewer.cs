@@ -10,21 +10,14 @@ namespace GeoFramework.Controls
 	/// The sky dial of a satellite view: horizon and 30/60 degree elevation rings, azimuth ticks
 	/// and N/E/S/W. The program gives it no satellites, so none are drawn.
 	/// </summary>
-	public class SatelliteViewer : Control
+	public class SatelliteViewer : PolarControl
 	{
 		public SatelliteViewer()
 		{
-			DoubleBuffered = true;
-			SetStyle(ControlStyles.ResizeRedraw, true);
-			DirectionLabelFont = PseudorandomNumberFont = Font;
-			DirectionLabelColor = MajorTickColor = MinorTickColor = PseudorandomNumberColor = Color.Black;
+			PseudorandomNumberFont = Font;
+			PseudorandomNumberColor = Color.Black;
 			MaximumR = 90F;
 		}
-
-		public Color DirectionLabelColor { get; set; }
-		public Font DirectionLabelFont { get; set; }
-		public Color MajorTickColor { get; set; }
-		public Color MinorTickColor { get; set; }
 
 		/// <summary>Kept for the designer: colours and font of the satellites, which the program never gives.</summary>
 		public Color ExcellentSignalFillColor { get; set; }
@@ -41,21 +34,17 @@ namespace GeoFramework.Controls
 		public Color PseudorandomNumberColor { get; set; }
 		public Font PseudorandomNumberFont { get; set; }
 
-		/// <summary>Kept for the designer: azimuths run clockwise, north at the top; elevation 0 at the edge.</summary>
-		public PolarCoordinateOrientation Orientation { get; set; }
+		/// <summary>Kept for the designer: elevation 0 at the edge.</summary>
 		public RotationOrientation RotationOrientation { get; set; }
-		public float CenterR { get; set; }
-		public float MaximumR { get; set; }
-		public System.Threading.ThreadPriority ThreadPriority { get; set; }
 
 		protected override void OnPaint(PaintEventArgs e)
 		{
 			base.OnPaint(e);
 			Graphics g = e.Graphics;
 			g.SmoothingMode = SmoothingMode.AntiAlias;
-			float radius = Math.Min(ClientSize.Width, ClientSize.Height) / 2F - 1;
-			PointF center = new PointF(ClientSize.Width / 2F, ClientSize.Height / 2F);
-			if (radius <= 0)
+			PointF center;
+			float radius;
+			if (!Dial(out center, out radius))
 				return;
 
 			using (Pen major = new Pen(MajorTickColor), minor = new Pen(MinorTickColor))
@@ -79,12 +68,6 @@ namespace GeoFramework.Controls
 					PointF at = At(center, i * 90, radius - Math.Max(size.Width, size.Height) * 0.7F);
 					g.DrawString(directions[i], DirectionLabelFont, brush, at.X - size.Width / 2, at.Y - size.Height / 2);
 				}
-		}
-
-		private static PointF At(PointF center, double degrees, float distance)
-		{
-			double radians = degrees * Math.PI / 180;
-			return new PointF(center.X + distance * (float)Math.Sin(radians), center.Y - distance * (float)Math.Cos(radians));
 		}
 	}
 
