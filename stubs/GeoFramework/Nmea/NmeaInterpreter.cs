@@ -199,8 +199,9 @@ namespace GeoFramework.Gps.Nmea
 			if (quality == 0)
 				return;
 			double? metres = Number(f[9]);
-			if (metres.HasValue && verticalDop.IsLessThanOrEqualTo(MaximumVerticalDilutionOfPrecision))
-				Set(ref altitude, new Distance(metres.Value, DistanceUnit.Meters), AltitudeChanged);
+			if (metres.HasValue && verticalDop.IsLessThanOrEqualTo(MaximumVerticalDilutionOfPrecision)
+				&& Set(ref altitude, new Distance(metres.Value, DistanceUnit.Meters)) && AltitudeChanged != null)
+				AltitudeChanged(this, new DistanceEventArgs(altitude));
 			SetPosition(f[2], f[3], f[4], f[5]);
 		}
 
@@ -213,11 +214,11 @@ namespace GeoFramework.Gps.Nmea
 			if (!active)
 				return;
 			double? knots = Number(f[7]);
-			if (knots.HasValue)
-				Set(ref speed, new Speed(knots.Value, SpeedUnit.Knots), SpeedChanged);
+			if (knots.HasValue && Set(ref speed, new Speed(knots.Value, SpeedUnit.Knots)) && SpeedChanged != null)
+				SpeedChanged(this, new SpeedEventArgs(speed));
 			double? course = Number(f[8]);
-			if (course.HasValue)
-				Set(ref bearing, new Azimuth(course.Value), BearingChanged);
+			if (course.HasValue && Set(ref bearing, new Azimuth(course.Value)) && BearingChanged != null)
+				BearingChanged(this, new AzimuthEventArgs(bearing));
 			double? variation = f.Length > 11 ? Number(f[10]) : null;
 			if (variation.HasValue)
 			{
@@ -236,13 +237,8 @@ namespace GeoFramework.Gps.Nmea
 		// $GPGSA,A|M,1|2|3,12 PRNs,PDOP,HDOP,VDOP
 		private void InterpretGsa(string[] f)
 		{
-			FixMode mode = f[1] == "M" ? FixMode.Manual : FixMode.Automatic;
-			if (mode != fixMode)
-			{
-				fixMode = mode;
-				if (FixModeChanged != null)
-					FixModeChanged(this, new FixModeEventArgs(mode));
-			}
+			if (Set(ref fixMode, f[1] == "M" ? FixMode.Manual : FixMode.Automatic) && FixModeChanged != null)
+				FixModeChanged(this, new FixModeEventArgs(fixMode));
 			if (isFixed)
 				SetFixMethod(f[2] == "3" ? FixMethod.Fix3D : f[2] == "2" ? FixMethod.Fix2D : FixMethod.Invalid);
 			used = new List<int>();
@@ -283,9 +279,8 @@ namespace GeoFramework.Gps.Nmea
 
 		private void SetFixed(bool value)
 		{
-			if (value == isFixed)
+			if (!Set(ref isFixed, value))
 				return;
-			isFixed = value;
 			if (!value)
 				SetFixMethod(FixMethod.Invalid);
 			EventHandler handler = value ? FixObtained : FixLost;
@@ -295,19 +290,13 @@ namespace GeoFramework.Gps.Nmea
 
 		private void SetFixMethod(FixMethod value)
 		{
-			if (value == fixMethod)
-				return;
-			fixMethod = value;
-			if (FixMethodChanged != null)
+			if (Set(ref fixMethod, value) && FixMethodChanged != null)
 				FixMethodChanged(this, new FixMethodEventArgs(value));
 		}
 
 		private void SetFixQuality(FixQuality value)
 		{
-			if (value == fixQuality)
-				return;
-			fixQuality = value;
-			if (FixQualityChanged != null)
+			if (Set(ref fixQuality, value) && FixQualityChanged != null)
 				FixQualityChanged(this, new FixQualityEventArgs(value));
 		}
 
@@ -349,10 +338,7 @@ namespace GeoFramework.Gps.Nmea
 				return;
 			Position value = new Position(new Latitude(northSouth == "S" ? -lat.Value : lat.Value),
 				new Longitude(eastWest == "W" ? -lon.Value : lon.Value));
-			if (value.Equals(position))
-				return;
-			position = value;
-			if (PositionChanged != null)
+			if (Set(ref position, value) && PositionChanged != null)
 				PositionChanged(this, new PositionEventArgs(value));
 		}
 
@@ -367,38 +353,17 @@ namespace GeoFramework.Gps.Nmea
 				return;
 			int whole = (int)hms.Value;
 			DateTime value = utcDate.Value.AddHours(whole / 10000).AddMinutes(whole / 100 % 100).AddSeconds(hms.Value % 100);
-			if (value == utcDateTime)
-				return;
-			utcDateTime = value;
-			if (UtcDateTimeChanged != null)
+			if (Set(ref utcDateTime, value) && UtcDateTimeChanged != null)
 				UtcDateTimeChanged(this, new DateTimeEventArgs(value));
 		}
 
-		private void Set(ref Distance field, Distance value, DistanceEventHandler changed)
+		/// <summary>Stores value in field; true when it differs from what was there.</summary>
+		private static bool Set<T>(ref T field, T value)
 		{
 			if (value.Equals(field))
-				return;
+				return false;
 			field = value;
-			if (changed != null)
-				changed(this, new DistanceEventArgs(value));
-		}
-
-		private void Set(ref Speed field, Speed value, SpeedEventHandler changed)
-		{
-			if (value.Equals(field))
-				return;
-			field = value;
-			if (changed != null)
-				changed(this, new SpeedEventArgs(value));
-		}
-
-		private void Set(ref Azimuth field, Azimuth value, AzimuthEventHandler changed)
-		{
-			if (value.Equals(field))
-				return;
-			field = value;
-			if (changed != null)
-				changed(this, new AzimuthEventArgs(value));
+			return true;
 		}
 
 		private static double? Number(string field)
