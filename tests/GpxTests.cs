@@ -36,8 +36,8 @@ namespace CSPocketTerra.Tests
                 // A geocache's description is marked HTML only when it has logs.
                 Assert.Equal(new[] { "GCJ10A|Meadow Box|Under the flat stone|True", "GCJ10B|Ridge Tin|In the split log|" },
                     Program.Rows("SELECT Name, CacheName, EncodedHint, IsHtmlLongDescription FROM WayPoints WHERE HasGeocache"));
-                // "not a colour" gives the importer's violet; a route has no colour of its own.
-                Assert.Equal(new[] { "Meadow loop|Lodge to the spring|4293821166|3", "To the ridge||16777215|2" }, Program.Rows(Tracks));
+                // "not a colour" gives the importer's violet; a route has no colour of its own: opaque white.
+                Assert.Equal(new[] { "Meadow loop|Lodge to the spring|4293821166|3", "To the ridge||4294967295|2" }, Program.Rows(Tracks));
             }
         }
 

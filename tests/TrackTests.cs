@@ -84,17 +84,28 @@ namespace CSPocketTerra.Tests
         [Fact]
         public void SaveKeepsTheTrackAsADrawnTrailAndRecordsOnInANewOne()
         {
+            long saved;
             using (BCNavMain main = StartTracking("0", "10"))
             {
                 Program.Fix(main, Lat, Lon);
                 Program.Fix(main, Lat + 100 * Metre, Lon);
-                long saved = MapDB(main).ActiveTrack.TrackID;
+                saved = MapDB(main).ActiveTrack.TrackID;
                 Program.Click(main, "menuItemGpsTrackSave_Click");
                 Tracker trail = TrackFactory.Instance.GetActiveTracks().Single(t => t.TrackID == saved);
                 Assert.Equal(100, trail.GetTotalDistance().ToMeters().Value, 0);
                 Assert.NotEqual(saved, MapDB(main).ActiveTrack.TrackID);
                 Program.Fix(main, Lat + 200 * Metre, Lon);
                 Assert.Equal(1, StoredPoints(MapDB(main).ActiveTrack.TrackID));
+                saved = MapDB(main).ActiveTrack.TrackID;
+            }
+            // At the next start, Start saves the points left over as a trail and redraws the map with it.
+            using (BCNavMain main = new BCNavMain())
+            {
+                PocketTerraControl map = Program.Get<PocketTerraControl>(main, "pocketTerraControl1");
+                map.RegenFlag = false;
+                Program.Click(main, "menuItemGPSTrackOn_Click");
+                Assert.Contains(TrackFactory.Instance.GetActiveTracks(), t => t.TrackID == saved);
+                Assert.True(map.RegenFlag);
             }
         }
 
@@ -164,8 +175,11 @@ namespace CSPocketTerra.Tests
                 Program.Fix(main, Lat, Lon);
                 Program.Fix(main, Lat + 100 * Metre, Lon);
                 long id = MapDB(main).ActiveTrack.TrackID;
+                TrackFactory.Instance.GetTrackbyId(id); // opened from the Tracks list before the save
                 Program.Click(main, "menuItemGpsTrackSave_Click");
                 Tracker trail = TrackFactory.Instance.GetTrackbyId(id);
+                Assert.Equal(Color.DarkViolet.ToArgb(), trail.Color.ToArgb());
+                Assert.NotEmpty(trail.Description);
                 using (TrackEditForm edit = new TrackEditForm(main, trail))
                 {
                     Program.Get<TextBox>(edit, "textBoxName").Text = "Lake walk";

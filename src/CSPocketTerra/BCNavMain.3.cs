@@ -538,6 +538,7 @@ public partial class BCNavMain : System.Windows.Forms.Form
 				mapDB.ActiveTrack.SaveAsNew();
 				mapDB.TracksChanged();
 				Cursor.Current = Cursors.Default;
+				pocketTerraControl1.RegenFlag = true;
 				pocketTerraControl1.Invalidate();
 			}
 		}

@@ -466,6 +466,7 @@ namespace CSPocketTerra
 
 		public void TracksChanged()
 		{
+			TrackFactory.Instance.OnDatabaseChanged();
 
 			// Add the tracks. These guys update themselves whenever they change:
 			TrackLayer visible = new VisibleTracksLayer("trail");

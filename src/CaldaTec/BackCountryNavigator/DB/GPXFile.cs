@@ -150,7 +150,7 @@ namespace CaldaTec.BackCountryNavigator.DB {
                     DbParameterCollection parms = cmd.Parameters;
                     parms["@PathType"].Value = "trail";
                     parms["@active"].Value=1; // visible
-                    parms["@color"].Value = 0x00ffffff;
+                    parms["@color"].Value = 0xffffffff;
                     parms["@Points"].Value = DBNull.Value;
                     while (!reader.EOF) {
                         if (reader.NodeType == XmlNodeType.EndElement && reader.LocalName == "rte") {
