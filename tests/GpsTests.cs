@@ -100,17 +100,25 @@ namespace CSPocketTerra.Tests
                     Program.Get<MenuItem>(main, "menuItemKeepAlive").Checked = false; // the device's idle timer: not here
                     Program.Click(main, "Timer1_Tick");
                     map.RegenFlag = false; // as the map's own redraw leaves it
-                    using (Bitmap b = new Bitmap(map.Width, map.Height))
-                    using (Graphics g = Graphics.FromImage(b))
+                    Func<int> arrow = delegate
                     {
-                        Program.Call(main, "pocketTerraControl1_Paint", map, new PaintEventArgs(g, map.ClientRectangle));
-                        Point at = map.UserToPixels(Program.Get<GeoFramework.Position>(main, "curPosition"));
-                        Assert.Equal(Program.Get<SolidBrush>(main, "B1").Color.ToArgb(), b.GetPixel(at.X, at.Y - 3).ToArgb());
-                    }
+                        using (Bitmap b = new Bitmap(map.Width, map.Height))
+                        using (Graphics g = Graphics.FromImage(b))
+                        {
+                            Program.Call(main, "pocketTerraControl1_Paint", map, new PaintEventArgs(g, map.ClientRectangle));
+                            Point at = map.UserToPixels(Program.Get<GeoFramework.Position>(main, "curPosition"));
+                            return b.GetPixel(at.X, at.Y - 3).ToArgb();
+                        }
+                    };
+                    int arrowColour = Program.Get<SolidBrush>(main, "B1").Color.ToArgb();
+                    Assert.Equal(arrowColour, arrow());
 
                     Program.Click(main, "buttonConnect_Click");
                     Assert.Equal("Connect", Text(main, "buttonConnect"));
                     Assert.Equal(ExecutionState.Stopped, Program.Get<NmeaInterpreter>(main, "GpsReceiver").State);
+                    // A stopped receiver has no current fix: no arrow, and Center GPS asks first.
+                    Assert.NotEqual(arrowColour, arrow());
+                    Assert.Single(Program.Answer(main, "menuItemCenterGPS_Click", DialogResult.No));
                 }
             }
         }

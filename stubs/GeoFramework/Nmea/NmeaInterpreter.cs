@@ -14,7 +14,8 @@ namespace GeoFramework.Gps.Nmea
 	/// are raised on the UI thread; without one they are on the reader's thread. Each event is
 	/// raised when its value changes. Fixes whose horizontal dilution of precision is worse than
 	/// MaximumHorizontalDilutionOfPrecision leave Position as it was (the vertical one likewise
-	/// Altitude). Stop closes the stream; nothing is raised after Stop or Dispose.
+	/// Altitude). Stop closes the stream and ends the fix as losing it does (FixLost), except at
+	/// Dispose; nothing is raised after Stop or Dispose.
 	/// </summary>
 	public class NmeaInterpreter : IDisposable
 	{
@@ -133,13 +134,15 @@ namespace GeoFramework.Gps.Nmea
 				return;
 			State = ExecutionState.Stopped;
 			ParsingStream.Close();
+			if (!disposed)
+				SetFixed(false);
 		}
 
 		public void Dispose()
 		{
-			Stop();
 			lock (sync)
 				disposed = true;
+			Stop();
 		}
 
 		private bool IsCurrent(int id)
