@@ -46,13 +46,19 @@ namespace CSPocketTerra.Tests
             }
         }
 
+        /// <summary>The label backgrounds of the place and waypoint layers.</summary>
+        static string LabelBackColors(BCNavMain main)
+        {
+            PocketTerraControl map = Program.Get<PocketTerraControl>(main, "pocketTerraControl1");
+            return ((PointLayer)map.Layers["Places"]).LabelBackColor.Name + " " + ((PointLayer)map.Layers["Waypoints"]).LabelBackColor.Name;
+        }
+
         [Fact]
         public void ColoursAndKeepAliveComeBackFromTheSettingsAtTheNextStart()
         {
             // The colour handlers save the colour chosen in their dialog as these settings.
             Settings.SaveSetting("Color.Ruler", Color.Red.ToArgb());
             Settings.SaveSetting("Color.GPSCircle", Color.Green.ToArgb());
-            Settings.SaveSetting("Color.LabelBackColor", Color.Yellow.ToArgb());
             try
             {
                 using (BCNavMain main = Program.Start())
@@ -60,17 +66,32 @@ namespace CSPocketTerra.Tests
                     main.ReadGlobalSettings();
                     Assert.True(Program.Get<MenuItem>(main, "menuItemKeepAlive").Checked);
                     Program.Click(main, "menuItemKeepAlive_Click");
+                    // Label Background...: orange chosen in the colour dialog is drawn at once.
+                    using (var timer = new Timer { Interval = 50 })
+                    {
+                        timer.Tick += delegate
+                        {
+                            foreach (Form dialog in Application.OpenForms)
+                                if (dialog.Modal && dialog.DialogResult == DialogResult.None)
+                                {
+                                    Program.Get<ColorDialog>(main, "cdlg").Color = Color.Orange;
+                                    dialog.DialogResult = DialogResult.OK;
+                                    break;
+                                }
+                        };
+                        timer.Start();
+                        Program.Click(main, "menuItemOptionsColorLabelBackGround_Click");
+                    }
+                    Assert.Equal("ffffa500 ffffa500", LabelBackColors(main));
                 }
+                Formatter.LabelBackColor = Color.Transparent; // as in a new run of the program
                 using (BCNavMain main = new BCNavMain())
                 {
                     main.ReadGlobalSettings();
                     Assert.Equal(Color.Red.ToArgb(), Program.Get<MapDatabase>(main, "mapDB").SelectLayer.DrawColor.ToArgb());
                     Assert.Equal(Color.Green.ToArgb(), Program.Get<Pen>(main, "P2").Color.ToArgb());
                     Assert.False(Program.Get<MenuItem>(main, "menuItemKeepAlive").Checked);
-                    MapDatabase mapDB = Program.Get<MapDatabase>(main, "mapDB");
-                    mapDB.PlacesLabels = true;
-                    PocketTerraControl map = Program.Get<PocketTerraControl>(main, "pocketTerraControl1");
-                    Assert.Equal(Color.Yellow.ToArgb(), ((PointLayer)map.Layers["Places"]).LabelBackColor.ToArgb());
+                    Assert.Equal("ffffa500 ffffa500", LabelBackColors(main));
                 }
             }
             finally

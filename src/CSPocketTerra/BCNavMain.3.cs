@@ -656,6 +656,9 @@ public partial class BCNavMain : System.Windows.Forms.Form
 				Formatter.LabelBackColor = cdlg.Color;
 			}
 			Settings.SaveSetting("Color.LabelBackColor", Formatter.LabelBackColor.ToArgb());
+			mapDB.LabelBackColorChanged();
+			pocketTerraControl1.RegenFlag = true;
+			pocketTerraControl1.Invalidate();
 		}
 	}
 

@@ -172,6 +172,7 @@ namespace CSPocketTerra
 				this.mapDB.SelectLayer.DrawColor = System.Drawing.Color.FromArgb((int)(CaldaTec.BackCountryNavigator.Settings.RetrieveSetting("Color.Ruler", mapDB.SelectLayer.DrawColor.ToArgb())));
 				CaldaTec.BackCountryNavigator.NControl.Tracker.DefaultColor = System.Drawing.Color.FromArgb((int)(CaldaTec.BackCountryNavigator.Settings.RetrieveSetting("Color.DefaultTrack", CaldaTec.BackCountryNavigator.NControl.Tracker.DefaultColor.ToArgb())));
 				CaldaTec.BackCountryNavigator.Formatter.LabelBackColor = System.Drawing.Color.FromArgb((int)(CaldaTec.BackCountryNavigator.Settings.RetrieveSetting("Color.LabelBackColor", CaldaTec.BackCountryNavigator.Formatter.LabelBackColor.ToArgb())));
+				mapDB.LabelBackColorChanged();
 				
 				string dformat = (string)CaldaTec.BackCountryNavigator.Settings.RetrieveSetting("DegreeFormat", "HHH.HHHHH I");
 				CaldaTec.BackCountryNavigator.Formatter.DegreeFormat =dformat;

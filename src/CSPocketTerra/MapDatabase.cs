@@ -1180,6 +1180,17 @@ namespace CSPocketTerra
 				}
 			}
 		}
+
+		// Gives the point layers of an open map file the label background chosen (Formatter.LabelBackColor).
+		public void LabelBackColorChanged()
+		{
+			foreach (string name in new string[] { "Places", "Waypoints" })
+			{
+				PointLayer l = (PointLayer) pocketTerraControl1.Layers[name];
+				if (l != null)
+					l.LabelBackColor = Formatter.LabelBackColor;
+			}
+		}
 		#endregion
 		#region Global Data View Requests
 
