@@ -24,6 +24,44 @@ namespace CSPocketTerra.Tests
             Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(key);
         }
 
+        [Fact]
+        public void AnExpiredTrialClosesTheProgramCleanlyAfterSkip()
+        {
+            const string product = @"Software\CaldaTec\BackCountryNavigator";
+            object installed;
+            using (var key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(product))
+                installed = key.GetValue("InstallDate");
+            new TrialChecker(true, 21, "", "", product, "").WriteAllKeys(DateTime.Now.AddDays(-30));
+            try
+            {
+                Program.Start().Dispose();
+                BCNavMain main = new BCNavMain(); // as Main makes it, on the map file just made
+                using (var timer = new Timer { Interval = 50 })
+                {
+                    timer.Tick += delegate
+                    {
+                        foreach (Form form in Application.OpenForms)
+                            if (form is TrialForm && form.Modal)
+                            {
+                                Program.Click(form, "buttonContinue_Click");
+                                break;
+                            }
+                    };
+                    timer.Start();
+                    Application.Run(main);
+                }
+                Assert.True(main.IsDisposed);
+            }
+            finally
+            {
+                using (var key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(product))
+                    if (installed != null)
+                        key.SetValue("InstallDate", installed);
+                    else
+                        key.DeleteValue("InstallDate");
+            }
+        }
+
         // Registration: the code typed, then the focus leaving the box (its Validating check).
         static TrialForm Registration(TrialChecker checker, string code)
         {

@@ -465,7 +465,7 @@ namespace CSPocketTerra
 
 			if (result == 0) // expired
 			{
-				Close();
+				BeginInvoke(new MethodInvoker(Close));
 			}
 		}
 		private void Devices_DeviceDetectionStarted(object sender, System.EventArgs e)
