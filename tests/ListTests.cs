@@ -68,6 +68,13 @@ namespace CSPocketTerra.Tests
 
                 Assert.Equal(new[] { "Confirm Deletion" }, Program.Answer(main, "buttonListDel_Click", DialogResult.OK));
                 Assert.Equal(new[] { "Near", "Far" }, Names(main, "NM"));
+
+                // Mono's grid edits its current cell; an edit box up (by its own flag, as the form is
+                // not shown) shows that cell, not one of an earlier list.
+                AddWayPoint("Camp", -121.74, 46.78);
+                Program.Click(main, "menuItemListWayPoints_Click");
+                Assert.All(grid.Controls.OfType<TextBox>().Where(t => Program.Get<bool>(t, "is_visible")),
+                    t => Assert.Equal("Camp", t.Text));
             }
         }
 

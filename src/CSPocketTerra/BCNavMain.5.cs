@@ -342,6 +342,10 @@ namespace CSPocketTerra
 			#endregion
 
 			#region Operate the GUI components
+				// Mono's grid edits its current cell, and leaves that edit box up when the list is hidden.
+				foreach(Control c in this.dataGrid1.Controls)
+					if(c is TextBox)
+						c.Visible=false;
 				this.dataGrid1.DataSource=null;
 				if(this.dtableList!=null)
 				{
