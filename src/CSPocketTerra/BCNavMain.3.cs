@@ -744,6 +744,7 @@ public partial class BCNavMain : System.Windows.Forms.Form
 				pocketTerraControl1.RegenFlag = true;
 				pocketTerraControl1.Invalidate();
 			}
+			wf.Dispose();
 		}
 		else if(found.FeatureType == FeatureTypeEnum.Place)
 		{
@@ -766,6 +767,7 @@ public partial class BCNavMain : System.Windows.Forms.Form
 				pocketTerraControl1.RegenFlag = true;
 				pocketTerraControl1.Invalidate();
 			}
+			wf.Dispose();
 		}
 	}
 

@@ -276,6 +276,7 @@ namespace CSPocketTerra
 						this.pocketTerraControl1.Invalidate();
 						LoadList(this.listLoaded);
 					}
+					wpf.Dispose();
 				}
 				else if(this.listLoaded.Equals("Places") || this.listLoaded.Equals("Nearest Places"))
 				{
