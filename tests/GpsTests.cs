@@ -113,8 +113,13 @@ namespace CSPocketTerra.Tests
                     int arrowColour = Program.Get<SolidBrush>(main, "B1").Color.ToArgb();
                     Assert.Equal(arrowColour, arrow());
 
+                    bool navLineRepainted = false;
+                    Control navLine = Program.Get<Control>(main, "navLine1");
+                    IntPtr navLineHandle = navLine.Handle; // as on the shown Map tab
+                    navLine.Invalidated += delegate { navLineRepainted = true; };
                     Program.Click(main, "buttonConnect_Click");
                     Assert.Equal("Connect", Text(main, "buttonConnect"));
+                    Assert.True(navLineRepainted); // its fix colour follows the lost fix
                     Assert.Equal(ExecutionState.Stopped, Program.Get<NmeaInterpreter>(main, "GpsReceiver").State);
                     // A stopped receiver has no current fix: no arrow, and Center GPS asks first.
                     Assert.NotEqual(arrowColour, arrow());

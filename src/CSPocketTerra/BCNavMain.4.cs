@@ -542,6 +542,7 @@ namespace CSPocketTerra
 		private void LostGps(object sender, System.EventArgs e)
 		{
 			timer1.Enabled = false;
+			navLine1.Invalidate();
 		}
 
 		#endregion
