@@ -67,21 +67,11 @@ namespace CSPocketTerra.Tests
                     Assert.True(Program.Get<MenuItem>(main, "menuItemKeepAlive").Checked);
                     Program.Click(main, "menuItemKeepAlive_Click");
                     // Label Background...: orange chosen in the colour dialog is drawn at once.
-                    using (var timer = new Timer { Interval = 50 })
+                    Program.Answering(dialog => true, dialog =>
                     {
-                        timer.Tick += delegate
-                        {
-                            foreach (Form dialog in Application.OpenForms)
-                                if (dialog.Modal && dialog.DialogResult == DialogResult.None)
-                                {
-                                    Program.Get<ColorDialog>(main, "cdlg").Color = Color.Orange;
-                                    dialog.DialogResult = DialogResult.OK;
-                                    break;
-                                }
-                        };
-                        timer.Start();
-                        Program.Click(main, "menuItemOptionsColorLabelBackGround_Click");
-                    }
+                        Program.Get<ColorDialog>(main, "cdlg").Color = Color.Orange;
+                        dialog.DialogResult = DialogResult.OK;
+                    }, () => Program.Click(main, "menuItemOptionsColorLabelBackGround_Click"));
                     Assert.Equal("ffffa500 ffffa500", LabelBackColors(main));
                 }
                 Formatter.LabelBackColor = Color.Transparent; // as in a new run of the program

@@ -125,22 +125,28 @@ namespace CSPocketTerra.Tests
         public static List<string> Answer(object form, string handler, DialogResult answer)
         {
             var captions = new List<string>();
+            Answering(box => box.GetType().Name == "MessageBoxForm",
+                box => { captions.Add(box.Text); box.DialogResult = answer; }, () => Click(form, handler));
+            return captions;
+        }
+
+        /// <summary>Runs the action while a timer hands each modal form it shows, when it matches, to the answer.</summary>
+        public static void Answering(Func<Form, bool> matches, Action<Form> answer, Action run)
+        {
             using (var timer = new System.Windows.Forms.Timer { Interval = 50 })
             {
                 timer.Tick += delegate
                 {
                     foreach (Form box in Application.OpenForms)
-                        if (box.Modal && box.GetType().Name == "MessageBoxForm" && box.DialogResult == DialogResult.None)
+                        if (box.Modal && box.DialogResult == DialogResult.None && matches(box))
                         {
-                            captions.Add(box.Text);
-                            box.DialogResult = answer;
+                            answer(box);
                             break;
                         }
                 };
                 timer.Start();
-                Click(form, handler);
+                run();
             }
-            return captions;
         }
     }
 }

@@ -36,20 +36,8 @@ namespace CSPocketTerra.Tests
             {
                 Program.Start().Dispose();
                 BCNavMain main = new BCNavMain(); // as Main makes it, on the map file just made
-                using (var timer = new Timer { Interval = 50 })
-                {
-                    timer.Tick += delegate
-                    {
-                        foreach (Form form in Application.OpenForms)
-                            if (form is TrialForm && form.Modal)
-                            {
-                                Program.Click(form, "buttonContinue_Click");
-                                break;
-                            }
-                    };
-                    timer.Start();
-                    Application.Run(main);
-                }
+                Program.Answering(form => form is TrialForm, form => Program.Click(form, "buttonContinue_Click"),
+                    () => Application.Run(main));
                 Assert.True(main.IsDisposed);
             }
             finally
