@@ -163,6 +163,11 @@ namespace CSPocketTerra.Tests
                 {
                     ((Layer)map.Layers["Trails"]).Draw(g, g, map, false, 0, 0, null, false);
                     Assert.Equal(Color.DarkViolet.ToArgb(), b.GetPixel(40, 50).ToArgb());
+                    // The layer of the active paths of a type draws it the same.
+                    g.Clear(Color.White);
+                    Type pathLayer = typeof(TrackLayer).Assembly.GetType("CaldaTec.BackCountryNavigator.NControl.PathLayer");
+                    ((Layer)Activator.CreateInstance(pathLayer, "trail")).Draw(g, g, map, false, 0, 0, null, false);
+                    Assert.Equal(Color.DarkViolet.ToArgb(), b.GetPixel(40, 50).ToArgb());
                 }
             }
         }

@@ -73,7 +73,7 @@ namespace CaldaTec.BackCountryNavigator.NControl {
         public override Boolean Draw(Graphics Screen, Graphics g, PocketTerraControl MainMap, Boolean GeoQuery, int X, int Y, Bitmap QBitmap,Boolean EntityInfo) {
             Boolean someDrawn = false;
             using (DbConnection conn = DB.DBConnect.Instance.CreateConnection()) {
-                Region origClip = g.Clip.Clone();
+                Region origClip = g.Clip;
                 Region clip = g.Clip;
                 clip.Intersect(new Rectangle(0, 0, MainMap.Width, MainMap.Height));
                 clip.GetBounds(g);
@@ -133,7 +133,7 @@ namespace CaldaTec.BackCountryNavigator.NControl {
                             else
                                 UTMZone ++;
 
-                            Position pos = new Position(ZoneLetter.C, UTMZone, new Distance(500000, DistanceUnit.Meter), MainMap.Center.Northing);
+                            Position pos = new Position(MainMap.Center.ZoneLetter, UTMZone, new Distance(500000, DistanceUnit.Meter), MainMap.Center.Northing);
                             Center_Easting = 500000 - pos.DistanceTo(MainMap.Center).ToMeters().Value;
                             Center_Northing = MainMap.Center.Northing.ToMeters().Value; 
                         }
@@ -143,7 +143,7 @@ namespace CaldaTec.BackCountryNavigator.NControl {
                             else 
                                 UTMZone--;
 
-                            Position pos = new Position(ZoneLetter.C, UTMZone, new Distance(500000, DistanceUnit.Meter), MainMap.Center.Northing);
+                            Position pos = new Position(MainMap.Center.ZoneLetter, UTMZone, new Distance(500000, DistanceUnit.Meter), MainMap.Center.Northing);
                             Center_Easting = 500000 + pos.DistanceTo(MainMap.Center).ToMeters().Value; 
                             
                             Center_Northing = MainMap.Center.Northing.ToMeters().Value;
@@ -232,6 +232,8 @@ namespace CaldaTec.BackCountryNavigator.NControl {
                     if (clip.IsEmpty(g)) break;
                 }
                 g.Clip = origClip;
+                origClip.Dispose();
+                clip.Dispose();
             }
             return true;
         }
@@ -382,7 +384,7 @@ namespace CaldaTec.BackCountryNavigator.NControl {
                                 else
                                     utmzone++;
 
-                                Position pos = new Position(ZoneLetter.C, utmzone, new Distance(500000, DistanceUnit.Meter), MainMap.Center.Northing);
+                                Position pos = new Position(MainMap.Center.ZoneLetter, utmzone, new Distance(500000, DistanceUnit.Meter), MainMap.Center.Northing);
                                 easting = 500000 - pos.DistanceTo(MainMap.Center).ToMeters().Value;
                                 northing = MainMap.Center.Northing.ToMeters().Value; 
                             } else {
@@ -391,11 +393,12 @@ namespace CaldaTec.BackCountryNavigator.NControl {
                                 else
                                     utmzone--;
 
-                                Position pos = new Position(ZoneLetter.C, utmzone, new Distance(500000, DistanceUnit.Meter), MainMap.Center.Northing);
+                                Position pos = new Position(MainMap.Center.ZoneLetter, utmzone, new Distance(500000, DistanceUnit.Meter), MainMap.Center.Northing);
                                 easting = 500000 + pos.DistanceTo(MainMap.Center).ToMeters().Value;
 
                                 northing = MainMap.Center.Northing.ToMeters().Value;
                             }
+                            RenderTiles(g, MainMap, clip, keycmd, utmzone, easting, northing);
                         }
                         Logger.T("Command used");
                         Logger.D("Draw Raster Layer " + table.TableName);

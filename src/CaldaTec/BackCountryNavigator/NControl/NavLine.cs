@@ -54,6 +54,10 @@ namespace CaldaTec.BackCountryNavigator.NControl
       {
         components.Dispose();
       }
+      if( disposing )
+      {
+        Receiver = null;
+      }
       base.Dispose( disposing );
     }
 
@@ -120,8 +124,13 @@ namespace CaldaTec.BackCountryNavigator.NControl
       }
       set 
       {
-        // The as cast keeps a null value null, and handlers are attached only when the new
-        // receiver is non-null.
+        // The old receiver's handlers are removed first. The as cast keeps a null value null, and
+        // handlers are attached only when the new receiver is non-null.
+        if (GpsReceiver != null)
+        {
+          GpsReceiver.PositionChanged -= new GeoFramework.PositionEventHandler(GpsReceiver_PositionChanged);
+          GpsReceiver.MeanDilutionOfPrecisionChanged -= new GeoFramework.Gps.DilutionOfPrecisionEventHandler(GpsReceiver_MeanDilutionOfPrecisionChanged);
+        }
         GpsReceiver = value as NmeaInterpreter;
         if (GpsReceiver != null)
         {
@@ -316,9 +325,13 @@ namespace CaldaTec.BackCountryNavigator.NControl
         int Y2 = (radarHeight - halfRadar);
 
     	  // Outline the circle
-        g.DrawEllipse(new System.Drawing.Pen(lineColor.Color,2), radarWidth - halfRadar , Y1 - halfRadar, 2 * halfRadar, 2 * halfRadar);
+        System.Drawing.Pen circlePen = new System.Drawing.Pen(lineColor.Color,2);
+        g.DrawEllipse(circlePen, radarWidth - halfRadar , Y1 - halfRadar, 2 * halfRadar, 2 * halfRadar);
     	  // Draw ourselves on top so as an arrow heading centered in the ellipse
     	  g.DrawLine(myPen, radarWidth, radarHeight, X2, Y2);
+        circlePen.Dispose();
+        myPen.Dispose();
+        lineColor.Dispose();
 
         // This test uses the receiver's live Position, while UpdateText uses the cached
         // curPosition.
@@ -340,6 +353,7 @@ namespace CaldaTec.BackCountryNavigator.NControl
         		int Y4 = radarHeight - (int) (halfRadar * Math.Cos(relativeBearing.ToRadians().Value));
 
     	    g.DrawLine(gotoPen, X3, Y3, X4, Y4);
+    	    gotoPen.Dispose();
         }
       }
     }

@@ -31,11 +31,12 @@ namespace CaldaTec.BackCountryNavigator.NControl
       m_pathtype = pathtype;
       // Query the active paths of that type and their segments which are in the bounding box
 
+      // The commands are kept in pathcmd and segcmd for Draw, each on a connection of its own.
       using (DbConnection conn = DBConnect.Instance.CreateConnection())
       {
-        using (DbCommand dbcmd = conn.CreateCommand())
+        DbCommand dbcmd = pathcmd = conn.CreateCommand();
         {
-          using (DbCommand dbcmd2 = conn.CreateCommand())
+          DbCommand dbcmd2 = segcmd = conn.CreateCommand();
           {
             // The single ? is bound from @PathType, so only rows with active equal to 1 and the
             // given type match.
@@ -158,6 +159,7 @@ namespace CaldaTec.BackCountryNavigator.NControl
               }
             }
           }
+          mypen.Dispose();
         }
       }
       // Always reports success.

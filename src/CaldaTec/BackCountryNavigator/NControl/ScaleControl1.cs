@@ -125,15 +125,16 @@ namespace CaldaTec.BackCountryNavigator.NControl
 
         public double SetToClosestScale(double attemptedscale)
         {
-            Index = 4;
+            int index = 4;
             for (int i = 0; i < scales.Length; i++)
             {
                 if (scales[i] * multiplier <= attemptedscale)
                 {
-                    Index = i;
+                    index = i;
                     break;
                 }
             }
+            Index = index;
             return Scaling;
         }
 

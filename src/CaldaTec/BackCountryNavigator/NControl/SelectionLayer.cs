@@ -129,6 +129,7 @@ namespace CaldaTec.BackCountryNavigator.NControl
                     cursor.PointBitmap.Height * 2);
             }
             g.DrawImage(cursor.PointBitmap, destrect, 0, 0, cursor.PointBitmap.Width, cursor.PointBitmap.Height, GraphicsUnit.Pixel, attr);
+            attr.Dispose();
         }
         public override bool Draw(Graphics Screen, Graphics g, PocketTerraControl MainMap, bool GeoQuery, int X, int Y, System.Drawing.Bitmap QBitmap, bool EntityInfo)
         {

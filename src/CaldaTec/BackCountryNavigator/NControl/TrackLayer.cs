@@ -96,6 +96,7 @@ namespace CaldaTec.BackCountryNavigator.NControl
 					pts[i] = new Point(sX,sY);
 				}
 				g.DrawLines(p, pts);
+				p.Dispose();
 			}
 			
 			Logger.D("DrawTrack");
