@@ -3,6 +3,10 @@ using System.Collections.Generic;
 using System.Data.Common;
 using System.Drawing;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using CaldaTec.BackCountryNavigator.DB;
 using CaldaTec.BackCountryNavigator.Download;
@@ -112,6 +116,51 @@ namespace CSPocketTerra.Tests
                 Assert.True(Tiles("RAS_4MDRG") >= 2);
                 Assert.Equal(1, Tiles("RAS_64MDRG"));
                 Assert.Equal(0, DBConnect.Instance.CountTables("RAS_4MDOQ"));
+            }
+        }
+
+        // PocketTerraDownload: topo maps 1 km square about a point; a stop at the first tile ends the download.
+        [Fact]
+        public void PocketTerraDownloadStoppedInItsFirstLayerGoesOnToNoOtherLayer()
+        {
+            DBConnect.Instance.DatabaseFileName = Program.NewFileName(".db3");
+            DBConnect.CreateDatabase(DBConnect.Instance.DatabaseFileName);
+            var download = new PocketTerraDownload { Latitude = 46.78, Longitude = -121.74, Width = 1, Height = 1,
+                Units = PocketTerraDownload.PocketTerraUnits.Kilometers, Layers = new LayerCollection(),
+                PocketTerraDownloadChoice = PocketTerraDownload.PocketTerraDownloadChoices.TopoMapsOnly };
+            download.DownloadProgress += delegate { download.StopDownload(); };
+            download.DownloadPocketTerraData();
+            Assert.True(Tiles("RAS_64MDRG") >= 1);
+            Assert.Equal(0, DBConnect.Instance.CountTables("RAS_16MDRG") + DBConnect.Instance.CountTables("RAS_4MDRG"));
+        }
+
+        // A tile from a server whose answer ends with its connection and gives no length.
+        [Fact]
+        public void PocketTerraDownloadReadsATileOfNoStatedLength()
+        {
+            var server = new TcpListener(IPAddress.Loopback, 0);
+            server.Start();
+            IWebProxy proxy = WebRequest.DefaultWebProxy;
+            WebRequest.DefaultWebProxy = new WebProxy("127.0.0.1", ((IPEndPoint)server.LocalEndpoint).Port);
+            byte[] answer = Encoding.ASCII.GetBytes("HTTP/1.0 200 OK\r\nContent-Type: image/png\r\n\r\ntile bytes");
+            Task.Run(() =>
+            {
+                using (TcpClient client = server.AcceptTcpClient())
+                {
+                    var request = new System.IO.StreamReader(client.GetStream());
+                    while (request.ReadLine() != "") { }
+                    client.GetStream().Write(answer, 0, answer.Length);
+                }
+            });
+            try
+            {
+                var tid = new TileId { Theme = 2, Scale = Scale.Scale64m, Scene = 10, X = 9, Y = 80 };
+                Assert.Equal("tile bytes", Encoding.ASCII.GetString((byte[])Program.Call(new PocketTerraDownload(), "GetTileFromStream", tid)));
+            }
+            finally
+            {
+                WebRequest.DefaultWebProxy = proxy;
+                server.Stop();
             }
         }
 

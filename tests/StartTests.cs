@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Windows.Forms;
 using CaldaTec.BackCountryNavigator.DB;
 using TelbeVo.PocketTerra;
@@ -34,6 +35,11 @@ namespace CSPocketTerra.Tests
                 PocketTerraControl map = Program.Get<PocketTerraControl>(main, "pocketTerraControl1");
                 foreach (string layer in new[] { "Topo", "Aerial", "Places", "Waypoints", "Selection" })
                     Assert.True(map.Layers.ContainsKey(layer), layer);
+                Assert.Contains("PARAMETER[\"Central_Meridian\",-123]", Program.Rows("SELECT SRTEXT FROM SPATIAL_REF_SYS WHERE SRID = 32610")[0]);
+                // the raster layers give way to those the file registers (none yet); the others stay
+                map.SetupLayersFromDatabase(true);
+                Assert.Equal(new[] { "Places", "Selection", "Waypoints" }, new[] { "Topo", "Aerial", "Places", "Waypoints", "Selection" }
+                    .Where(map.Layers.ContainsKey).OrderBy(name => name));
             }
             using (BCNavMain main = new BCNavMain())
                 Assert.Equal(mapFile, Program.Get<Label>(main, "LocalPocketTerraDatabase").Text);

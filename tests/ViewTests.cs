@@ -1,4 +1,6 @@
 using System.Drawing;
+using System.Globalization;
+using System.Threading;
 using System.Windows.Forms;
 using CaldaTec.BackCountryNavigator.DB;
 using CaldaTec.BackCountryNavigator.NControl;
@@ -107,6 +109,86 @@ namespace CSPocketTerra.Tests
                 Tap(main, camp.X + 2, camp.Y - 2);
                 Program.Click(main, "menuItemCenter_Click");
                 Assert.Equal("46.78626, -121.75329", map.Center.ToString());
+            }
+        }
+
+        static void Mouse(PocketTerraControl map, string handler, int x, int y)
+        {
+            Program.Call(map, handler, new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
+        }
+
+        // The pixels of the map's colour for feedback (red) once it has painted itself.
+        static int Feedback(PocketTerraControl map)
+        {
+            using (var screen = new Bitmap(map.Width, map.Height))
+            using (Graphics g = Graphics.FromImage(screen))
+            {
+                Program.Call(map, "OnPaint", new PaintEventArgs(g, new Rectangle(0, 0, map.Width, map.Height)));
+                int red = 0;
+                for (int x = 0; x < map.Width; x++)
+                    for (int y = 0; y < map.Height; y++)
+                        red += screen.GetPixel(x, y).ToArgb() == Color.Red.ToArgb() ? 1 : 0;
+                return red;
+            }
+        }
+
+        // The map's own zoom box and query modes on a map of 320 by 240 with no query handler attached.
+        [Fact]
+        public void ZoomBoxDraggedUpLeftZoomsAndQueriesNeedNoHandler()
+        {
+            using (var map = new PocketTerraControl { Width = 320, Height = 240 })
+            {
+                map.MapScale = 16;
+                Feedback(map);
+                map.UIMode = PocketTerraControl.UIModeEnum.ZoomBox;
+                Mouse(map, "OnMouseDown", 100, 100);
+                Mouse(map, "OnMouseMove", 20, 40);
+                Assert.True(Feedback(map) >= 2 * (80 + 60));
+                Mouse(map, "OnMouseUp", 20, 40);
+                Assert.Equal(4, map.MapScale);
+                map.UIMode = PocketTerraControl.UIModeEnum.Info;
+                Mouse(map, "OnMouseDown", 50, 50);
+                map.UIMode = PocketTerraControl.UIModeEnum.CircleInfo;
+                Mouse(map, "OnMouseDown", 160, 120);
+                Mouse(map, "OnMouseMove", 200, 120);
+                Mouse(map, "OnMouseUp", 200, 120);
+                map.UIMode = PocketTerraControl.UIModeEnum.PolygonInfo;
+                Mouse(map, "OnMouseDown", 60, 60);
+                Mouse(map, "OnMouseUp", 60, 60);
+            }
+        }
+
+        // A circle query on a map wider than tall finds a waypoint nine tenths of the radius away, and
+        // an info query at the waypoint names it and its longitude, with a comma as decimal separator.
+        [Fact]
+        public void CircleQueryOnAWideMapReachesItsRadiusAndInfoFindsTheWaypoint()
+        {
+            using (BCNavMain main = Program.Start())
+            using (var map = new PocketTerraControl { Width = 320, Height = 240 })
+            {
+                map.Layers.Add((Layer)Map(main).Layers["Waypoints"]);
+                Position centre = new Position("46.78, -121.74");
+                double radius = 8 * map.Height; // 16 m a pixel across the height
+                Position camp = centre.TranslateTo(Azimuth.East, new Distance(0.9 * radius, DistanceUnit.Meters));
+                DBConnect.Instance.ExecuteNonQuery("INSERT INTO WayPoints (Name, Latitude, Longitude) VALUES (?, ?, ?)",
+                    "Camp One", camp.Latitude.DecimalDegrees, camp.Longitude.DecimalDegrees);
+                map.CircleQuery(radius, centre);
+                Assert.Single(((Layer)map.Layers["Waypoints"]).FoundDataTable.Rows);
+                EntityInfoEventArgs found = null;
+                map.EntityInfo += (sender, e) => found = e;
+                map.Center = camp;
+                CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                try
+                {
+                    map.EntityInfoQuery(camp);
+                }
+                finally
+                {
+                    Thread.CurrentThread.CurrentCulture = culture;
+                }
+                Assert.Equal("Waypoints", found.LayerName);
+                Assert.Equal(camp.Longitude.DecimalDegrees, found.LONLATLocation.Lon, 5);
             }
         }
 

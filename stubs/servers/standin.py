@@ -4,7 +4,8 @@ internet host names; it does their work on 127.0.0.1.
 
 It is run as the program's HTTP proxy (http_proxy=http://127.0.0.1:PORT), so each request comes with
 its full URL and is dispatched on host and path:
-  terraserver-usa.com /terraservice2.asmx   SOAP GetAreaFromRect, GetAreaFromPt, GetTileMetaFromTileId
+  terraserver-usa.com /terraservice2.asmx   SOAP GetAreaFromRect, GetAreaFromPt, GetTileMetaFromTileId,
+                                            ConvertLonLatPtToUtmPt, GetPlaceFacts (an empty answer)
   www.terraserver-usa.com /tile.ashx        a 200x200 PNG drawn for tile t, s, x, y, z
   www.places.example .../places.php         places.txt filtered by box or by state and name prefix
   gisdata.usgs.net .../TNM_Elevation_service.asmx   SOAP getElevation, feet from elevation.txt
@@ -109,6 +110,11 @@ def terraservice(op, args):
         if tid['Scale'] not in SCALES:
             raise Fault('unknown scale ' + tid['Scale'])
         return tile_meta(int(tid['Theme']), SCALES[tid['Scale']], int(tid['Scene']), int(tid['X']), int(tid['Y']))
+    if op == 'ConvertLonLatPtToUtmPt':
+        lon, lat = pt(args['point'])
+        return '<Zone>%d</Zone><X>%r</X><Y>%r</Y>' % ((zone_of(lon),) + utm(lon, lat, zone_of(lon)))
+    if op == 'GetPlaceFacts':
+        return ''  # no facts of any place
     raise Fault('operation not served: ' + op)
 
 

@@ -85,7 +85,7 @@ namespace TelbeVo.PocketTerra
 
             if (this.DisplayMinimumScale != 0 || this.DisplayMaximumScale != 0)
             {
-                if (MainMap.MapScale>this.DisplayMinimumScale && MainMap.MapScale<=this.DisplayMaximumScale)
+                if (MainMap.MapScale>this.DisplayMinimumScale && (this.DisplayMaximumScale == 0 || MainMap.MapScale<=this.DisplayMaximumScale))
                 {
                     //Main map scale is within the Layer resolution range
                     return true;
@@ -311,7 +311,7 @@ namespace TelbeVo.PocketTerra
             r1 = (Layer)x;
             r2 = (Layer)y;
 
-            return (int)(r2.DisplayMaximumScale - r1.DisplayMaximumScale);
+            return r2.DisplayMaximumScale.CompareTo(r1.DisplayMaximumScale);
         }
     }
 }

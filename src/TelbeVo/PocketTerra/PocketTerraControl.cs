@@ -5,6 +5,7 @@ using System.Collections;
 using System.ComponentModel;
 using System.Data;
 using System.Drawing;
+using System.Globalization;
 using System.Windows.Forms;
 using CaldaTec.BackCountryNavigator.DB;
 using CaldaTec.BackCountryNavigator.NControl;
@@ -196,6 +197,8 @@ namespace TelbeVo.PocketTerra
             ZoomControl.Width = Width > 324 ? 288 : 144;
             ZoomControl.Height = Width > 324 ? 24 : 12;
             ZoomControl.Location = new Point((Width - ZoomControl.Width)/2, 0);
+            if (OffScreenBitmap != null)
+                OffScreenBitmap.Dispose();
             if (Height > 0 && Width > 0)
             {
                 OffScreenBitmap = new Bitmap(Width, Height); //drawn each time - copied otherwise!
@@ -205,7 +208,9 @@ namespace TelbeVo.PocketTerra
                 OffScreenBitmap = new Bitmap(10, 10);
             }
             Graphics og = Graphics.FromImage(OffScreenBitmap);
-            og.FillRectangle(new SolidBrush(Color.White), 0, 0, Width, Height);
+            using (var white = new SolidBrush(Color.White))
+                og.FillRectangle(white, 0, 0, Width, Height);
+            og.Dispose();
             RegenFlag = true;
             base.OnResize(e);
         }
@@ -240,7 +245,8 @@ namespace TelbeVo.PocketTerra
                     else if (ZoomBoxFlag)
                     {
                         e.Graphics.DrawImage(OffScreenBitmap, 0, 0);
-                        var r = new Rectangle(ZoomStartX, ZoomStartY, ZoomOffsetX, ZoomOffsetY);
+                        var r = new Rectangle(Math.Min(ZoomStartX, ZoomStartX + ZoomOffsetX), Math.Min(ZoomStartY, ZoomStartY + ZoomOffsetY),
+                                              Math.Abs(ZoomOffsetX), Math.Abs(ZoomOffsetY));
                         e.Graphics.DrawRectangle(new Pen(uIFeedbackColor), r);
                     }
                     else if (CircleInfoFlag)
@@ -847,7 +853,7 @@ namespace TelbeVo.PocketTerra
                         }
                         else if (cy > 0) //shifting down, more of the top
                         {
-                            Invalidate(new Rectangle(0, cy, Width, cy));
+                            Invalidate(new Rectangle(0, 0, Width, cy));
                         }
                     }
                     else
@@ -871,8 +877,8 @@ namespace TelbeVo.PocketTerra
                         double NewHeight = MapScale/2;
                         if ((Math.Abs(ZoomOffsetX) >= 5) && (Math.Abs(ZoomOffsetY) >= 5))
                         {
-                            NewWidth = MapScale*((double) ZoomOffsetX/(double) Width);
-                            NewHeight = MapScale*((double) ZoomOffsetY/(double) Height);
+                            NewWidth = MapScale*((double) Math.Abs(ZoomOffsetX)/(double) Width);
+                            NewHeight = MapScale*((double) Math.Abs(ZoomOffsetY)/(double) Height);
                         }
                         // We need to recenter here on the NewCenter position.
                         var p = new Point((int) (ZoomStartX + ZoomOffsetX/2d), (int) (ZoomStartY + ZoomOffsetY/2d));
@@ -904,8 +910,8 @@ namespace TelbeVo.PocketTerra
                     if (PolygonInfoFlag)
                     {
                         PolygonInfoFlag = false;
-                        var v = ((Position[]) (Array.CreateInstance(typeof (Position), PolygonPointList.Count - 1)));
-                        for (int j = 0; j < PolygonPointList.Count - 1; j++)
+                        var v = ((Position[]) (Array.CreateInstance(typeof (Position), PolygonPointList.Count)));
+                        for (int j = 0; j < PolygonPointList.Count; j++)
                         {
                             v[j] = PixelsToUser((Point) PolygonPointList[j]);
                         }
@@ -937,6 +943,7 @@ namespace TelbeVo.PocketTerra
                 Graphics gg = CreateGraphics();
                 var ee = new PaintEventArgs(gg, ClientRectangle);
                 OnPaint(ee);
+                gg.Dispose();
             }
         }
 
@@ -1018,12 +1025,12 @@ namespace TelbeVo.PocketTerra
             int CircleRadius = 0;
             if (Width >= Height)
             {
-                UserWidth = Radius*2;
+                UserHeight = Radius*2;
                 CircleRadius = (Height/2);
             }
             else
             {
-                UserHeight = Radius*2;
+                UserWidth = Radius*2;
                 CircleRadius = (Width/2);
             }
             // Create a filled black circle. Then get the query results
@@ -1042,7 +1049,7 @@ namespace TelbeVo.PocketTerra
             gqr.EntityDataTable = null;
             for (int ind = layers.Count - 1; ind >= 0; ind--)
             {
-                Layer aLayer = (Layer) layers[ind];
+                Layer aLayer = (Layer) new ArrayList(layers.OrderedValues)[ind];
                 if (aLayer.EnableGeoQuery)
                 {
                     gqr.LayerName = aLayer.Name;
@@ -1050,9 +1057,11 @@ namespace TelbeVo.PocketTerra
                     break;
                 }
             }
+            g.Dispose();
             GeoQueryBitmap.Dispose();
             GeoQueryBitmap = null;
-            GeoQuery(this, gqr);
+            if (GeoQuery != null)
+                GeoQuery(this, gqr);
         }
 
         /// <summary>
@@ -1060,7 +1069,7 @@ namespace TelbeVo.PocketTerra
         /// </summary>
         public void PolygonQuery(Position[] Vertices)
         {
-            if (Vertices.GetUpperBound(0) == 0)
+            if (Vertices.GetUpperBound(0) <= 0)
             {
                 return;
             }
@@ -1091,8 +1100,8 @@ namespace TelbeVo.PocketTerra
             {
                 UserHeight = w;
             }
-            var p = ((Point[]) (Array.CreateInstance(typeof (Point), Vertices.GetUpperBound(0))));
-            for (int i = 0; i < Vertices.GetUpperBound(0); i++)
+            var p = ((Point[]) (Array.CreateInstance(typeof (Point), Vertices.Length)));
+            for (int i = 0; i < Vertices.Length; i++)
             {
                 p[i] = UserToPixels(Vertices[i]);
             }
@@ -1110,7 +1119,7 @@ namespace TelbeVo.PocketTerra
             gqr.EntityDataTable = null;
             for (int ind = layers.Count - 1; ind >= 0; ind--)
             {
-                Layer aLayer = (Layer) layers[ind];
+                Layer aLayer = (Layer) new ArrayList(layers.OrderedValues)[ind];
                 if (aLayer.EnableGeoQuery)
                 {
                     gqr.LayerName = aLayer.Name;
@@ -1118,9 +1127,11 @@ namespace TelbeVo.PocketTerra
                     break;
                 }
             }
+            g.Dispose();
             GeoQueryBitmap.Dispose();
             GeoQueryBitmap = null;
-            GeoQuery(this, gqr);
+            if (GeoQuery != null)
+                GeoQuery(this, gqr);
         }
 
         public void EntityInfoQuery(Position InfoPoint)
@@ -1143,24 +1154,27 @@ namespace TelbeVo.PocketTerra
             bool foundit = false;
             for (ind = cnt - 1; ind >= 0; ind--)
             {
-                Layer aLayer = (Layer) Layers[ind];
+                Layer aLayer = (Layer) new ArrayList(Layers.OrderedValues)[ind];
                 if (aLayer.EnableGeoQuery)
                 {
                     var g = new Bitmap(Width, Height); //drawn each time - copied otherwise!
                     Graphics ig = Graphics.FromImage(g);
                     aLayer.Draw(ig, ig, this, true, eiea.X, eiea.Y, g, true);
+                    ig.Dispose();
+                    g.Dispose();
                     if (aLayer.FoundEntityID != "-1")
                     {
                         eiea.EntityID = aLayer.FoundEntityID;
                         eiea.LayerName = aLayer.Name;
                         eiea.EntityDataTable = aLayer.FoundDataTable;
-                        EntityInfo(this, eiea);
+                        if (EntityInfo != null)
+                            EntityInfo(this, eiea);
                         foundit = true;
                         break;
                     }
                 }
             }
-            if (!foundit)
+            if (!foundit && EntityInfo != null)
             {
                 EntityInfo(this, eiea);
             }
@@ -1391,9 +1405,8 @@ namespace TelbeVo.PocketTerra
                             //now remove them
                             foreach (RasterLayer rl in RasterList)
                             {
-                                Layers.Remove(rl);
+                                Layers.Remove(rl.Name);
                             }
-                            Layers.Clear();
                         }
                         //The SRID column is actually the target column of the data...
                         while (dr.Read())
@@ -1413,6 +1426,7 @@ namespace TelbeVo.PocketTerra
                                 layers.Add(rl);
                             }
                         }
+                        dr.Close(); //before the connection is disposed
                     }
                 }
                 //connection is closed...
@@ -1503,7 +1517,7 @@ namespace TelbeVo.PocketTerra
             double centralmeridian = 183 - (UTMPoint.Zone*6);
             centralmeridian = -(centralmeridian/180)*3.141592654;
             string[] args = {
-                                "PROJ", "-I", "+proj=tmerc", "+ellps=WGS84", "+lon_0=" + centralmeridian,
+                                "PROJ", "-I", "+proj=tmerc", "+ellps=WGS84", "+lon_0=" + centralmeridian.ToString(CultureInfo.InvariantCulture),
                                 "+lat_0=0", "+k=0.9996000", "+x_0=500000", "+y_0=0", "+units=m"
                             };
             string str = "+lon_0=" + centralmeridian;
@@ -1529,7 +1543,7 @@ namespace TelbeVo.PocketTerra
             string TheResult = "+lon_0=" + centralmeridian;
 
             string[] args = {
-                                "PROJ", "+proj=tmerc", "+ellps=WGS84", "+lon_0=" + centralmeridian, "+lat_0=0",
+                                "PROJ", "+proj=tmerc", "+ellps=WGS84", "+lon_0=" + centralmeridian.ToString(CultureInfo.InvariantCulture), "+lat_0=0",
                                 "+k=0.9996000", "+x_0=500000", "+y_0=0", "+units=m"
                             };
             var SR2 = new Proj(args);
@@ -1550,7 +1564,7 @@ namespace TelbeVo.PocketTerra
             string TheResult = "+lon_0=" + centralmeridian;
 
             string[] args = {
-                                "PROJ", "+proj=tmerc", "+ellps=WGS84", "+lon_0=" + centralmeridian, "+lat_0=0",
+                                "PROJ", "+proj=tmerc", "+ellps=WGS84", "+lon_0=" + centralmeridian.ToString(CultureInfo.InvariantCulture), "+lat_0=0",
                                 "+k=0.9996000", "+x_0=500000", "+y_0=0", "+units=m"
                             };
             var SR2 = new Proj(args);

@@ -103,6 +103,7 @@ namespace TelbeVo.PocketTerra
 
         public void  DownloadPocketTerraData()
         {
+            StopDownloadFlag = false;
             TerraService terraService = new TerraService();
             terraService.Timeout = 25000;
             Place place = new Place();
@@ -180,23 +181,25 @@ namespace TelbeVo.PocketTerra
 
         private int DownloadOneLayer(double WidthInMeters, double HeightInMeters, int DLIndex, int theme, Scale scale, string TableName)
         {
+            if (this.StopDownloadFlag)
+                return DLIndex;
             DPEA.CurrentLayerName = TableName.Substring(4);
             DPEA.CurrentLayerIndex = DLIndex = DLIndex + 1;
             double NumberOfLayers;
             if (PocketTerraDownloadChoice == PocketTerraDownloadChoices.AerialPhotosAndTopoMaps)
             {
-                NumberOfLayers = this.OneMeterRes ? 8 : 7;
+                NumberOfLayers = this.OneMeterRes ? 7 : 6;
             }
             else if (this.PocketTerraDownloadChoice == PocketTerraDownloadChoices.AerialPhotosOnly)
-                NumberOfLayers = this.OneMeterRes ? 7 : 6;
+                NumberOfLayers = this.OneMeterRes ? 4 : 3;
             else
-                NumberOfLayers = 4;
+                NumberOfLayers = 3;
             DPEA.PercentOfLayersDone = (int)(((double)DLIndex / NumberOfLayers) * 100.0);
             double MetersPerPixel = 1 << ((int)scale - 10);
             ReallyDownloadPocketTerraLayer(this.Latitude, this.Longitude, WidthInMeters, HeightInMeters, TableName, theme, scale);
             if (true == this.StopDownloadFlag)
             {
-                this.StopDownloadFlag = false; return DLIndex;
+                return DLIndex;
             }
             return DLIndex;
         }
@@ -305,6 +308,7 @@ namespace TelbeVo.PocketTerra
                         gTableParam.Value = GISTable;
                         cmd.Parameters.Add(gTableParam);
                         cmd.ExecuteNonQuery();
+                        cmd.Dispose();
                     }
                 }
                 catch (Exception ex)
@@ -516,7 +520,7 @@ namespace TelbeVo.PocketTerra
                     for (int i = 10; i <= 19; i++)
                     {
                         String ZoneStr = Convert.ToString(i, 10); // string format of zone #
-                        double Cent = (183 - (i * 6)); // Central Meridian...
+                        double Cent = ((i * 6) - 183); // Central Meridian, west of Greenwich...
                         String Degrees = Convert.ToString(Cent);
                         String RadiansStr = Convert.ToString(Cent);
                         String strSQL2 = "INSERT INTO spatial_ref_sys (srid, auth_name, auth_srid, srtext, proj4text)"
@@ -580,11 +584,13 @@ namespace TelbeVo.PocketTerra
             try
             {
                 res = (System.Net.HttpWebResponse)req.GetResponse();
-                Byte[] bArray = new byte[res.ContentLength];
+                System.IO.MemoryStream bArray = new System.IO.MemoryStream();
                 System.IO.Stream sm = res.GetResponseStream();
-                for (int i = 0; sm.CanRead && i < bArray.Length; i += sm.Read(bArray, i, bArray.Length - i)) ;
+                sm.CopyTo(bArray);
                 sm.Close();
-                return bArray;
+                if (bArray.Length < res.ContentLength)
+                    throw new System.IO.EndOfStreamException(u);
+                return bArray.ToArray();
             }
             finally
             {
