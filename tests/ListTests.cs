@@ -1,6 +1,8 @@
 using System.ComponentModel;
 using System.Data;
+using System.Globalization;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using CaldaTec.BackCountryNavigator.DB;
 using CaldaTec.BackCountryNavigator.NControl;
@@ -41,6 +43,37 @@ namespace CSPocketTerra.Tests
                 Program.Click(main, "menuItemListNearestWayPoints_Click");
                 Assert.Equal(Enumerable.Range(2, 30).Reverse().Select(i => "W" + i), Names(main, "Name"));
                 Assert.Equal(1, Program.Get<TabControl>(main, "tabControl1").SelectedIndex);
+            }
+        }
+
+        [Fact]
+        public void NearestListsWeighLongitudeByTheCosineOfTheLatitudeInAnyCulture()
+        {
+            using (BCNavMain main = Program.Start())
+            {
+                // At 60.5 N a degree of longitude is about half as long as one of latitude: "East" is the nearest.
+                for (int i = 0; i < 30; i++)
+                {
+                    AddWayPoint("N" + i, -150.5, 60.506 + i * 0.00008);
+                    AddPlace(i + 1, "N" + i, -150.5, 60.506 + i * 0.00008);
+                }
+                AddWayPoint("East", -150.49, 60.5);
+                AddPlace(100, "East", -150.49, 60.5);
+                Program.Get<PocketTerraControl>(main, "pocketTerraControl1").Center = new Position(new Latitude(60.5), new Longitude(-150.5));
+                CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+                foreach (string name in new[] { "en-US", "de-DE" })
+                    try
+                    {
+                        Thread.CurrentThread.CurrentCulture = new CultureInfo(name);
+                        Program.Click(main, "menuItemListNearestWayPoints_Click");
+                        Assert.Equal("East", Names(main, "Name").FirstOrDefault());
+                        Program.Click(main, "menuItemListNearestPlaces_Click");
+                        Assert.Equal("East", Names(main, "NM").FirstOrDefault());
+                    }
+                    finally
+                    {
+                        Thread.CurrentThread.CurrentCulture = culture;
+                    }
             }
         }
 

@@ -115,6 +115,28 @@ namespace CSPocketTerra.Tests
         }
 
         [Fact]
+        public void ASearchWithoutPlacesLeavesNoRowToPickAndCancelStoresNoPlace()
+        {
+            using (BCNavMain main = Program.Start())
+            using (PlaceFinder pf = new PlaceFinder(new Control()))      // closing shows its parent: not the unshown main form
+            {
+                pf.Insertion = true;
+                pf.Show();
+                pf.PlaceName.Text = "Grey";
+                pf.State.Text = "WA";
+                Program.Click(pf, "FindButton_Click");
+                pf.PlaceName.Text = "Zzz";
+                Assert.Equal(new[] { "No Places Found" }, Program.Answer(pf, "FindButton_Click", DialogResult.OK));
+                DataGrid grid = Program.Get<DataGrid>(pf, "PlaceDataGrid");
+                Assert.Equal(0, grid.BindingContext[grid.DataSource, grid.DataMember].Count);
+                pf.PlaceName.Text = "Grey";
+                Program.Click(pf, "FindButton_Click");
+                Program.Click(pf, "buttonCancel_Click");
+                Assert.Empty(Program.Rows("SELECT PlaceID FROM Places"));
+            }
+        }
+
+        [Fact]
         public void EditingAPlaceSavesElevationAndCommentOnceTheyAreValid()
         {
             using (BCNavMain main = Program.Start())

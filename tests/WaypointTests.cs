@@ -1,5 +1,7 @@
 using System.ComponentModel;
 using System.Drawing;
+using System.Globalization;
+using System.Threading;
 using System.Windows.Forms;
 using CaldaTec.BackCountryNavigator.DB;
 using GeoFramework;
@@ -52,6 +54,16 @@ namespace CSPocketTerra.Tests
                 found = mapDB.FeatureQuery(pixel, false);
                 Assert.Equal(FeatureTypeEnum.WayPoint, found.FeatureType);
                 Assert.Equal("Camp: ", found.NameLine);
+                CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+                try
+                {
+                    Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                    Assert.Equal("Camp: ", mapDB.FeatureQuery(pixel, false).NameLine);
+                }
+                finally
+                {
+                    Thread.CurrentThread.CurrentCulture = culture;
+                }
             }
         }
 

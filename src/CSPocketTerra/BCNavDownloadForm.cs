@@ -250,6 +250,7 @@ namespace CSPocketTerra
                 frm.ShowDialog();
                 Latitude.Text = frm.Latitude.Text;
                 Longitude.Text = frm.Longitude.Text;
+                frm.Dispose();
             }
         }
         private void BCNavDownloadForm_Load(object sender, System.EventArgs e)

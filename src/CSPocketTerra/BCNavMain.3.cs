@@ -173,9 +173,9 @@ public partial class BCNavMain : System.Windows.Forms.Form
 					}
 					double wingLength = tipLength;
 					Point[] arrow = new Point[4];
-					arrow[0] = new Point((int)(gpsPixel.X + wingLength * Math.Sin(Math.PI * (heading + 135) / 180)), (int)(gpsPixel.Y - wingLength * Math.Cos(Math.PI * (heading + 150) / 180)));
+					arrow[0] = new Point((int)(gpsPixel.X + wingLength * Math.Sin(Math.PI * (heading + 150) / 180)), (int)(gpsPixel.Y - wingLength * Math.Cos(Math.PI * (heading + 150) / 180)));
 					arrow[1] = new Point((int)(gpsPixel.X + tipLength * Math.Sin(Math.PI * heading / 180)), (int)(gpsPixel.Y - tipLength * Math.Cos(Math.PI * heading / 180)));
-					arrow[2] = new Point((int)(gpsPixel.X + wingLength * Math.Sin(Math.PI * (heading - 135) / 180)), (int)(gpsPixel.Y - wingLength * Math.Cos(Math.PI * (heading - 150) / 180)));
+					arrow[2] = new Point((int)(gpsPixel.X + wingLength * Math.Sin(Math.PI * (heading - 150) / 180)), (int)(gpsPixel.Y - wingLength * Math.Cos(Math.PI * (heading - 150) / 180)));
 					arrow[3] = new Point(gpsPixel.X, gpsPixel.Y);
 					e.Graphics.FillPolygon(B1, arrow);
 					e.Graphics.DrawPolygon(P1, arrow);
@@ -753,6 +753,7 @@ public partial class BCNavMain : System.Windows.Forms.Form
 			pf.ShowDialog();
 			pocketTerraControl1.RegenFlag = true;
 			pocketTerraControl1.Invalidate();
+			pf.Dispose();
 		}
 		else
 		{

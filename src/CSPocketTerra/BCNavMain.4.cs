@@ -160,7 +160,7 @@ namespace CSPocketTerra
 							(BaudRate) Enum.Parse(typeof(BaudRate), rate, true));
 
 						GpsReceiver.BaseStream = item.GetHardwareStream();
-						Settings.SaveSetting("GPSManualMode", false);  
+						Settings.SaveSetting("GPSManualMode", true);  
 						Settings.SaveSetting("GPSPort", item.Port.ToString());
 						Settings.SaveSetting("GPSBaudRate", item.BaudRate.ToString().Remove(0, 4)); // remove Baud at front ("2000" vs. "Baud2000")
 						GpsReceiver.MaximumHorizontalDilutionOfPrecision = DilutionOfPrecision.Fair;
@@ -287,6 +287,7 @@ namespace CSPocketTerra
 				pocketTerraControl1.Invalidate();
 				tabControl1.SelectedIndex = 0;
 			}
+			pf.Dispose();
 		}
 
 		private void buttonDownLoadTerraServer_Click(object sender, System.EventArgs e)

@@ -285,6 +285,7 @@ namespace CSPocketTerra
 					pid.ShowDialog();
 					LoadList( this.listLoaded);					
 					this.pocketTerraControl1.RegenFlag=true;
+					pid.Dispose();
 				}
 				else if(this.listLoaded.Equals("Tracks"))
 				{					

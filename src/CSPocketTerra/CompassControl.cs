@@ -37,6 +37,18 @@ namespace CSPocketTerra
         private Brush B2 = new SolidBrush(Color.DarkGreen);
         private Pen P = new Pen(Color.Black);
         private Font F = new Font(FontFamily.GenericMonospace, 8, FontStyle.Regular);
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                B.Dispose();
+                B2.Dispose();
+                P.Dispose();
+                F.Dispose();
+            }
+            base.Dispose(disposing);
+        }
 		
 		/// <summary>
 		/// Overrides Control.OnPaint using the Graphics for the Control.

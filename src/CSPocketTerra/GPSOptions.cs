@@ -81,6 +81,7 @@ namespace CSPocketTerra
 								portFound = true;
 							}
 						}
+						key.Close();
 					}
 				}
 
@@ -90,6 +91,11 @@ namespace CSPocketTerra
 					string comName = "COM" + nComPort ;
 					string display = comName + ":";
 
+					bool listed = false;
+					foreach ( PortChoice choice in CommPort.Items )
+						listed |= choice.Data.Equals(comName);
+					if ( listed )
+						continue;
 					int indx = CommPort.Items.Add( new PortChoice(display, comName) );
 
 					if ( !portFound && comName.Equals(port) )

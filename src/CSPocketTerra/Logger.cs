@@ -29,13 +29,13 @@ namespace CSPocketTerra
         {
             string s = ex.ToString() + ": " + ex.Message;
 
-            WriteLog(s);
-
             WebException wex = ex as WebException;
             if (wex != null)
             {
                 s = s + " " + wex.Status;
             }
+
+            WriteLog(s);
            
             if (ex.InnerException != null)
             {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
+using System.Globalization;
 using System.Text;
 using System.Windows.Forms;
 using System.IO;
@@ -653,14 +654,14 @@ namespace CSPocketTerra
 		{
 			try
 			{
-				DbDataAdapter wpdl = DBConnect.Instance.CreateDataAdapter("Select * FROM WAYPOINTS");
+				using DbDataAdapter wpdl = DBConnect.Instance.CreateDataAdapter("Select * FROM WAYPOINTS");
 				DataSet wpds = new DataSet();
 				wpdl.MissingMappingAction = MissingMappingAction.Passthrough;
 				DBConnect.Instance.CreateCommandBuilder(wpdl);
 				wpdl.FillSchema(wpds, SchemaType.Mapped);
 				DataTable dt = wpds.Tables["Table"];
 
-				TextReader tr = new StreamReader(GPXFileName, true);
+				using TextReader tr = new StreamReader(GPXFileName, true);
 				System.Xml.XmlTextReader xml = new System.Xml.XmlTextReader(tr);
 				xml.XmlResolver = null;
 				xml.WhitespaceHandling = System.Xml.WhitespaceHandling.Significant;
@@ -774,14 +775,14 @@ namespace CSPocketTerra
                                                         }
 														}
 														desc.Append("</ul>");
-														dr["LongDescription"] = desc;
-														dr["IsHtmlLongDescription"] = true;
 														break;
 
                                                     default:
 														break;
 												 }
 												}
+												dr["LongDescription"] = desc;
+												dr["IsHtmlLongDescription"] = true;
 												break;
 										}
 									}
@@ -820,7 +821,7 @@ namespace CSPocketTerra
 						wpdl.FillSchema(wpds, SchemaType.Mapped);
 						DataTable dt = wpds.Tables["Table"];
 
-						TextReader tr = new StreamReader(LOCFileName, true);
+						using TextReader tr = new StreamReader(LOCFileName, true);
 						System.Xml.XmlTextReader xml = new System.Xml.XmlTextReader(tr);
 						xml.XmlResolver = null;
 
@@ -949,11 +950,11 @@ namespace CSPocketTerra
 			string sSql = "SELECT PointId, Name, Description, "
 					+ "Longitude,Latitude"
 					+ " FROM WayPoints "
-					+ "WHERE ( Longitude <= " + loc_p2.Longitude.DecimalDegrees
-					+ " AND Latitude >= " + loc_p2.Latitude.DecimalDegrees
+					+ "WHERE ( Longitude <= " + loc_p2.Longitude.DecimalDegrees.ToString(CultureInfo.InvariantCulture)
+					+ " AND Latitude >= " + loc_p2.Latitude.DecimalDegrees.ToString(CultureInfo.InvariantCulture)
 					+ ") AND "
-					+ " ( Latitude <= " + loc_p1.Latitude.DecimalDegrees
-					+ " AND Longitude >= " + loc_p1.Longitude.DecimalDegrees
+					+ " ( Latitude <= " + loc_p1.Latitude.DecimalDegrees.ToString(CultureInfo.InvariantCulture)
+					+ " AND Longitude >= " + loc_p1.Longitude.DecimalDegrees.ToString(CultureInfo.InvariantCulture)
 					+ ")";
 			// This is to handle calls that have errors. If no Feature is set, default to mouse location
 			try
@@ -989,11 +990,11 @@ namespace CSPocketTerra
 			{
 				sSql = "SELECT PlaceID,NM,X1,Y1"
 					+ " FROM Places "
-					+ "WHERE ( X1 <= " + loc_p2.Longitude.DecimalDegrees
-					+ " AND  Y1 >= " + loc_p2.Latitude.DecimalDegrees
+					+ "WHERE ( X1 <= " + loc_p2.Longitude.DecimalDegrees.ToString(CultureInfo.InvariantCulture)
+					+ " AND  Y1 >= " + loc_p2.Latitude.DecimalDegrees.ToString(CultureInfo.InvariantCulture)
 					+ ") AND "
-					+ " ( Y1 <= " + loc_p1.Latitude.DecimalDegrees
-					+ " AND X1 >= " + loc_p1.Longitude.DecimalDegrees
+					+ " ( Y1 <= " + loc_p1.Latitude.DecimalDegrees.ToString(CultureInfo.InvariantCulture)
+					+ " AND X1 >= " + loc_p1.Longitude.DecimalDegrees.ToString(CultureInfo.InvariantCulture)
 					+ ")";
 
 				try
@@ -1222,12 +1223,12 @@ namespace CSPocketTerra
 				// square of that term. IF we wanted to be more correct, we could use Math.Sqrt(theterm), but its not the 
 				// actual value that matters, only the distance over another so we have shaved off processing time
 				// by removing those extra terms.
-				double hsin		= Math.Pow(Math.Sin((double)pos.Latitude.ToRadians()),2);
-				double pos_long = pos.Longitude.DecimalDegrees;
-				double pos_lat	= pos.Latitude.DecimalDegrees;
+				string hcos		= Math.Pow(Math.Cos((double)pos.Latitude.ToRadians()),2).ToString(CultureInfo.InvariantCulture);
+				string pos_long = pos.Longitude.DecimalDegrees.ToString(CultureInfo.InvariantCulture);
+				string pos_lat	= pos.Latitude.DecimalDegrees.ToString(CultureInfo.InvariantCulture);
 
 				string CommandString = "SELECT PointID AS ID, Name, Description, "
-					+ "Longitude, Latitude, Elevation FROM WayPoints ORDER BY " + hsin 
+					+ "Longitude, Latitude, Elevation FROM WayPoints ORDER BY " + hcos 
 					+ "*(" + pos_long + "-Longitude)*(" 
 					+ pos_long + "-Longitude) + (" + pos_lat + "-Latitude)*(" + pos_lat + "-Latitude) LIMIT 30";
 
@@ -1295,12 +1296,12 @@ namespace CSPocketTerra
 				// square of that term. IF we wanted to be more correct, we could use Math.Sqrt(theterm), but its not the 
 				// actual value that matters, only the distance over another so we have shaved off processing time
 				// by removing those extra terms.
-				double hsin		= Math.Pow(Math.Sin((double)pos.Latitude.ToRadians()),2);
-				double pos_long = pos.Longitude.DecimalDegrees;
-				double pos_lat	= pos.Latitude.DecimalDegrees;
+				string hcos		= Math.Pow(Math.Cos((double)pos.Latitude.ToRadians()),2).ToString(CultureInfo.InvariantCulture);
+				string pos_long = pos.Longitude.DecimalDegrees.ToString(CultureInfo.InvariantCulture);
+				string pos_lat	= pos.Latitude.DecimalDegrees.ToString(CultureInfo.InvariantCulture);
 
 				string CommandString = "SELECT PlaceID AS ID, NM, TF, X1, Y1,"
-					+ " EL, State FROM Places ORDER BY " + hsin 
+					+ " EL, State FROM Places ORDER BY " + hcos 
 					+ "*(" + pos_long + "-X1)*(" 
 					+ pos_long + "-X1) + (" + pos_lat + "-Y1)*("
 					+ pos_lat + "-Y1) LIMIT 30";

@@ -373,9 +373,9 @@ namespace CSPocketTerra
 						PlaceGrabber.FindPlaces(dsetDB, "Places", State.Text, PlaceName.Text );
 						DataTable dtbMod = dsetDB.Tables["Places"];
 
+						PlaceDataGrid.DataSource = dtbMod;
 						if (dtbMod.Rows.Count > 0)
 						{
-							PlaceDataGrid.DataSource = dtbMod;
 							PlaceDataGrid.CurrentRowIndex = 0;
 							RowPick();
 							PlaceDataGrid.Refresh();
@@ -441,7 +441,7 @@ namespace CSPocketTerra
 
 		private void PlaceFinder_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-			if (Insertion && dsetDB != null)
+			if (Insertion && !Cancelled && dsetDB != null)
 			{
 				DataTable dtbMod = dsetDB.Tables["Places"];
 				if (dtbMod.Rows.Count > 0)

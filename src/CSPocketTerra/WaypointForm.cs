@@ -634,6 +634,12 @@ namespace CSPocketTerra
                     }
                     catch (Exception)
                     {
+                        if (GNISElevation.Text.Trim().Length > 0)
+                        {
+                            GNISElevation.BackColor = System.Drawing.Color.LightSalmon;
+                            e.Cancel = true;
+                            return;
+                        }
                     }
                     Param.Value = elev;
                     cmd.Parameters.Add(Param);
