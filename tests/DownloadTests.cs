@@ -89,6 +89,16 @@ namespace CSPocketTerra.Tests
             }
         }
 
+        [Fact]
+        public void ATileSentWithoutItsLengthIsReadWhole()
+        {
+            object downloader = Activator.CreateInstance(typeof(DownloadControl).Assembly.GetType("CaldaTec.BackCountryNavigator.Download.TileDownloader"));
+            byte[] tile = null;
+            Program.Serve("tile image", () => tile = (byte[])Program.Call(downloader, "GetTileFromStream",
+                new TileId { Theme = 2, Scale = Scale.Scale4m, Scene = 10, X = 1460, Y = 12990 }));
+            Assert.Equal("tile image", System.Text.Encoding.UTF8.GetString(tile));
+        }
+
         // Taps on the map at 16 m a pixel; each tap marks a selection point.
         static List<Position> Select(BCNavMain main, string type, params int[] xy)
         {

@@ -1,6 +1,10 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
 using CaldaTec.BackCountryNavigator.DB;
 using GeoFramework;
 using Xunit;
@@ -33,9 +37,10 @@ namespace CSPocketTerra.Tests
                 Assert.Equal(new[] { "Lodge|46.786|-121.735|8458.98950131234|Front steps of the lodge",
                     "Spring|46.8|-121.72||Water below the trail", "GCJ10A|46.79|-121.73|8530.18372703412|Meadow Box",
                     "GCJ10B|46.81|-121.71||Ridge Tin" }, Program.Rows(Waypoints));
-                // A geocache's description is marked HTML only when it has logs.
-                Assert.Equal(new[] { "GCJ10A|Meadow Box|Under the flat stone|True", "GCJ10B|Ridge Tin|In the split log|" },
+                // A geocache's description is kept (as HTML) with or without logs.
+                Assert.Equal(new[] { "GCJ10A|Meadow Box|Under the flat stone|True", "GCJ10B|Ridge Tin|In the split log|True" },
                     Program.Rows("SELECT Name, CacheName, EncodedHint, IsHtmlLongDescription FROM WayPoints WHERE HasGeocache"));
+                Assert.Equal(new[] { "<b>Type:</b>Traditional Cache<br/>" }, Program.Rows("SELECT LongDescription FROM WayPoints WHERE Name = 'GCJ10B'"));
                 // "not a colour" gives the importer's violet; a route has no colour of its own: opaque white.
                 Assert.Equal(new[] { "Meadow loop|Lodge to the spring|4293821166|3", "To the ridge||4294967295|2" }, Program.Rows(Tracks));
             }
@@ -64,6 +69,27 @@ namespace CSPocketTerra.Tests
                 Assert.Equal(new[] { "Track1||4278190335|0", "Meadow loop|Lodge to the spring|4293821166|3", "To the ridge||4294967295|2" },
                     Program.Rows(Tracks));
             }
+        }
+
+        [Fact]
+        public void ImportAndExportReadAndWriteDecimalPointsInACommaCulture()
+        {
+            string file = Program.NewFileName(".gpx");
+            var boxes = new List<string>();
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                using (BCNavMain main = Program.Start())
+                    Program.Answering(box => true, box => { boxes.Add(box.Text); box.DialogResult = DialogResult.OK; },
+                        () => { GpxFile("ImportGPX", Program.Data("trip.gpx")); GpxFile("ExportGPX", file); });
+            }
+            finally { Thread.CurrentThread.CurrentCulture = culture; }
+            Assert.Empty(boxes);
+            string gpx = File.ReadAllText(file);
+            Assert.Contains("<wpt lat=\"46.786\" lon=\"-121.735\">", gpx);
+            Assert.Contains("<ele>2578.3</ele>", gpx);
+            Assert.Contains("<trkpt lat=\"46.79\" lon=\"-121.73\">", gpx);
         }
 
         [Fact]

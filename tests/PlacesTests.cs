@@ -3,8 +3,10 @@ using System.ComponentModel;
 using System.Data;
 using System.Data.SQLite;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using CaldaTec.BackCountryNavigator.DB;
 using CaldaTec.BackCountryNavigator.NControl;
@@ -90,6 +92,29 @@ namespace CSPocketTerra.Tests
                 Assert.Equal("Mount Adair", found["NM"]);
                 Assert.Equal(46.202, (double)found["Y1"]);
             }
+        }
+
+        [Fact]
+        public void DownloadInViewSendsAndReadsDecimalPointsInACommaCulture()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                using (SQLiteConnection conn = MapFile())
+                using (SQLiteDataAdapter dbda = new SQLiteDataAdapter("Select * FROM Places", conn))
+                {
+                    DataSet dsetDB = new DataSet("Choices");
+                    dbda.FillSchema(dsetDB, SchemaType.Mapped, "Places");
+                    const string box = "?query=box&minlon=-121.8&maxlon=-121.7&minlat=46.75&maxlat=46.81";
+                    Assert.EndsWith(box, Program.Serve("PlaceID|NM|Y1\n1002|Greywater Lodge|46.786\n",
+                        () => PlaceGrabber.GetBoundedPlaces(dsetDB, "Places", -121.8, -121.7, 46.75, 46.81)));
+                    Assert.Equal(46.786, (double)dsetDB.Tables["Places"].Rows[0]["Y1"]);
+                    Assert.EndsWith(box, Program.Serve("PlaceID|NM\n",
+                        () => PlaceGrabber.GetBoundedPlaces(conn, "Places", -121.8, -121.7, 46.75, 46.81)));
+                }
+            }
+            finally { Thread.CurrentThread.CurrentCulture = culture; }
         }
 
         [Fact]

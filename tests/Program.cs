@@ -3,9 +3,12 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using GeoFramework.Gps.Nmea;
 using System.Runtime.CompilerServices;
@@ -128,6 +131,34 @@ namespace CSPocketTerra.Tests
             Answering(box => box.GetType().Name == "MessageBoxForm",
                 box => { captions.Add(box.Text); box.DialogResult = answer; }, () => Click(form, handler));
             return captions;
+        }
+
+        /// <summary>Runs the action with the program's web requests sent to a server of the test's own, which
+        /// answers the first with the body and no Content-Length (the body ends where the server closes);
+        /// gives the URL asked for.</summary>
+        public static string Serve(string body, Action run)
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            IWebProxy proxy = WebRequest.DefaultWebProxy;
+            WebRequest.DefaultWebProxy = new WebProxy("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
+            string url = null;
+            Task server = Task.Run(() =>
+            {
+                using (TcpClient client = listener.AcceptTcpClient())
+                using (NetworkStream stream = client.GetStream())
+                {
+                    var request = new StreamReader(stream);
+                    url = request.ReadLine().Split(' ')[1];
+                    while (request.ReadLine() != "") { }
+                    byte[] reply = Encoding.UTF8.GetBytes("HTTP/1.0 200 OK\r\n\r\n" + body);
+                    stream.Write(reply, 0, reply.Length);
+                }
+            });
+            try { run(); }
+            finally { WebRequest.DefaultWebProxy = proxy; listener.Stop(); }
+            server.Wait();
+            return url;
         }
 
         /// <summary>Runs the action while a timer hands each modal form it shows, when it matches, to the answer.</summary>

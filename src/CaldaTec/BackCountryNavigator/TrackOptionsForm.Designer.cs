@@ -37,6 +37,7 @@ namespace CaldaTec.BackCountryNavigator
             this.numericUpDownMinDistance.Value = Convert.ToDecimal(Settings.RetrieveSetting("Track.MinDist", 10.00));
             this.numericUpDownMinSec.Value = Convert.ToDecimal(Settings.RetrieveSetting("Track.MinTime", 10.00));
             this.numericUpDownMaxDOP.Value = Convert.ToDecimal(Settings.RetrieveSetting("Track.MaxDop", 6.00));
+            this.Activated -= new System.EventHandler(this.TrackOptionsForm_Activated); // once: a later activation keeps the edits
      
         }
 

@@ -11,6 +11,7 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using CSPocketTerra;
 using System.Data;
+using System.Globalization;
 
 namespace CaldaTec.BackCountryNavigator.DB {
     class GPXFile {
@@ -202,14 +203,14 @@ namespace CaldaTec.BackCountryNavigator.DB {
                                 case "rtept":
                                     using (DbCommand pcmd = (DbCommand)(pointCmd as ICloneable).Clone()) {
                                         xmlChild = (XmlElement)doc.ReadNode(reader);
-                                        pcmd.Parameters["@lon"].Value = xmlChild.GetAttribute("lon");
-                                        pcmd.Parameters["@lat"].Value = xmlChild.GetAttribute("lat");
+                                        pcmd.Parameters["@lon"].Value = double.Parse(xmlChild.GetAttribute("lon"), CultureInfo.InvariantCulture);
+                                        pcmd.Parameters["@lat"].Value = double.Parse(xmlChild.GetAttribute("lat"), CultureInfo.InvariantCulture);
                                         foreach (XmlNode childNode in xmlChild.ChildNodes) {
                                             if (childNode.NodeType == XmlNodeType.Element) {
                                                 XmlElement ele = (XmlElement)childNode;
                                                 switch (ele.LocalName) {
                                                     case "ele":
-                                                        pcmd.Parameters["@ele"].Value = Distance.Parse(ele.InnerText + " m").ToFeet().Value;
+                                                        pcmd.Parameters["@ele"].Value = new Distance(double.Parse(ele.InnerText, CultureInfo.InvariantCulture), DistanceUnit.Meters).ToFeet().Value;
                                                         break;
                                                     case "time":
                                                         pcmd.Parameters["@ttime"].Value = DateTime.Parse(ele.InnerText);
@@ -281,14 +282,14 @@ namespace CaldaTec.BackCountryNavigator.DB {
                     else if (reader.NodeType == XmlNodeType.Element && reader.LocalName == "trkpt") {
                         using(DbCommand cmd=(DbCommand)(pointCmd as ICloneable).Clone()){
                             XmlElement xmlChild = (XmlElement)doc.ReadNode(reader);
-                            cmd.Parameters["@lon"].Value = xmlChild.GetAttribute("lon");
-                            cmd.Parameters["@lat"].Value = xmlChild.GetAttribute("lat");
+                            cmd.Parameters["@lon"].Value = double.Parse(xmlChild.GetAttribute("lon"), CultureInfo.InvariantCulture);
+                            cmd.Parameters["@lat"].Value = double.Parse(xmlChild.GetAttribute("lat"), CultureInfo.InvariantCulture);
                             foreach (XmlNode childNode in xmlChild.ChildNodes) {
                                 if (childNode.NodeType == XmlNodeType.Element) {
                                     XmlElement ele = (XmlElement)childNode;
                                     switch (ele.LocalName) {
                                         case "ele":
-                                            cmd.Parameters["@ele"].Value = Distance.Parse(ele.InnerText+" m").ToFeet().Value;
+                                            cmd.Parameters["@ele"].Value = new Distance(double.Parse(ele.InnerText, CultureInfo.InvariantCulture), DistanceUnit.Meters).ToFeet().Value;
                                             break;
                                         case "time":
                                             cmd.Parameters["@ttime"].Value = DateTime.Parse(ele.InnerText);
@@ -326,7 +327,7 @@ namespace CaldaTec.BackCountryNavigator.DB {
                             XmlElement child = (XmlElement)childNode;
                             switch (child.LocalName) {
                                 case "ele": {
-                                        ele = Distance.Parse(child.InnerText + " m").ToFeet();
+                                        ele = new Distance(double.Parse(child.InnerText, CultureInfo.InvariantCulture), DistanceUnit.Meters).ToFeet();
                                         break;
                                     }
                                 case "time": {
@@ -352,16 +353,16 @@ namespace CaldaTec.BackCountryNavigator.DB {
             Position position = Position.Empty;
             try {
                 using (DbConnection cn = DBConnect.Instance.CreateConnection()) {
-                    DbDataAdapter adWayPoints = DBConnect.Instance.CreateDataAdapter("Select * FROM WAYPOINTS");
+                    using DbDataAdapter adWayPoints = DBConnect.Instance.CreateDataAdapter("Select * FROM WAYPOINTS");
                     DbCommandBuilder wpCmdBldr = DBConnect.Instance.CreateCommandBuilder(adWayPoints);
-                    DbCommand wayPointCmd = wpCmdBldr.GetInsertCommand(true);
+                    using DbCommand wayPointCmd = wpCmdBldr.GetInsertCommand(true);
                     wayPointCmd.Prepare();
-                    DbDataAdapter adPath = DBConnect.Instance.CreateDataAdapter("Select * FROM Paths");
+                    using DbDataAdapter adPath = DBConnect.Instance.CreateDataAdapter("Select * FROM Paths");
                     DbCommandBuilder pathCmdBldr = DBConnect.Instance.CreateCommandBuilder(adPath);
-                    DbCommand pathCmd = pathCmdBldr.GetInsertCommand(true);
+                    using DbCommand pathCmd = pathCmdBldr.GetInsertCommand(true);
                     pathCmd.Prepare();
                     pathCmd.Parameters["@Points"].Value = DBNull.Value;
-                    System.IO.TextReader tr = new StreamReader(GPXFileName, true);//the true causes the encoding to be figured out
+                    using System.IO.TextReader tr = new StreamReader(GPXFileName, true);//the true causes the encoding to be figured out
                     XmlTextReader reader = new XmlTextReader(tr);
                     reader.XmlResolver = null;
                     reader.WhitespaceHandling = WhitespaceHandling.Significant;
@@ -375,9 +376,9 @@ namespace CaldaTec.BackCountryNavigator.DB {
                                     using (DbCommand cmd=(DbCommand)(wayPointCmd as ICloneable).Clone()) {
                                             DbParameterCollection parms = cmd.Parameters;
                                             parms["@HasGeocache"].Value = false;
-                                            parms["@Longitude"].Value = xmlNode.GetAttribute("lon");
-                                            parms["@Latitude"].Value = xmlNode.GetAttribute("lat");
-                                            foreach (XmlElement xmlChild in xmlNode.ChildNodes) {
+                                            parms["@Longitude"].Value = double.Parse(xmlNode.GetAttribute("lon"), CultureInfo.InvariantCulture);
+                                            parms["@Latitude"].Value = double.Parse(xmlNode.GetAttribute("lat"), CultureInfo.InvariantCulture);
+                                            foreach (XmlElement xmlChild in xmlNode.SelectNodes("*")) {
                                                 string s = xmlChild.LocalName;
                                                 switch (s) {
                                                     case "name":
@@ -396,7 +397,7 @@ namespace CaldaTec.BackCountryNavigator.DB {
                                                         parms["@WayPointType"].Value = xmlChild.InnerText;
                                                         break;
                                                     case "ele":
-                                                        parms["@Elevation"].Value = Distance.Parse(xmlChild.InnerText + " m").ToFeet().Value;
+                                                        parms["@Elevation"].Value = new Distance(double.Parse(xmlChild.InnerText, CultureInfo.InvariantCulture), DistanceUnit.Meters).ToFeet().Value;
                                                         break;
                                                     case "descr":
                                                         parms["@Description"].Value = xmlChild.InnerText;
@@ -407,7 +408,7 @@ namespace CaldaTec.BackCountryNavigator.DB {
                                                     case "cache": {
                                                             parms["@HasGeocache"].Value = true;
                                                             StringBuilder sb = new StringBuilder();
-                                                            foreach (XmlElement xmlCacheElement in xmlChild.ChildNodes) {
+                                                            foreach (XmlElement xmlCacheElement in xmlChild.SelectNodes("*")) {
                                                                 string cacheElementName = xmlCacheElement.LocalName;
                                                                 switch (cacheElementName) {
                                                                     case "difficulty":
@@ -448,10 +449,10 @@ namespace CaldaTec.BackCountryNavigator.DB {
                                                                         break;
                                                                     case "logs": {
                                                                             sb.Append("<ul>");
-                                                                            foreach (XmlElement logEntry in xmlCacheElement.ChildNodes) {
+                                                                            foreach (XmlElement logEntry in xmlCacheElement.SelectNodes("*")) {
                                                                                 if (logEntry.LocalName.Equals("log")) {
                                                                                     string date="",type="",finder="",text="";
-                                                                                    foreach (XmlElement logDetail in logEntry.ChildNodes) {
+                                                                                    foreach (XmlElement logDetail in logEntry.SelectNodes("*")) {
                                                                                         switch (logDetail.LocalName) {
                                                                                             case "date":
                                                                                                 date = logDetail.InnerText;
@@ -471,13 +472,13 @@ namespace CaldaTec.BackCountryNavigator.DB {
                                                                                 }
                                                                             }
                                                                             sb.Append("</ul>");
-                                                                            parms[ "@LongDescription"].Value = sb;
-                                                                            parms[ "@IsHtmlLongDescription"].Value = true;
                                                                         }
                                                                         break;
 
                                                                 }
                                                             }
+                                                            parms[ "@LongDescription"].Value = sb;
+                                                            parms[ "@IsHtmlLongDescription"].Value = true;
                                                         }
                                                         break;
                                                 }
@@ -509,11 +510,6 @@ namespace CaldaTec.BackCountryNavigator.DB {
                         }
 
                     }
-                    reader.Close();
-                    adWayPoints.Dispose();
-                    adPath.Dispose();
-                    pathCmd.Dispose();
-                    wayPointCmd.Dispose();
                 }
             }
             catch (Exception ex) {
@@ -539,9 +535,9 @@ namespace CaldaTec.BackCountryNavigator.DB {
                             using (DbDataReader r = wayPointCmd.ExecuteReader()) {
                                 while (r.Read()) {
                                     w.WriteStartElement("wpt");
-                                    w.WriteAttributeString("lat", r["Latitude"].ToString());
-                                    w.WriteAttributeString("lon", r["Longitude"].ToString());
-                                    if (r["Elevation"] != DBNull.Value) w.WriteElementString("ele", new Distance((double)r["Elevation"], DistanceUnit.Feet).ToMeters().Value.ToString());
+                                    w.WriteAttributeString("lat", Convert.ToString(r["Latitude"], CultureInfo.InvariantCulture));
+                                    w.WriteAttributeString("lon", Convert.ToString(r["Longitude"], CultureInfo.InvariantCulture));
+                                    if (r["Elevation"] != DBNull.Value) w.WriteElementString("ele", new Distance((double)r["Elevation"], DistanceUnit.Feet).ToMeters().Value.ToString(CultureInfo.InvariantCulture));
                                     w.WriteElementString("name", r["Name"].ToString());
                                     w.WriteElementString("cmt", r["Comment"].ToString());
                                     w.WriteElementString("desc", r["Description"].ToString());
@@ -579,12 +575,12 @@ namespace CaldaTec.BackCountryNavigator.DB {
                                                     double lon = (double)pr["lon"];
                                                     double lat = (double)pr["lat"];
                                                     w.WriteStartElement("trkpt");
-                                                    w.WriteAttributeString("lat", lat.ToString());
-                                                    w.WriteAttributeString("lon", lon.ToString());
+                                                    w.WriteAttributeString("lat", lat.ToString(CultureInfo.InvariantCulture));
+                                                    w.WriteAttributeString("lon", lon.ToString(CultureInfo.InvariantCulture));
                                                     object val = pr["ele"];
                                                     if (val != null && val != DBNull.Value) {
                                                         double ele = (double)(val);
-                                                        w.WriteElementString("ele", new Distance(ele, DistanceUnit.Feet).ToMeters().Value.ToString());
+                                                        w.WriteElementString("ele", new Distance(ele, DistanceUnit.Feet).ToMeters().Value.ToString(CultureInfo.InvariantCulture));
                                                     }
                                                     val = pr["ttime"];
                                                     if (val != null && val != DBNull.Value) {

@@ -93,7 +93,7 @@ namespace CaldaTec.BackCountryNavigator.Download
             progData.tilesdone = done;
             progData.totaltiles = needed;
 
-            worker.ReportProgress((int)(needed > 0 ? done / needed : 0), progData);
+            worker.ReportProgress((int)(needed > 0 ? done * 100 / needed : 0), progData);
         }
         private struct ThemeDownloadList
         {
@@ -420,13 +420,15 @@ namespace CaldaTec.BackCountryNavigator.Download
             WebRequest request = WebRequest.Create(result);
             using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
             {
-                byte[] data = new byte[response.ContentLength];
+                MemoryStream data = new MemoryStream();
                 Stream stream = response.GetResponseStream();
 
-                for (int i = 0; stream.CanRead && i < data.Length; i += stream.Read(data, i, data.Length - i))
+                stream.CopyTo(data);
+                if (data.Length < response.ContentLength)
                 {
+                    throw new EndOfStreamException("The tile ended early.");
                 }
-                return data;
+                return data.ToArray();
             }
         }
         public void Download(List<Position> Poslist, BackgroundWorker worker)

@@ -12,6 +12,7 @@ using System.Data.Common;
 using System.Net;
 using System.IO;
 using System.Text;
+using System.Globalization;
 using CSPocketTerra;
 
 namespace CaldaTec.BackCountryNavigator.NControl
@@ -30,10 +31,10 @@ namespace CaldaTec.BackCountryNavigator.NControl
     {
       try 
       {
-        // Coordinates are appended using the default double-to-string conversion of the current
-        // culture.
+        // Coordinates are appended with a decimal point whatever the current culture.
         string url = "http://www.places.example/software/placefinder/places.php?query=box"
-          + "&minlon=" + minlon + "&maxlon=" + maxlon + "&minlat=" + minlat + "&maxlat=" + maxlat;
+          + "&minlon=" + minlon.ToString(CultureInfo.InvariantCulture) + "&maxlon=" + maxlon.ToString(CultureInfo.InvariantCulture)
+          + "&minlat=" + minlat.ToString(CultureInfo.InvariantCulture) + "&maxlat=" + maxlat.ToString(CultureInfo.InvariantCulture);
 
         FillFromUrl(ds,tablename,url);
       }
@@ -49,7 +50,8 @@ namespace CaldaTec.BackCountryNavigator.NControl
       try 
       {
         string url = "http://www.places.example/software/placefinder/places.php?query=box"
-          + "&minlon=" + minlon + "&maxlon=" + maxlon + "&minlat=" + minlat + "&maxlat=" + maxlat;
+          + "&minlon=" + minlon.ToString(CultureInfo.InvariantCulture) + "&maxlon=" + maxlon.ToString(CultureInfo.InvariantCulture)
+          + "&minlat=" + minlat.ToString(CultureInfo.InvariantCulture) + "&maxlat=" + maxlat.ToString(CultureInfo.InvariantCulture);
 
         // Unlike the DataSet overload, this one inserts the records straight into the Places table
         // through InsertFromUrl.
@@ -145,7 +147,7 @@ namespace CaldaTec.BackCountryNavigator.NControl
               DataRow newRow = newTable.NewRow();
               for (int i=0;i<fieldlist.Length;i++)
               {
-                newRow[fieldlist[i]] = result[i];
+                newRow[fieldlist[i]] = Convert.ChangeType(result[i], newTable.Columns[fieldlist[i]].DataType, CultureInfo.InvariantCulture);
               }
               newTable.Rows.Add(newRow);
             }
@@ -156,6 +158,10 @@ namespace CaldaTec.BackCountryNavigator.NControl
         {
           Logger.E(typeof (PlaceGrabber), "Reading from reader",eCaught);
           throw;
+        }
+        finally 
+        {
+          response.Close();
         }
       }
     }

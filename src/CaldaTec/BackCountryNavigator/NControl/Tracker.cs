@@ -146,8 +146,6 @@ namespace CaldaTec.BackCountryNavigator.NControl
 
         public void Add(TrackPosition pos)
         {
-            lastPosition = pos;
-            _lasttime = pos.Time;
             long pid = -1;
             try
             {
@@ -169,6 +167,8 @@ namespace CaldaTec.BackCountryNavigator.NControl
                     + " VALUES(?,?,?,?,?,?)", predecessor, trackID,
                     ((Position)pos).Longitude.DecimalDegrees, ((Position)pos).Latitude.DecimalDegrees, pos.Altitude.ToFeet().Value, pos.Time);
                 PointList.Add(pos);
+                lastPosition = pos;
+                _lasttime = pos.Time;
             }
             catch (Exception ex)
             {
@@ -382,6 +382,7 @@ namespace CaldaTec.BackCountryNavigator.NControl
                                     lastPosition = new TrackPosition(new Position(new Longitude(lon), new Latitude(lat)), new Distance(ele, DistanceUnit.Foot), System.DateTime.Now, 0);
                                 }
                                 lastid = id;
+                                _lasttime = lastPosition.Time;
                             }
                         }
                     }
