@@ -3,10 +3,7 @@ using System.Collections.Generic;
 using System.Data.Common;
 using System.Drawing;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
-using System.Threading.Tasks;
 using System.Windows.Forms;
 using CaldaTec.BackCountryNavigator.DB;
 using CaldaTec.BackCountryNavigator.Download;
@@ -100,7 +97,11 @@ namespace CSPocketTerra.Tests
             byte[] tile = null;
             Program.Serve("tile image", () => tile = (byte[])Program.Call(downloader, "GetTileFromStream",
                 new TileId { Theme = 2, Scale = Scale.Scale4m, Scene = 10, X = 1460, Y = 12990 }));
-            Assert.Equal("tile image", System.Text.Encoding.UTF8.GetString(tile));
+            Assert.Equal("tile image", Encoding.UTF8.GetString(tile));
+            // The map control's downloader reads it whole too.
+            Program.Serve("tile image", () => tile = (byte[])Program.Call(new PocketTerraDownload(), "GetTileFromStream",
+                new TileId { Theme = 2, Scale = Scale.Scale64m, Scene = 10, X = 9, Y = 80 }));
+            Assert.Equal("tile image", Encoding.UTF8.GetString(tile));
         }
 
         // Taps on the map at 16 m a pixel; each tap marks a selection point.
@@ -142,36 +143,6 @@ namespace CSPocketTerra.Tests
             download.DownloadPocketTerraData();
             Assert.True(Tiles("RAS_64MDRG") >= 1);
             Assert.Equal(0, DBConnect.Instance.CountTables("RAS_16MDRG") + DBConnect.Instance.CountTables("RAS_4MDRG"));
-        }
-
-        // A tile from a server whose answer ends with its connection and gives no length.
-        [Fact]
-        public void PocketTerraDownloadReadsATileOfNoStatedLength()
-        {
-            var server = new TcpListener(IPAddress.Loopback, 0);
-            server.Start();
-            IWebProxy proxy = WebRequest.DefaultWebProxy;
-            WebRequest.DefaultWebProxy = new WebProxy("127.0.0.1", ((IPEndPoint)server.LocalEndpoint).Port);
-            byte[] answer = Encoding.ASCII.GetBytes("HTTP/1.0 200 OK\r\nContent-Type: image/png\r\n\r\ntile bytes");
-            Task.Run(() =>
-            {
-                using (TcpClient client = server.AcceptTcpClient())
-                {
-                    var request = new System.IO.StreamReader(client.GetStream());
-                    while (request.ReadLine() != "") { }
-                    client.GetStream().Write(answer, 0, answer.Length);
-                }
-            });
-            try
-            {
-                var tid = new TileId { Theme = 2, Scale = Scale.Scale64m, Scene = 10, X = 9, Y = 80 };
-                Assert.Equal("tile bytes", Encoding.ASCII.GetString((byte[])Program.Call(new PocketTerraDownload(), "GetTileFromStream", tid)));
-            }
-            finally
-            {
-                WebRequest.DefaultWebProxy = proxy;
-                server.Stop();
-            }
         }
 
         [Fact]

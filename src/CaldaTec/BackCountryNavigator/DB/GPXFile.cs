@@ -510,6 +510,11 @@ namespace CaldaTec.BackCountryNavigator.DB {
                         }
 
                     }
+                    reader.Close();
+                    adWayPoints.Dispose();
+                    adPath.Dispose();
+                    pathCmd.Dispose();
+                    wayPointCmd.Dispose();
                 }
             }
             catch (Exception ex) {
