@@ -91,6 +91,21 @@ namespace CSPocketTerra.Tests
         }
 
         [Fact]
+        public void StopAnsweredYesEndsTheDownloadAsCancelled()
+        {
+            using (BCNavMain main = Program.Start())
+            using (var control = new DownloadControl { PositionList = new List<Position> { Centre,
+                Centre.TranslateTo(Azimuth.Southeast, new Distance(3, DistanceUnit.StatuteMiles)) } })
+            {
+                Program.Click(control, "buttonStartStop_Click");
+                List<string> captions = Program.Answer(control, "buttonStartStop_Click", DialogResult.Yes);
+                Program.Answering(box => true, box => { captions.Add(box.Text); box.DialogResult = DialogResult.OK; },
+                    () => Program.Pump(() => captions.Count == 2));
+                Assert.Equal(new[] { "Cancel", "Cancelled" }, captions);
+            }
+        }
+
+        [Fact]
         public void ATileSentWithoutItsLengthIsReadWhole()
         {
             object downloader = Activator.CreateInstance(typeof(DownloadControl).Assembly.GetType("CaldaTec.BackCountryNavigator.Download.TileDownloader"));

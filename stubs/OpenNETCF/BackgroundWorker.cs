@@ -1,8 +1,7 @@
 // Replacement of OpenNETCF.ComponentModel (BackgroundWorker, its event args and handlers), written
 // from the project's callers. It hands on to System.ComponentModel.BackgroundWorker, which raises
 // ProgressChanged and RunWorkerCompleted on the thread that called RunWorkerAsync (the UI thread)
-// and puts an exception thrown by DoWork in Error. The callers' DoWork never sets Cancel, so a
-// run stopped by CancelAsync completes with Cancelled true.
+// and puts an exception thrown by DoWork in Error; Cancelled is the Cancel that DoWork set.
 using System;
 
 namespace OpenNETCF.ComponentModel
@@ -44,11 +43,12 @@ namespace OpenNETCF.ComponentModel
         {
             worker.DoWork += delegate(object sender, System.ComponentModel.DoWorkEventArgs e)
             {
+                DoWorkEventArgs args = new DoWorkEventArgs(e.Argument);
                 if (DoWork != null)
                 {
-                    DoWork(this, new DoWorkEventArgs(e.Argument));
+                    DoWork(this, args);
                 }
-                e.Cancel = worker.CancellationPending;
+                e.Cancel = args.Cancel;
             };
             worker.ProgressChanged += delegate(object sender, System.ComponentModel.ProgressChangedEventArgs e)
             {

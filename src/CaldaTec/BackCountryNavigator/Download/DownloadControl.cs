@@ -139,6 +139,7 @@ namespace CaldaTec.BackCountryNavigator.Download
                 TD.DataConnection = dc;
                 TD.Download(pList, backgroundWorker1);
             }
+            e.Cancel = backgroundWorker1.CancellationPending;
         }
     }
 }
