@@ -4,6 +4,7 @@ using System.Data;
 using System.Data.Common;
 using System.Drawing;
 using System.Xml;
+using System.Globalization;
 
 using GeoFramework;
 
@@ -351,9 +352,9 @@ namespace CaldaTec.BackCountryNavigator.NControl
 		public void ToXml(XmlWriter writer)
 		{
 			writer.WriteStartElement("trkpt");
-			writer.WriteAttributeString("lat", base.Latitude.DecimalDegrees.ToString() );
-			writer.WriteAttributeString("lon", base.Longitude.DecimalDegrees.ToString() );
-			writer.WriteElementString("ele", base.Altitude.ToMeters().Value.ToString() );
+			writer.WriteAttributeString("lat", base.Latitude.DecimalDegrees.ToString(CultureInfo.InvariantCulture) );
+			writer.WriteAttributeString("lon", base.Longitude.DecimalDegrees.ToString(CultureInfo.InvariantCulture) );
+			writer.WriteElementString("ele", base.Altitude.ToMeters().Value.ToString(CultureInfo.InvariantCulture) );
 			if ( fixtime.Ticks != 0)
 			{
 				writer.WriteElementString("time", fixtime.ToUniversalTime().ToString("s") );
