@@ -1047,9 +1047,10 @@ namespace TelbeVo.PocketTerra
             var gqr = new GeoQueryEventArgs();
             gqr.LayerName = "";
             gqr.EntityDataTable = null;
+            ArrayList ordered = new ArrayList(layers.OrderedValues);
             for (int ind = layers.Count - 1; ind >= 0; ind--)
             {
-                Layer aLayer = (Layer) new ArrayList(layers.OrderedValues)[ind];
+                Layer aLayer = (Layer) ordered[ind];
                 if (aLayer.EnableGeoQuery)
                 {
                     gqr.LayerName = aLayer.Name;
@@ -1117,9 +1118,10 @@ namespace TelbeVo.PocketTerra
             var gqr = new GeoQueryEventArgs();
             gqr.LayerName = "";
             gqr.EntityDataTable = null;
+            ArrayList ordered = new ArrayList(layers.OrderedValues);
             for (int ind = layers.Count - 1; ind >= 0; ind--)
             {
-                Layer aLayer = (Layer) new ArrayList(layers.OrderedValues)[ind];
+                Layer aLayer = (Layer) ordered[ind];
                 if (aLayer.EnableGeoQuery)
                 {
                     gqr.LayerName = aLayer.Name;
@@ -1152,9 +1154,10 @@ namespace TelbeVo.PocketTerra
             eiea.LONLATLocation = new LonLatPt();
             eiea.LONLATLocation = UTMToLonLat(eiea.UTMLocation);
             bool foundit = false;
+            ArrayList ordered = new ArrayList(Layers.OrderedValues);
             for (ind = cnt - 1; ind >= 0; ind--)
             {
-                Layer aLayer = (Layer) new ArrayList(Layers.OrderedValues)[ind];
+                Layer aLayer = (Layer) ordered[ind];
                 if (aLayer.EnableGeoQuery)
                 {
                     var g = new Bitmap(Width, Height); //drawn each time - copied otherwise!
