@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using CaldaTec.BackCountryNavigator.DB;
 using GeoFramework;
@@ -76,15 +74,12 @@ namespace CSPocketTerra.Tests
         {
             string file = Program.NewFileName(".gpx");
             var boxes = new List<string>();
-            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
-            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
-            try
+            Program.InCulture("de-DE", () =>
             {
                 using (BCNavMain main = Program.Start())
                     Program.Answering(box => true, box => { boxes.Add(box.Text); box.DialogResult = DialogResult.OK; },
                         () => { GpxFile("ImportGPX", Program.Data("trip.gpx")); GpxFile("ExportGPX", file); });
-            }
-            finally { Thread.CurrentThread.CurrentCulture = culture; }
+            });
             Assert.Empty(boxes);
             string gpx = File.ReadAllText(file);
             Assert.Contains("<wpt lat=\"46.786\" lon=\"-121.735\">", gpx);

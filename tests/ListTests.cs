@@ -1,8 +1,6 @@
 using System.ComponentModel;
 using System.Data;
-using System.Globalization;
 using System.Linq;
-using System.Threading;
 using System.Windows.Forms;
 using CaldaTec.BackCountryNavigator.DB;
 using CaldaTec.BackCountryNavigator.NControl;
@@ -60,20 +58,14 @@ namespace CSPocketTerra.Tests
                 AddWayPoint("East", -150.49, 60.5);
                 AddPlace(100, "East", -150.49, 60.5);
                 Program.Get<PocketTerraControl>(main, "pocketTerraControl1").Center = new Position(new Latitude(60.5), new Longitude(-150.5));
-                CultureInfo culture = Thread.CurrentThread.CurrentCulture;
                 foreach (string name in new[] { "en-US", "de-DE" })
-                    try
+                    Program.InCulture(name, () =>
                     {
-                        Thread.CurrentThread.CurrentCulture = new CultureInfo(name);
                         Program.Click(main, "menuItemListNearestWayPoints_Click");
                         Assert.Equal("East", Names(main, "Name").FirstOrDefault());
                         Program.Click(main, "menuItemListNearestPlaces_Click");
                         Assert.Equal("East", Names(main, "NM").FirstOrDefault());
-                    }
-                    finally
-                    {
-                        Thread.CurrentThread.CurrentCulture = culture;
-                    }
+                    });
             }
         }
 

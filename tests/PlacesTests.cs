@@ -3,10 +3,8 @@ using System.ComponentModel;
 using System.Data;
 using System.Data.SQLite;
 using System.Drawing;
-using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Windows.Forms;
 using CaldaTec.BackCountryNavigator.DB;
 using CaldaTec.BackCountryNavigator.NControl;
@@ -97,9 +95,7 @@ namespace CSPocketTerra.Tests
         [Fact]
         public void DownloadInViewSendsAndReadsDecimalPointsInACommaCulture()
         {
-            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
-            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
-            try
+            Program.InCulture("de-DE", () =>
             {
                 using (SQLiteConnection conn = MapFile())
                 using (SQLiteDataAdapter dbda = new SQLiteDataAdapter("Select * FROM Places", conn))
@@ -113,8 +109,7 @@ namespace CSPocketTerra.Tests
                     Assert.EndsWith(box, Program.Serve("PlaceID|NM\n",
                         () => PlaceGrabber.GetBoundedPlaces(conn, "Places", -121.8, -121.7, 46.75, 46.81)));
                 }
-            }
-            finally { Thread.CurrentThread.CurrentCulture = culture; }
+            });
         }
 
         [Fact]

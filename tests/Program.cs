@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -159,6 +160,16 @@ namespace CSPocketTerra.Tests
             finally { WebRequest.DefaultWebProxy = proxy; listener.Stop(); }
             server.Wait();
             return url;
+        }
+
+        /// <summary>Runs the action with the thread's culture set to the named one (e.g. "de-DE", a comma
+        /// as decimal separator), then puts the culture back.</summary>
+        public static void InCulture(string name, Action run)
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo(name);
+            try { run(); }
+            finally { Thread.CurrentThread.CurrentCulture = culture; }
         }
 
         /// <summary>Runs the action while a timer hands each modal form it shows, when it matches, to the answer.</summary>

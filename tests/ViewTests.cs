@@ -1,6 +1,4 @@
 using System.Drawing;
-using System.Globalization;
-using System.Threading;
 using System.Windows.Forms;
 using CaldaTec.BackCountryNavigator.DB;
 using CaldaTec.BackCountryNavigator.NControl;
@@ -177,16 +175,7 @@ namespace CSPocketTerra.Tests
                 EntityInfoEventArgs found = null;
                 map.EntityInfo += (sender, e) => found = e;
                 map.Center = camp;
-                CultureInfo culture = Thread.CurrentThread.CurrentCulture;
-                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
-                try
-                {
-                    map.EntityInfoQuery(camp);
-                }
-                finally
-                {
-                    Thread.CurrentThread.CurrentCulture = culture;
-                }
+                Program.InCulture("de-DE", () => map.EntityInfoQuery(camp));
                 Assert.Equal("Waypoints", found.LayerName);
                 Assert.Equal(camp.Longitude.DecimalDegrees, found.LONLATLocation.Lon, 5);
             }

@@ -1,7 +1,5 @@
 using System.ComponentModel;
 using System.Drawing;
-using System.Globalization;
-using System.Threading;
 using System.Windows.Forms;
 using CaldaTec.BackCountryNavigator.DB;
 using GeoFramework;
@@ -54,16 +52,7 @@ namespace CSPocketTerra.Tests
                 found = mapDB.FeatureQuery(pixel, false);
                 Assert.Equal(FeatureTypeEnum.WayPoint, found.FeatureType);
                 Assert.Equal("Camp: ", found.NameLine);
-                CultureInfo culture = Thread.CurrentThread.CurrentCulture;
-                try
-                {
-                    Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
-                    Assert.Equal("Camp: ", mapDB.FeatureQuery(pixel, false).NameLine);
-                }
-                finally
-                {
-                    Thread.CurrentThread.CurrentCulture = culture;
-                }
+                Program.InCulture("de-DE", () => Assert.Equal("Camp: ", mapDB.FeatureQuery(pixel, false).NameLine));
             }
         }
 
