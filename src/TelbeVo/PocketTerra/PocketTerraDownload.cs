@@ -164,17 +164,17 @@ namespace TelbeVo.PocketTerra
                 {
                     if (this.PocketTerraDownloadChoice == PocketTerraDownloadChoices.AerialPhotosAndTopoMaps || this.PocketTerraDownloadChoice == PocketTerraDownloadChoices.TopoMapsOnly)
                     {
-                        DLIndex = DownloadOneLayer(WidthInMeters, HeightInMeters, DLIndex, 2, Scale.Scale64m, "RAS_64MDRG");
-                        DLIndex = DownloadOneLayer(WidthInMeters, HeightInMeters, DLIndex, 2, Scale.Scale16m, "RAS_16MDRG");
-                        DLIndex = DownloadOneLayer(WidthInMeters, HeightInMeters, DLIndex, 2, Scale.Scale4m, "RAS_4MDRG");
+                        DLIndex = DownloadOneLayer(WidthInMeters, HeightInMeters, DLIndex, PocketTerraControl.THEMETOPO, Scale.Scale64m, "RAS_64MDRG");
+                        DLIndex = DownloadOneLayer(WidthInMeters, HeightInMeters, DLIndex, PocketTerraControl.THEMETOPO, Scale.Scale16m, "RAS_16MDRG");
+                        DLIndex = DownloadOneLayer(WidthInMeters, HeightInMeters, DLIndex, PocketTerraControl.THEMETOPO, Scale.Scale4m, "RAS_4MDRG");
                     }
                     if (this.PocketTerraDownloadChoice == PocketTerraDownloadChoices.AerialPhotosAndTopoMaps || this.PocketTerraDownloadChoice == PocketTerraDownloadChoices.AerialPhotosOnly)
                     {
-                        DLIndex = DownloadOneLayer(WidthInMeters, HeightInMeters, DLIndex, 1, Scale.Scale64m, "RAS_64MDOQ");
-                        DLIndex = DownloadOneLayer(WidthInMeters, HeightInMeters, DLIndex, 1, Scale.Scale16m, "RAS_16MDOQ");
-                        DLIndex = DownloadOneLayer(WidthInMeters, HeightInMeters, DLIndex, 1, Scale.Scale4m, "RAS_4MDOQ");
+                        DLIndex = DownloadOneLayer(WidthInMeters, HeightInMeters, DLIndex, PocketTerraControl.THEMEPHOTO, Scale.Scale64m, "RAS_64MDOQ");
+                        DLIndex = DownloadOneLayer(WidthInMeters, HeightInMeters, DLIndex, PocketTerraControl.THEMEPHOTO, Scale.Scale16m, "RAS_16MDOQ");
+                        DLIndex = DownloadOneLayer(WidthInMeters, HeightInMeters, DLIndex, PocketTerraControl.THEMEPHOTO, Scale.Scale4m, "RAS_4MDOQ");
                         if (this.OneMeterRes)
-                            DLIndex = DownloadOneLayer(WidthInMeters, HeightInMeters, DLIndex, 1, Scale.Scale1m, "RAS_1MDOQ");
+                            DLIndex = DownloadOneLayer(WidthInMeters, HeightInMeters, DLIndex, PocketTerraControl.THEMEPHOTO, Scale.Scale1m, "RAS_1MDOQ");
                     }
                 }
         }
