@@ -452,19 +452,19 @@ namespace TelbeVo.PocketTerra
                                 Logger.E(this.GetType(), "Preparing Insertion Query", ex);
                             }
 
-                            UtmPt LowerRightMapCoords = new UtmPt();
-                            LowerRightMapCoords.X = tid.X * 200 * (int)(MetersPerPixel);
-                            LowerRightMapCoords.Y = tid.Y * 200 * (int)(MetersPerPixel);
-                            UtmPt UpperLeftMapCoords = new UtmPt();
-                            UpperLeftMapCoords.X = (tid.X + 1) * 200 * (int)(MetersPerPixel);
-                            UpperLeftMapCoords.Y = (tid.Y + 1) * 200 * (int)(MetersPerPixel);
+                            UtmPt LowerLeftMapCoords = new UtmPt();
+                            LowerLeftMapCoords.X = tid.X * 200 * (int)(MetersPerPixel);
+                            LowerLeftMapCoords.Y = tid.Y * 200 * (int)(MetersPerPixel);
+                            UtmPt UpperRightMapCoords = new UtmPt();
+                            UpperRightMapCoords.X = (tid.X + 1) * 200 * (int)(MetersPerPixel);
+                            UpperRightMapCoords.Y = (tid.Y + 1) * 200 * (int)(MetersPerPixel);
                             cmd2.Parameters["@TID"].Value = TID;
                             cmd2.Parameters["@WKB_GEOMETRY"].Value = tileBuffer;
                             cmd2.Parameters["@WKB_GEOMETRY"].Size = tileBuffer.Length;
-                            cmd2.Parameters["@XMIN"].Value = LowerRightMapCoords.X;
-                            cmd2.Parameters["@YMIN"].Value = LowerRightMapCoords.Y;
-                            cmd2.Parameters["@XMAX"].Value = UpperLeftMapCoords.X;
-                            cmd2.Parameters["@YMAX"].Value = UpperLeftMapCoords.Y;
+                            cmd2.Parameters["@XMIN"].Value = LowerLeftMapCoords.X;
+                            cmd2.Parameters["@YMIN"].Value = LowerLeftMapCoords.Y;
+                            cmd2.Parameters["@XMAX"].Value = UpperRightMapCoords.X;
+                            cmd2.Parameters["@YMAX"].Value = UpperRightMapCoords.Y;
                             cmd2.Parameters["@UTMZONE"].Value = tid.Scene;
                             try
                             {
