@@ -357,7 +357,7 @@ namespace TelbeVo.PocketTerra
                         Application.DoEvents();
                         if (this.StopDownloadFlag) break;
 
-                        long it = 0;
+                        long storedCount = 0;
 
                         cmd = tc.CreateCommand();
 
@@ -367,8 +367,7 @@ namespace TelbeVo.PocketTerra
                             DbParameter tidParam = cmd.CreateParameter();
                             tidParam.Value = TID;
                             cmd.Parameters.Add(tidParam);
-                            object o = cmd.ExecuteScalar();
-                            it = (Int64)o;
+                            storedCount = (Int64)cmd.ExecuteScalar();
                         }
                         finally
                         {
@@ -378,7 +377,7 @@ namespace TelbeVo.PocketTerra
 
                         // check to see if this file is already in the DB
                         TileMeta tileMeta = ts.GetTileMetaFromTileId(tid);
-                        if (it > 0 || !tileMeta.TileExists)
+                        if (storedCount > 0 || !tileMeta.TileExists)
                         {
                             DPEA.NumberOfTiles = tileCount;
                             DPEA.CurrentTile = i++;
