@@ -521,7 +521,7 @@ namespace TelbeVo.PocketTerra
                         String ZoneStr = Convert.ToString(i, 10); // string format of zone #
                         double Cent = ((i * 6) - 183); // Central Meridian, west of Greenwich...
                         String Degrees = Convert.ToString(Cent);
-                        String RadiansStr = Convert.ToString(Cent);
+                        String CentralMeridianStr = Convert.ToString(Cent);
                         String strSQL2 = "INSERT INTO spatial_ref_sys (srid, auth_name, auth_srid, srtext, proj4text)"
                             + "VALUES ("
                             + "326" + ZoneStr + ",'EPSG'," + "326" + ZoneStr + ",'PROJCS[\""
@@ -532,7 +532,7 @@ namespace TelbeVo.PocketTerra
                             + "PROJECTION[\"Transverse_Mercator\"],"
                             + "PARAMETER[\"False_Easting\",500000],"
                             + "PARAMETER[\"False_Northing\",0],"
-                            + "PARAMETER[\"Central_Meridian\"," + RadiansStr + "],"
+                            + "PARAMETER[\"Central_Meridian\"," + CentralMeridianStr + "],"
                             + "PARAMETER[\"Scale_Factor\",0.9996],PARAMETER[\"Latitude_Of_Origin\",0],"
                             + "UNIT[\"Meter\",1]]', '"
                             + "+proj=utm +zone=" + ZoneStr
