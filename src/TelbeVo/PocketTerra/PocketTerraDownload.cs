@@ -194,7 +194,7 @@ namespace TelbeVo.PocketTerra
                 NumberOfLayers = this.OneMeterRes ? 4 : 3;
             else
                 NumberOfLayers = 3;
-            DPEA.PercentOfLayersDone = (int)(((double)DLIndex / NumberOfLayers) * 100.0);
+            DPEA.PercentOfLayersDone = (int)((DLIndex / NumberOfLayers) * 100.0);
             double MetersPerPixel = 1 << ((int)scale - 10);
             ReallyDownloadPocketTerraLayer(this.Latitude, this.Longitude, WidthInMeters, HeightInMeters, TableName, theme, scale);
             if (true == this.StopDownloadFlag)
