@@ -197,15 +197,15 @@ namespace TelbeVo.PocketTerra
                             {
                                 dtr.Read();
 
-                                double eastMax = dtr.GetDouble(dtr.GetOrdinal("MinXMin"));
-                                double northMin = dtr.GetDouble(dtr.GetOrdinal("MinYMin"));
-                                double westMin = dtr.GetDouble(dtr.GetOrdinal("MaxXMax"));
-                                double southMax = dtr.GetDouble(dtr.GetOrdinal("MaxYMax"));
+                                double xMin = dtr.GetDouble(dtr.GetOrdinal("MinXMin"));
+                                double yMin = dtr.GetDouble(dtr.GetOrdinal("MinYMin"));
+                                double xMax = dtr.GetDouble(dtr.GetOrdinal("MaxXMax"));
+                                double yMax = dtr.GetDouble(dtr.GetOrdinal("MaxYMax"));
 
                                 int zone = dtr.GetInt32(dtr.GetOrdinal("MinUTMZONE"));
 
-                                r = new GeographicRectangle(new Position(ZoneLetter.Invalid, minUtmZone, new Distance(eastMax, DistanceUnit.Meters), new Distance(southMax, DistanceUnit.Meters)),
-                                    new Position(ZoneLetter.Invalid, minUtmZone, new Distance(westMin, DistanceUnit.Meters), new Distance(northMin, DistanceUnit.Meters)));
+                                r = new GeographicRectangle(new Position(ZoneLetter.Invalid, minUtmZone, new Distance(xMin, DistanceUnit.Meters), new Distance(yMax, DistanceUnit.Meters)),
+                                    new Position(ZoneLetter.Invalid, minUtmZone, new Distance(xMax, DistanceUnit.Meters), new Distance(yMin, DistanceUnit.Meters)));
                             }
                         }
                     }
