@@ -128,9 +128,9 @@ namespace TelbeVo.PocketTerra
                     {
                         cmd.CommandText = s;
 
-                        long o = (long)cmd.ExecuteScalar();
+                        long rowCount = (long)cmd.ExecuteScalar();
 
-                        if (o < 1)
+                        if (rowCount < 1)
                         {
                             return false;
                         }
@@ -138,9 +138,9 @@ namespace TelbeVo.PocketTerra
                 }
 
             }
-            catch (Exception o)
+            catch (Exception ex)
             {
-                Logger.E(base.GetType(), "Check For Existence: " + this.GISTable, o);
+                Logger.E(base.GetType(), "Check For Existence: " + this.GISTable, ex);
                 return false;
             }
 
@@ -269,11 +269,11 @@ namespace TelbeVo.PocketTerra
 
                 foreach (Layer l in this.Values)
                 {
-                    RasterLayer o = l as RasterLayer;
+                    RasterLayer raster = l as RasterLayer;
 
-                    if (o != null)
+                    if (raster != null)
                     {
-                        arr.Add(o);
+                        arr.Add(raster);
                     }
                     
                 }
@@ -284,9 +284,9 @@ namespace TelbeVo.PocketTerra
                 //add the rest of the layers
                 foreach (Layer l in this.Values)
                 {
-                    RasterLayer o = l as RasterLayer;
+                    RasterLayer raster = l as RasterLayer;
 
-                    if (o == null)
+                    if (raster == null)
                     {
                         arr.Add(l);
                     }
