@@ -87,16 +87,14 @@ namespace TelbeVo.PocketTerra
             ScrollbarHorz.Maximum = 91;
             ScrollbarHorz.Height = 12;
             ScrollbarHorz.Width = Width;
-            var p = new Point(0, Height - 30);
-            ScrollbarHorz.Location = p;
+            ScrollbarHorz.Location = new Point(0, Height - 30);
             Controls.Add(ScrollbarHorz);
             ScrollbarHorz.ValueChanged += ScrollbarHorz_ValueChanged;
             ScrollbarVert = new VScrollBar();
             ScrollbarVert.Maximum = 91;
             ScrollbarVert.Height = Height;
             ScrollbarVert.Width = 12;
-            var pp = new Point(Width - 12, 0);
-            ScrollbarVert.Location = pp;
+            ScrollbarVert.Location = new Point(Width - 12, 0);
             Controls.Add(ScrollbarVert);
             ScrollbarVert.ValueChanged += ScrollbarVert_ValueChanged;
             uIFeedbackColor = Color.Red;
@@ -185,13 +183,11 @@ namespace TelbeVo.PocketTerra
         protected override void OnResize(EventArgs e)
         {
             ScrollbarHorz.Width = Width - 12;
-            var p = new Point(0, Height - 12);
-            ScrollbarHorz.Location = p;
+            ScrollbarHorz.Location = new Point(0, Height - 12);
             ScrollbarHorz.Maximum = Width*2;
             ScrollbarHorz.Value = ScrollbarHorz.Maximum/2;
             ScrollbarVert.Height = Height - 12;
-            var pp = new Point(Width - 12, 0);
-            ScrollbarVert.Location = pp;
+            ScrollbarVert.Location = new Point(Width - 12, 0);
             ScrollbarVert.Maximum = Height*2;
             ScrollbarVert.Value = ScrollbarVert.Maximum/2;
             ZoomControl.Width = Width > 324 ? 288 : 144;
@@ -738,8 +734,7 @@ namespace TelbeVo.PocketTerra
                 case UIModeEnum.PolygonInfo:
                     PolygonInfoFlag = true;
                     PolygonPointList = new ArrayList();
-                    var p2 = new Point(e.X, e.Y);
-                    PolygonPointList.Add(p2);
+                    PolygonPointList.Add(new Point(e.X, e.Y));
                     break;
             }
             base.OnMouseDown(e);
@@ -802,8 +797,7 @@ namespace TelbeVo.PocketTerra
                 case UIModeEnum.PolygonInfo:
                     if (PolygonInfoFlag)
                     {
-                        var p = new Point(e.X, e.Y);
-                        PolygonPointList.Add(p);
+                        PolygonPointList.Add(new Point(e.X, e.Y));
                         Invalidate();
                     }
                     break;
@@ -941,8 +935,7 @@ namespace TelbeVo.PocketTerra
             else //Refresh won't cause onpaint on a control without the focus (on pocket pc)
             {
                 Graphics gg = CreateGraphics();
-                var ee = new PaintEventArgs(gg, ClientRectangle);
-                OnPaint(ee);
+                OnPaint(new PaintEventArgs(gg, ClientRectangle));
                 gg.Dispose();
             }
         }
@@ -990,8 +983,7 @@ namespace TelbeVo.PocketTerra
             int cx = ScrollbarHorz.Maximum - ScrollbarHorz.Value - PanStartX;
             int cy = ScrollbarVert.Maximum - ScrollbarVert.Value - PanStartY;
             var p = new Point(Width/2 - cx, Height/2 - cy);
-            Position lp = PixelsToUser(p);
-            Center = lp;
+            Center = PixelsToUser(p);
             PanFlag = false;
             ScrollTimer.Enabled = false;
             RegenFlag = true;
@@ -1210,10 +1202,7 @@ namespace TelbeVo.PocketTerra
                     bottom = (float) p.Northing.ToMeters().Value;
                 }
             }
-            {
-                var rv = new RectangleF(left, top, right - left, bottom - top);
-                return rv;
-            }
+            return new RectangleF(left, top, right - left, bottom - top);
         }
 
         /// <summary>
