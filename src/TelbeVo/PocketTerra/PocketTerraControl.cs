@@ -749,10 +749,10 @@ namespace TelbeVo.PocketTerra
                     {
                         if (!PanFlag) //This is because there are spurious mouse move events that need to be filtered out
                         {
-                            int deltaX, dleltaY, Dist2;
+                            int deltaX, deltaY, Dist2;
                             deltaX = e.X - PanStartX;
-                            dleltaY = e.Y - PanStartY;
-                            Dist2 = deltaX*deltaX + dleltaY*dleltaY;
+                            deltaY = e.Y - PanStartY;
+                            Dist2 = deltaX*deltaX + deltaY*deltaY;
                             if (Dist2 >= PANTHRESHOLD)
                             {
                                 PanFlag = true;
@@ -1152,11 +1152,11 @@ namespace TelbeVo.PocketTerra
                 Layer aLayer = (Layer) ordered[ind];
                 if (aLayer.EnableGeoQuery)
                 {
-                    var g = new Bitmap(Width, Height); //drawn each time - copied otherwise!
-                    Graphics ig = Graphics.FromImage(g);
-                    aLayer.Draw(ig, ig, this, true, eiea.X, eiea.Y, g, true);
+                    var queryBitmap = new Bitmap(Width, Height); //drawn each time - copied otherwise!
+                    Graphics ig = Graphics.FromImage(queryBitmap);
+                    aLayer.Draw(ig, ig, this, true, eiea.X, eiea.Y, queryBitmap, true);
                     ig.Dispose();
-                    g.Dispose();
+                    queryBitmap.Dispose();
                     if (aLayer.FoundEntityID != "-1")
                     {
                         eiea.EntityID = aLayer.FoundEntityID;
@@ -1234,20 +1234,20 @@ namespace TelbeVo.PocketTerra
         /// </summary>
         public Point UserToPixels(Position UserXY)
         {
-            var a = new Point();
+            var pixel = new Point();
             double x, y, mx, my, kxmax, kymax, kxmin, kymin, kx, ky;
-            Distance Xdiff = UserXY.Easting;
-            Distance diffinmeters = Xdiff.ToMeters();
+            Distance easting = UserXY.Easting;
+            Distance eastingInMeters = easting.ToMeters();
             //backwards from the other one
-            x = (diffinmeters.Value - (center.Easting.ToMeters().Value));
+            x = (eastingInMeters.Value - (center.Easting.ToMeters().Value));
             y = ((center.Northing.ToMeters().Value) - (UserXY.Northing.ToMeters().Value));
             mx = x/MapScale;
             my = y/MapScale;
             /* Remember that the top location, [0,0] is actually up and a little to the left of
            * the center
            */
-            a.X = (int) ((Width/2) + mx);
-            a.Y = (int) ((Height/2) + my);
+            pixel.X = (int) ((Width/2) + mx);
+            pixel.Y = (int) ((Height/2) + my);
             if (UserXY.ZoneNumber != Center.ZoneNumber)
             {
                 //This position has "drifted" into a different Kruger/UTM zone,
@@ -1258,10 +1258,10 @@ namespace TelbeVo.PocketTerra
                 kymax = MaxPos.Latitude.DecimalDegrees;
                 kx = UserXY.Longitude.DecimalDegrees;
                 ky = UserXY.Latitude.DecimalDegrees;
-                a.X = (int) (((kx - kxmin)/(kxmax - kxmin))*Width);
-                a.Y = (int) (((kymax - ky)/(kymax - kymin))*Height);
+                pixel.X = (int) (((kx - kxmin)/(kxmax - kxmin))*Width);
+                pixel.Y = (int) (((kymax - ky)/(kymax - kymin))*Height);
             }
-            return a;
+            return pixel;
         }
 
         #endregion
@@ -1276,12 +1276,12 @@ namespace TelbeVo.PocketTerra
         {
             try
             {
-                Array a = GoBackList.ToArray();
-                GoBackEntry gbe = (GoBackEntry) a.GetValue(a.Length - 2);
+                Array entries = GoBackList.ToArray();
+                GoBackEntry gbe = (GoBackEntry) entries.GetValue(entries.Length - 2);
                 Center = gbe.Center;
                 MapScale = gbe.Scale;
-                GoBackList.RemoveAt(a.Length - 1);
-                GoBackList.RemoveAt(a.Length - 2);
+                GoBackList.RemoveAt(entries.Length - 1);
+                GoBackList.RemoveAt(entries.Length - 2);
                 RegenFlag = true;
                 Invalidate();
             }
@@ -1514,9 +1514,9 @@ namespace TelbeVo.PocketTerra
                             };
             string str = "+lon_0=" + centralmeridian;
 
-            var SR2 = new Proj(args);
+            var projection = new Proj(args);
             var source = new XY(UTMPoint.X, UTMPoint.Y);
-            XY dest = SR2.ProcessXY(source);
+            XY dest = projection.ProcessXY(source);
             var newll = new LonLatPt();
             newll.Lat = dest.y;
             newll.Lon = dest.x;
@@ -1538,9 +1538,9 @@ namespace TelbeVo.PocketTerra
                                 "PROJ", "+proj=tmerc", "+ellps=WGS84", "+lon_0=" + centralmeridian.ToString(CultureInfo.InvariantCulture), "+lat_0=0",
                                 "+k=0.9996000", "+x_0=500000", "+y_0=0", "+units=m"
                             };
-            var SR2 = new Proj(args);
+            var projection = new Proj(args);
             var source = new XY(LonLatPoint.Lon, LonLatPoint.Lat);
-            XY dest = SR2.ProcessXY(source);
+            XY dest = projection.ProcessXY(source);
             var newUTM = new UtmPt();
             newUTM.Y = dest.y;
             newUTM.X = dest.x;
@@ -1559,9 +1559,9 @@ namespace TelbeVo.PocketTerra
                                 "PROJ", "+proj=tmerc", "+ellps=WGS84", "+lon_0=" + centralmeridian.ToString(CultureInfo.InvariantCulture), "+lat_0=0",
                                 "+k=0.9996000", "+x_0=500000", "+y_0=0", "+units=m"
                             };
-            var SR2 = new Proj(args);
+            var projection = new Proj(args);
             var source = new XY(LonLatPoint.Lon, LonLatPoint.Lat);
-            XY dest = SR2.ProcessXY(source);
+            XY dest = projection.ProcessXY(source);
             var newUTM = new UtmPt();
             newUTM.Y = dest.y;
             newUTM.X = dest.x;
