@@ -904,7 +904,7 @@ namespace TelbeVo.PocketTerra
                     if (PolygonInfoFlag)
                     {
                         PolygonInfoFlag = false;
-                        var v = ((Position[]) (Array.CreateInstance(typeof (Position), PolygonPointList.Count)));
+                        var v = new Position[PolygonPointList.Count];
                         for (int j = 0; j < PolygonPointList.Count; j++)
                         {
                             v[j] = PixelsToUser((Point) PolygonPointList[j]);
@@ -1093,7 +1093,7 @@ namespace TelbeVo.PocketTerra
             {
                 UserHeight = w;
             }
-            var p = ((Point[]) (Array.CreateInstance(typeof (Point), Vertices.Length)));
+            var p = new Point[Vertices.Length];
             for (int i = 0; i < Vertices.Length; i++)
             {
                 p[i] = UserToPixels(Vertices[i]);
