@@ -904,12 +904,12 @@ namespace TelbeVo.PocketTerra
                     if (PolygonInfoFlag)
                     {
                         PolygonInfoFlag = false;
-                        var v = new Position[PolygonPointList.Count];
+                        var vertices = new Position[PolygonPointList.Count];
                         for (int j = 0; j < PolygonPointList.Count; j++)
                         {
-                            v[j] = PixelsToUser((Point) PolygonPointList[j]);
+                            vertices[j] = PixelsToUser((Point) PolygonPointList[j]);
                         }
-                        PolygonQuery(v);
+                        PolygonQuery(vertices);
                         Invalidate();
                     }
                     break;
@@ -1093,13 +1093,13 @@ namespace TelbeVo.PocketTerra
             {
                 UserHeight = w;
             }
-            var p = new Point[Vertices.Length];
+            var pixels = new Point[Vertices.Length];
             for (int i = 0; i < Vertices.Length; i++)
             {
-                p[i] = UserToPixels(Vertices[i]);
+                pixels[i] = UserToPixels(Vertices[i]);
             }
             // Create a filled black polygon. Then get the query results
-            g.FillPolygon(new SolidBrush(Color.Black), p);
+            g.FillPolygon(new SolidBrush(Color.Black), pixels);
             GeoQueryFlag = true;
             regenFlag = true;
             OnPaint(e);
