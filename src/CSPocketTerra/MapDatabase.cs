@@ -647,7 +647,7 @@ namespace CSPocketTerra
 			}
 		}
 
-		private string t(string s, int len) { return s.Substring(0, Math.Min(len,s.Length));}
+		private string Truncate(string s, int len) { return s.Substring(0, Math.Min(len,s.Length));}
 
 		// ImportWaypoints -- generic GPS import tool that copies from a file into the waypoint table
 		public void ImportGPX(string GPXFileName)
@@ -689,16 +689,16 @@ namespace CSPocketTerra
 										switch(e.LocalName)
 										{
 											case "name":
-												dr["Name"] = t(e.InnerText, 255);
+												dr["Name"] = Truncate(e.InnerText, 255);
 												break;
 											case "desc":
 												dr["Description"] = e.InnerText;
 												break;
 											case "url":
-												dr["LinkUrl"] = t(e.InnerText, 255);
+												dr["LinkUrl"] = Truncate(e.InnerText, 255);
 												break;
 											case "urlname":
-												dr["LinkName"] = t(e.InnerText, 255);
+												dr["LinkName"] = Truncate(e.InnerText, 255);
 												break;
 											case "type":
 												dr["WayPointType"] =  e.InnerText;
@@ -711,7 +711,7 @@ namespace CSPocketTerra
 												dr["Description"] = e.InnerText;
 												break;
 											case "sym":
-												dr["SymbolName"] = t(e.InnerText, 255);
+												dr["SymbolName"] = Truncate(e.InnerText, 255);
 												break;
 											case "cache":
 												dr["HasGeocache"] = true;
@@ -721,10 +721,10 @@ namespace CSPocketTerra
 												 switch (ce.LocalName)
 												 {
 													 case "name":
-														 dr["CacheName"] = t(ce.InnerText, 255);
+														 dr["CacheName"] = Truncate(ce.InnerText, 255);
 														 break;
 													 case "type":
-														dr["CacheType"] = t(ce.InnerText, 255);
+														dr["CacheType"] = Truncate(ce.InnerText, 255);
 														break;
 													 case "short_description":
 														 if (ce.GetAttribute("html").Equals("True"))										 
@@ -751,21 +751,21 @@ namespace CSPocketTerra
                                                             string type = "";
                                                             string finder = "";
                                                             string text = "";
-                                                            foreach(System.Xml.XmlElement ccc in log.ChildNodes)
+                                                            foreach(System.Xml.XmlElement logField in log.ChildNodes)
                                                             {
-                                                                switch (ccc.LocalName)
+                                                                switch (logField.LocalName)
                                                                 {
                                                                     case "date":
-                                                                        date = ccc.InnerText;
+                                                                        date = logField.InnerText;
                                                                         break;
                                                                     case "type":
-                                                                        type = ccc.InnerText;
+                                                                        type = logField.InnerText;
                                                                         break;
                                                                     case "finder":
-                                                                        finder = ccc.InnerText;
+                                                                        finder = logField.InnerText;
                                                                         break;
                                                                     case "text":
-                                                                        text = ccc.InnerText;
+                                                                        text = logField.InnerText;
                                                                         break;
                                                                     default:
                                                                         break;
@@ -840,12 +840,12 @@ namespace CSPocketTerra
 								switch(e.LocalName)
 								{
 									case "name":
-										dr["Name"] = t(e.GetAttribute("id"), 255);
+										dr["Name"] = Truncate(e.GetAttribute("id"), 255);
 										dr["Description"] = e.InnerText;
 										break;
 									case "link":
-										dr["LinkUrl"] = t(e.InnerText, 255);
-										dr["LinkName"] = t(e.GetAttribute("text"), 255);
+										dr["LinkUrl"] = Truncate(e.InnerText, 255);
+										dr["LinkName"] = Truncate(e.GetAttribute("text"), 255);
 										break;
 									case "type":
 										dr["WayPointType"] =  e.InnerText;
