@@ -178,8 +178,8 @@ namespace CSPocketTerra
 				CaldaTec.BackCountryNavigator.Formatter.DegreeFormat =dformat;
 				this.navLine1.Visible=CaldaTec.BackCountryNavigator.Settings.RetrieveSetting("NavLine", true);
 				menuItemViewNavLine.Checked=this.navLine1.Visible;
-				menuItemOptionsGPSTimeout.Checked=(bool)(CaldaTec.BackCountryNavigator.Settings.RetrieveSetting("Options.GPS.TimeOutWarning", true));
-				menuItemOptionsGPSByPass.Checked=(bool)(CaldaTec.BackCountryNavigator.Settings.RetrieveSetting("Options.GPS.ByPassGPID",false));
+				menuItemOptionsGPSTimeout.Checked=CaldaTec.BackCountryNavigator.Settings.RetrieveSetting("Options.GPS.TimeOutWarning", true);
+				menuItemOptionsGPSByPass.Checked=CaldaTec.BackCountryNavigator.Settings.RetrieveSetting("Options.GPS.ByPassGPID",false);
 				switch(CaldaTec.BackCountryNavigator.Formatter.DegreeFormat)
 				{
 					case "HHH.HHHHH I" :
@@ -205,14 +205,14 @@ namespace CSPocketTerra
 
 				for(int i=0;i<domainUpDownPort.Items.Count;i++)
 				{
-					if(((System.Collections.ArrayList)domainUpDownPort.Items)[i].ToString().Equals(port,StringComparison.OrdinalIgnoreCase))
+					if(domainUpDownPort.Items[i].ToString().Equals(port,StringComparison.OrdinalIgnoreCase))
 					{
 						domainUpDownPort.SelectedIndex=i;
 					}
 				}
 				for(int i=0;i<domainUpDownBaudRate.Items.Count;i++)
 				{
-					if(((System.Collections.ArrayList)domainUpDownBaudRate.Items)[i].ToString().Equals(baud,StringComparison.OrdinalIgnoreCase))
+					if(domainUpDownBaudRate.Items[i].ToString().Equals(baud,StringComparison.OrdinalIgnoreCase))
 					{
 						domainUpDownBaudRate.SelectedIndex=i;
 					}
@@ -374,7 +374,7 @@ namespace CSPocketTerra
 				}
 				this.dataGrid1.DataSource=this.dtableList;
 				this.dataGrid1.DataBindings.Clear();
-				((Control)this.dataGrid1).DataBindings.Add("Text", this.dataGrid1.DataSource, "ID");
+				this.dataGrid1.DataBindings.Add("Text", this.dataGrid1.DataSource, "ID");
 			#endregion
 
 			#region BRING UP TAB GUI

@@ -1223,7 +1223,7 @@ namespace CSPocketTerra
 				// square of that term. IF we wanted to be more correct, we could use Math.Sqrt(theterm), but its not the 
 				// actual value that matters, only the distance over another so we have shaved off processing time
 				// by removing those extra terms.
-				string hcos		= Math.Pow(Math.Cos((double)pos.Latitude.ToRadians()),2).ToString(CultureInfo.InvariantCulture);
+				string hcos		= Math.Pow(Math.Cos(pos.Latitude.ToRadians()),2).ToString(CultureInfo.InvariantCulture);
 				string pos_long = pos.Longitude.DecimalDegrees.ToString(CultureInfo.InvariantCulture);
 				string pos_lat	= pos.Latitude.DecimalDegrees.ToString(CultureInfo.InvariantCulture);
 
@@ -1296,7 +1296,7 @@ namespace CSPocketTerra
 				// square of that term. IF we wanted to be more correct, we could use Math.Sqrt(theterm), but its not the 
 				// actual value that matters, only the distance over another so we have shaved off processing time
 				// by removing those extra terms.
-				string hcos		= Math.Pow(Math.Cos((double)pos.Latitude.ToRadians()),2).ToString(CultureInfo.InvariantCulture);
+				string hcos		= Math.Pow(Math.Cos(pos.Latitude.ToRadians()),2).ToString(CultureInfo.InvariantCulture);
 				string pos_long = pos.Longitude.DecimalDegrees.ToString(CultureInfo.InvariantCulture);
 				string pos_lat	= pos.Latitude.DecimalDegrees.ToString(CultureInfo.InvariantCulture);
 
