@@ -304,15 +304,15 @@ namespace CSPocketTerra
 
 			if (!tsForm.Cancelled)
 			{
-					Position utm = new Position(tsForm.Latitude.Text, tsForm.Longitude.Text);
-					pocketTerraControl1.Center = utm;
+					Position center = new Position(tsForm.Latitude.Text, tsForm.Longitude.Text);
+					pocketTerraControl1.Center = center;
 
 					mapDB.SetCurrentAsDefaultView(false);
 				
 					TileDownloadForm downloadForm = new TileDownloadForm(this); ;
 
-					// turn utm into a rect centered on utm
-					List<Position> v = new List<Position>();
+					// turn center into a rect centered on it
+					List<Position> corners = new List<Position>();
 
 					// get margins from user input
 					double width = 2.5;
@@ -330,14 +330,14 @@ namespace CSPocketTerra
 					{}
 
 
-					Position ul = utm.TranslateTo(Azimuth.West, new Distance((width/2), DistanceUnit.StatuteMiles));
+					Position ul = center.TranslateTo(Azimuth.West, new Distance((width/2), DistanceUnit.StatuteMiles));
 					ul = ul.TranslateTo(Azimuth.North, new Distance((height/2), DistanceUnit.StatuteMiles));
-					Position lr = utm.TranslateTo(Azimuth.East, new Distance((width/2), DistanceUnit.StatuteMiles));
+					Position lr = center.TranslateTo(Azimuth.East, new Distance((width/2), DistanceUnit.StatuteMiles));
 					lr = lr.TranslateTo(Azimuth.South, new Distance((height/2), DistanceUnit.StatuteMiles));
 
-					v.Add(ul);
-					v.Add(lr);
-					downloadForm.downloadControl1.PositionList = v;
+					corners.Add(ul);
+					corners.Add(lr);
+					downloadForm.downloadControl1.PositionList = corners;
 					downloadForm.downloadControl1.Surround = false;
 					downloadForm.ShowDialog();
 					pocketTerraControl1.RegenFlag = true;

@@ -640,10 +640,10 @@ namespace CSPocketTerra
 			{
 				if(this.mapDB.SelectLayer.SelectionList.Count>=2)
 				{
-					CaldaTec.BackCountryNavigator.TileDownloadForm p = new CaldaTec.BackCountryNavigator.TileDownloadForm(this);
-					p.downloadControl1.PositionList=this.mapDB.SelectLayer.SelectionList;
-					p.downloadControl1.Surround=false;
-					p.ShowDialog();
+					CaldaTec.BackCountryNavigator.TileDownloadForm downloadForm = new CaldaTec.BackCountryNavigator.TileDownloadForm(this);
+					downloadForm.downloadControl1.PositionList=this.mapDB.SelectLayer.SelectionList;
+					downloadForm.downloadControl1.Surround=false;
+					downloadForm.ShowDialog();
 					this.pocketTerraControl1.RegenFlag=true;
 					return;
 				}
