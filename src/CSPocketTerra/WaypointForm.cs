@@ -497,8 +497,8 @@ namespace CSPocketTerra
 		public void EditPoint(MapDatabase mapDB, Int64 WaypointId)
 		{
             DBConnect dbcon = DBConnect.Instance;
-            using (System.Data.Common.DbConnection configCon = dbcon.CreateConnection())
-            using (System.Data.Common.DbCommand cmd = configCon.CreateCommand())
+            using (System.Data.Common.DbConnection conn = dbcon.CreateConnection())
+            using (System.Data.Common.DbCommand cmd = conn.CreateCommand())
             {
                 cmd.CommandText = "Select * FROM WayPoints WHERE PointID = ?";
                 System.Data.Common.DbParameter IdParam = cmd.CreateParameter();
@@ -506,28 +506,28 @@ namespace CSPocketTerra
                 IdParam.DbType = System.Data.DbType.Int64;
                 IdParam.Value = WaypointId;
                 cmd.Parameters.Add(IdParam);
-                using (System.Data.Common.DbDataReader cfgrd = cmd.ExecuteReader())
+                using (System.Data.Common.DbDataReader reader = cmd.ExecuteReader())
                 {
-                    if (cfgrd.Read())
+                    if (reader.Read())
                     {
-                        WaypointName.Text = cfgrd["Name"].ToString();
-                        Description.Text = cfgrd["Description"].ToString();
+                        WaypointName.Text = reader["Name"].ToString();
+                        Description.Text = reader["Description"].ToString();
                         position = new Position(
-                                new Latitude((Double)cfgrd["Latitude"]),
-                                new GeoFramework.Longitude((Double)cfgrd["Longitude"]));
+                                new Latitude((Double)reader["Latitude"]),
+                                new GeoFramework.Longitude((Double)reader["Longitude"]));
                         Latitude.Text = position.Latitude.ToString(CaldaTec.BackCountryNavigator.Formatter.DegreeFormat);
                         Longitude.Text = position.Longitude.ToString(CaldaTec.BackCountryNavigator.Formatter.DegreeFormat);
-                        GNISElevation.Text = cfgrd["Elevation"].ToString();
-                        Comment.Text = cfgrd["Comment"].ToString();
-                        Object hasGeocacheValue = cfgrd["HasGeocache"];
+                        GNISElevation.Text = reader["Elevation"].ToString();
+                        Comment.Text = reader["Comment"].ToString();
+                        Object hasGeocacheValue = reader["HasGeocache"];
                         Boolean HasGeocache = (hasGeocacheValue == null || hasGeocacheValue == DBNull.Value) ? false : (Boolean)hasGeocacheValue;
                         tabPageGeoCache.Visible = HasGeocache;
                         if (HasGeocache)
                         {
-                            Boolean IsHtmlLongDescription = cfgrd["IsHtmlLongDescription"] is Boolean && (Boolean)cfgrd["IsHtmlLongDescription"];
-                            String LongDescription = cfgrd["LongDescription"].ToString();
-                            hint = cfgrd["EncodedHint"].ToString();
-                            labelCacheTitle.Text = cfgrd["CacheName"].ToString();
+                            Boolean IsHtmlLongDescription = reader["IsHtmlLongDescription"] is Boolean && (Boolean)reader["IsHtmlLongDescription"];
+                            String LongDescription = reader["LongDescription"].ToString();
+                            hint = reader["EncodedHint"].ToString();
+                            labelCacheTitle.Text = reader["CacheName"].ToString();
                             htmlViewer2.DocumentText = LongDescription;
                         }
                     }
@@ -587,8 +587,8 @@ namespace CSPocketTerra
 				if (e.Cancel) { return; }
 
                 DBConnect dbcon = DBConnect.Instance;
-                using (System.Data.Common.DbConnection configCon = dbcon.CreateConnection())
-                using (System.Data.Common.DbCommand cmd = configCon.CreateCommand())
+                using (System.Data.Common.DbConnection conn = dbcon.CreateConnection())
+                using (System.Data.Common.DbCommand cmd = conn.CreateCommand())
                 {
                     if (newWayPoint)
                     {
