@@ -174,8 +174,7 @@ namespace CSPocketTerra
 				CaldaTec.BackCountryNavigator.Formatter.LabelBackColor = System.Drawing.Color.FromArgb((int)(CaldaTec.BackCountryNavigator.Settings.RetrieveSetting("Color.LabelBackColor", CaldaTec.BackCountryNavigator.Formatter.LabelBackColor.ToArgb())));
 				mapDB.LabelBackColorChanged();
 				
-				string dformat = (string)CaldaTec.BackCountryNavigator.Settings.RetrieveSetting("DegreeFormat", "HHH.HHHHH I");
-				CaldaTec.BackCountryNavigator.Formatter.DegreeFormat =dformat;
+				CaldaTec.BackCountryNavigator.Formatter.DegreeFormat =(string)CaldaTec.BackCountryNavigator.Settings.RetrieveSetting("DegreeFormat", "HHH.HHHHH I");
 				this.navLine1.Visible=CaldaTec.BackCountryNavigator.Settings.RetrieveSetting("NavLine", true);
 				menuItemViewNavLine.Checked=this.navLine1.Visible;
 				menuItemOptionsGPSTimeout.Checked=CaldaTec.BackCountryNavigator.Settings.RetrieveSetting("Options.GPS.TimeOutWarning", true);

@@ -72,8 +72,7 @@ namespace CSPocketTerra
 		private Bitmap LoadBitmapResource(string strName)
 		{
 			Assembly a = Assembly.GetExecutingAssembly();
-			string rname = strName;
-			Stream s = a.GetManifestResourceStream(rname);
+			Stream s = a.GetManifestResourceStream(strName);
 			Bitmap bmp = null;
 			try
 			{
