@@ -31,10 +31,10 @@ namespace CSPocketTerra
 
 		GeoFramework.Distance threshDistance = new GeoFramework.Distance(0.16, DistanceUnit.StatuteMiles);
 
-		public MapDatabase(TelbeVo.PocketTerra.PocketTerraControl p1, BCNavMain bcm)
+		public MapDatabase(TelbeVo.PocketTerra.PocketTerraControl mapControl, BCNavMain bcm)
 		{
 			// Create the "canvas"
-			pocketTerraControl1 = p1;
+			pocketTerraControl1 = mapControl;
 			PlaceSymbols = bcm.PlaceSymbols;
 			imageList1 = bcm.imageList1;
 			Compass  = bcm.Compass;
