@@ -174,12 +174,11 @@ namespace CSPocketTerra
 				CaldaTec.BackCountryNavigator.Formatter.LabelBackColor = System.Drawing.Color.FromArgb((int)(CaldaTec.BackCountryNavigator.Settings.RetrieveSetting("Color.LabelBackColor", CaldaTec.BackCountryNavigator.Formatter.LabelBackColor.ToArgb())));
 				mapDB.LabelBackColorChanged();
 				
-				string dformat = (string)CaldaTec.BackCountryNavigator.Settings.RetrieveSetting("DegreeFormat", "HHH.HHHHH I");
-				CaldaTec.BackCountryNavigator.Formatter.DegreeFormat =dformat;
+				CaldaTec.BackCountryNavigator.Formatter.DegreeFormat =(string)CaldaTec.BackCountryNavigator.Settings.RetrieveSetting("DegreeFormat", "HHH.HHHHH I");
 				this.navLine1.Visible=CaldaTec.BackCountryNavigator.Settings.RetrieveSetting("NavLine", true);
 				menuItemViewNavLine.Checked=this.navLine1.Visible;
-				menuItemOptionsGPSTimeout.Checked=(bool)(CaldaTec.BackCountryNavigator.Settings.RetrieveSetting("Options.GPS.TimeOutWarning", true));
-				menuItemOptionsGPSByPass.Checked=(bool)(CaldaTec.BackCountryNavigator.Settings.RetrieveSetting("Options.GPS.ByPassGPID",false));
+				menuItemOptionsGPSTimeout.Checked=CaldaTec.BackCountryNavigator.Settings.RetrieveSetting("Options.GPS.TimeOutWarning", true);
+				menuItemOptionsGPSByPass.Checked=CaldaTec.BackCountryNavigator.Settings.RetrieveSetting("Options.GPS.ByPassGPID",false);
 				switch(CaldaTec.BackCountryNavigator.Formatter.DegreeFormat)
 				{
 					case "HHH.HHHHH I" :
@@ -205,14 +204,14 @@ namespace CSPocketTerra
 
 				for(int i=0;i<domainUpDownPort.Items.Count;i++)
 				{
-					if(((System.Collections.ArrayList)domainUpDownPort.Items)[i].ToString().Equals(port,StringComparison.OrdinalIgnoreCase))
+					if(domainUpDownPort.Items[i].ToString().Equals(port,StringComparison.OrdinalIgnoreCase))
 					{
 						domainUpDownPort.SelectedIndex=i;
 					}
 				}
 				for(int i=0;i<domainUpDownBaudRate.Items.Count;i++)
 				{
-					if(((System.Collections.ArrayList)domainUpDownBaudRate.Items)[i].ToString().Equals(baud,StringComparison.OrdinalIgnoreCase))
+					if(domainUpDownBaudRate.Items[i].ToString().Equals(baud,StringComparison.OrdinalIgnoreCase))
 					{
 						domainUpDownBaudRate.SelectedIndex=i;
 					}
@@ -374,7 +373,7 @@ namespace CSPocketTerra
 				}
 				this.dataGrid1.DataSource=this.dtableList;
 				this.dataGrid1.DataBindings.Clear();
-				((Control)this.dataGrid1).DataBindings.Add("Text", this.dataGrid1.DataSource, "ID");
+				this.dataGrid1.DataBindings.Add("Text", this.dataGrid1.DataSource, "ID");
 			#endregion
 
 			#region BRING UP TAB GUI
@@ -640,10 +639,10 @@ namespace CSPocketTerra
 			{
 				if(this.mapDB.SelectLayer.SelectionList.Count>=2)
 				{
-					CaldaTec.BackCountryNavigator.TileDownloadForm p = new CaldaTec.BackCountryNavigator.TileDownloadForm(this);
-					p.downloadControl1.PositionList=this.mapDB.SelectLayer.SelectionList;
-					p.downloadControl1.Surround=false;
-					p.ShowDialog();
+					CaldaTec.BackCountryNavigator.TileDownloadForm downloadForm = new CaldaTec.BackCountryNavigator.TileDownloadForm(this);
+					downloadForm.downloadControl1.PositionList=this.mapDB.SelectLayer.SelectionList;
+					downloadForm.downloadControl1.Surround=false;
+					downloadForm.ShowDialog();
 					this.pocketTerraControl1.RegenFlag=true;
 					return;
 				}
