@@ -97,8 +97,8 @@ namespace CaldaTec.BackCountryNavigator.NControl
     }
     public override bool Draw(System.Drawing.Graphics Screen,System.Drawing.Graphics g,PocketTerraControl MainMap,bool GeoQuery,int X,int Y, Bitmap QBitmap, bool EntityInfo)
     {
-      GeoFramework.Position rightBottom;
-      GeoFramework.Position leftTop;
+      GeoFramework.Position rightTop;
+      GeoFramework.Position leftBottom;
       double left = MainMap.UTMXMin;
       double right = MainMap.UTMXMax;
       double bottom = MainMap.UTMYMin;
@@ -106,15 +106,15 @@ namespace CaldaTec.BackCountryNavigator.NControl
       // Both window corners are built from UTM easting and northing in metres within the map's
       // zone. This lets their longitude and latitude be compared with the degrees stored in
       // TrackPoints.
-      rightBottom = new GeoFramework.Position(0, MainMap.UTMZone, new GeoFramework.Distance(right, GeoFramework.DistanceUnit.Meters), new GeoFramework.Distance(top, GeoFramework.DistanceUnit.Meters));
-      leftTop = new GeoFramework.Position(0, MainMap.UTMZone, new GeoFramework.Distance(left, GeoFramework.DistanceUnit.Meters), new GeoFramework.Distance(bottom, GeoFramework.DistanceUnit.Meters));
+      rightTop = new GeoFramework.Position(0, MainMap.UTMZone, new GeoFramework.Distance(right, GeoFramework.DistanceUnit.Meters), new GeoFramework.Distance(top, GeoFramework.DistanceUnit.Meters));
+      leftBottom = new GeoFramework.Position(0, MainMap.UTMZone, new GeoFramework.Distance(left, GeoFramework.DistanceUnit.Meters), new GeoFramework.Distance(bottom, GeoFramework.DistanceUnit.Meters));
 
       // The window bounds are set once per draw, before any path is read; only @PathID changes
       // inside the loop.
-      segcmd.Parameters["@MINX"].Value = leftTop.Longitude.DecimalDegrees;
-      segcmd.Parameters["@MAXX"].Value = rightBottom.Longitude.DecimalDegrees;
-      segcmd.Parameters["@MINY"].Value = leftTop.Latitude.DecimalDegrees;
-      segcmd.Parameters["@MAXY"].Value = rightBottom.Latitude.DecimalDegrees;
+      segcmd.Parameters["@MINX"].Value = leftBottom.Longitude.DecimalDegrees;
+      segcmd.Parameters["@MAXX"].Value = rightTop.Longitude.DecimalDegrees;
+      segcmd.Parameters["@MINY"].Value = leftBottom.Latitude.DecimalDegrees;
+      segcmd.Parameters["@MAXY"].Value = rightTop.Latitude.DecimalDegrees;
 
       
       using (DbDataReader dbr = pathcmd.ExecuteReader())
