@@ -34,19 +34,19 @@ namespace CaldaTec.BackCountryNavigator.NControl
       // The commands are kept in pathcmd and segcmd for Draw, each on a connection of its own.
       using (DbConnection conn = DBConnect.Instance.CreateConnection())
       {
-        DbCommand dbcmd = pathcmd = conn.CreateCommand();
+        pathcmd = conn.CreateCommand();
         {
-          DbCommand dbcmd2 = segcmd = conn.CreateCommand();
+          segcmd = conn.CreateCommand();
           {
             // The single ? is bound from @PathType, so only rows with active equal to 1 and the
             // given type match.
-            dbcmd.CommandText = "SELECT PathID,PathType,color,active FROM Paths WHERE active=1 and PathType=?";
-            DbParameter dbpar = dbcmd.CreateParameter();
+            pathcmd.CommandText = "SELECT PathID,PathType,color,active FROM Paths WHERE active=1 and PathType=?";
+            DbParameter dbpar = pathcmd.CreateParameter();
             dbpar.ParameterName = "@PathType";
             dbpar.DbType = DbType.String;
             dbpar.Value = m_pathtype;
-            dbcmd.Parameters.Add(dbpar);
-            dbcmd.Prepare();
+            pathcmd.Parameters.Add(dbpar);
+            pathcmd.Prepare();
             
 
             // Each row is one segment: a point joined to the point whose TrackPointID equals its
@@ -54,7 +54,7 @@ namespace CaldaTec.BackCountryNavigator.NControl
             // comparisons keep segments whose bounding box overlaps the window. For example, a
             // segment from x 10.0 to 10.2 passes MINX 10.1 and MAXX 10.5, since 10.2 > 10.1 and
             // 10.0 < 10.5.
-            dbcmd2.CommandText = "SELECT p.lon as x,p.lat as y,pre.lon as x2,pre.lat as y2 " +
+            segcmd.CommandText = "SELECT p.lon as x,p.lat as y,pre.lon as x2,pre.lat as y2 " +
               "from TrackPoints as p, TrackPoints as pre WHERE " +
               "p.PredecessorID = pre.TrackPointID " + 
               "AND p.PathID = ? " +
@@ -64,33 +64,33 @@ namespace CaldaTec.BackCountryNavigator.NControl
               "AND MIN(y,y2) < ?";
             // The ? placeholders are filled in the order the parameters are added, so the order
             // PathID, MINX, MAXX, MINY, MAXY must match their order in the query text.
-            dbpar = dbcmd2.CreateParameter();
+            dbpar = segcmd.CreateParameter();
             dbpar.ParameterName = "@PathID";
             dbpar.DbType = DbType.Int64;
-            dbcmd2.Parameters.Add(dbpar);
+            segcmd.Parameters.Add(dbpar);
 
-            dbpar = dbcmd2.CreateParameter();
+            dbpar = segcmd.CreateParameter();
             dbpar.ParameterName = "@MINX";
             dbpar.DbType = DbType.Double;
-            dbcmd2.Parameters.Add(dbpar);
+            segcmd.Parameters.Add(dbpar);
 
-            dbpar = dbcmd2.CreateParameter();
+            dbpar = segcmd.CreateParameter();
             dbpar.ParameterName = "@MAXX";
             dbpar.DbType = DbType.Double;
-            dbcmd2.Parameters.Add(dbpar);
+            segcmd.Parameters.Add(dbpar);
 
-            dbpar = dbcmd2.CreateParameter();
+            dbpar = segcmd.CreateParameter();
             dbpar.ParameterName = "@MINY";
             dbpar.DbType = DbType.Double;
-            dbcmd2.Parameters.Add(dbpar);
+            segcmd.Parameters.Add(dbpar);
 
-            dbpar = dbcmd2.CreateParameter();
+            dbpar = segcmd.CreateParameter();
             dbpar.ParameterName = "@MAXY";
             dbpar.DbType = DbType.Double;
-            dbcmd2.Parameters.Add(dbpar);
-            dbcmd2.Prepare();
-            dbcmd.Connection = DBConnect.Instance.CreateConnection();
-            dbcmd2.Connection = DBConnect.Instance.CreateConnection();
+            segcmd.Parameters.Add(dbpar);
+            segcmd.Prepare();
+            pathcmd.Connection = DBConnect.Instance.CreateConnection();
+            segcmd.Connection = DBConnect.Instance.CreateConnection();
           }
         }
       }
@@ -132,10 +132,6 @@ namespace CaldaTec.BackCountryNavigator.NControl
           {
             while (dbr2.Read())
             {
-              double x1 = (double)dbr2["x"];
-              double y1 = (double)dbr2["y"];
-              double x2 = (double)dbr2["x2"];
-              double y2 = (double)dbr2["y2"];
               GeoFramework.Position start = new Position(new Longitude((double)dbr2["x"]),new Latitude((double)dbr2["y"]));
               GeoFramework.Position end = new Position(new Longitude((double)dbr2["x2"]),new Latitude((double)dbr2["y2"]));
 
