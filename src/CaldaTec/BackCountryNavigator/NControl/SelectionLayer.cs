@@ -193,17 +193,17 @@ namespace CaldaTec.BackCountryNavigator.NControl
                                 g.DrawRectangle(oPen, Math.Min(p1.X, p2.X), Math.Min(p1.Y, p2.Y),
                                     Math.Abs(p2.X - p1.X), Math.Abs(p2.Y - p1.Y));
 
-                                Position nw = MainMap.PixelsToUser(new Point(xleft, ydown));
-                                Position ne = MainMap.PixelsToUser(new Point(xright, ydown));
-                                Position se = MainMap.PixelsToUser(new Point(xright, yup));
+                                Position sw = MainMap.PixelsToUser(new Point(xleft, ydown));
+                                Position se = MainMap.PixelsToUser(new Point(xright, ydown));
+                                Position ne = MainMap.PixelsToUser(new Point(xright, yup));
 
                                 float x = xright - 20;
                                 float y = (ydown + yup)/2 - 6;
-                                g.DrawString(FormatDistance(ne.DistanceTo(se)), lFont, textBrush, x, y);
+                                g.DrawString(FormatDistance(se.DistanceTo(ne)), lFont, textBrush, x, y);
 
                                 x = (xright + xleft) / 2 - 20;
                                 y = ydown - 6;
-                                g.DrawString(FormatDistance(nw.DistanceTo(ne)), lFont, textBrush, x, y);
+                                g.DrawString(FormatDistance(sw.DistanceTo(se)), lFont, textBrush, x, y);
                             }
                             if (selectionList.Count % 2 == 1)
                             {
