@@ -15,7 +15,7 @@ using System.Globalization;
 
 namespace CaldaTec.BackCountryNavigator.DB {
     class GPXFile {
-        static string t(string s,int len) {
+        static string Truncate(string s,int len) {
             return  s.Substring(0,Math.Min(len,s.Length));
         }
         static void ReadTrack(XmlDocument doc, DbCommand pathCmd, XmlTextReader reader, DbConnection cn) {
@@ -46,7 +46,7 @@ namespace CaldaTec.BackCountryNavigator.DB {
                                 break;
                             case "name": {
                                     XmlElement xmlChild = (XmlElement)doc.ReadNode(reader);
-                                    parms["@name"].Value = t(xmlChild.InnerText,255);
+                                    parms["@name"].Value = Truncate(xmlChild.InnerText,255);
                                 }
                                 break;
                             case "cmt": {
@@ -56,7 +56,7 @@ namespace CaldaTec.BackCountryNavigator.DB {
                                 break;
                             case "type": {
                                     XmlElement xmlChild = (XmlElement)doc.ReadNode(reader);
-                                    parms["@ptype"].Value = t(xmlChild.InnerText, 255);
+                                    parms["@ptype"].Value = Truncate(xmlChild.InnerText, 255);
                                 }
                                 break;
                             case "desc": {
@@ -66,7 +66,7 @@ namespace CaldaTec.BackCountryNavigator.DB {
                                 break;
                             case "src": {
                                     XmlElement xmlChild = (XmlElement)doc.ReadNode(reader);
-                                    parms["@src"].Value = t(xmlChild.InnerText, 255);
+                                    parms["@src"].Value = Truncate(xmlChild.InnerText, 255);
                                 }
                                 break;
                             case "color": {
@@ -164,7 +164,7 @@ namespace CaldaTec.BackCountryNavigator.DB {
                             switch (reader.LocalName) {
                                 case "name":
                                     xmlChild = (XmlElement)doc.ReadNode(reader);
-                                    parms["@name"].Value = t(xmlChild.InnerText, 255);
+                                    parms["@name"].Value = Truncate(xmlChild.InnerText, 255);
                                     break;
                                 case "cmt":
                                     xmlChild = (XmlElement)doc.ReadNode(reader);
@@ -172,7 +172,7 @@ namespace CaldaTec.BackCountryNavigator.DB {
                                     break;
                                 case "type":
                                     xmlChild = (XmlElement)doc.ReadNode(reader);
-                                    parms["@ptype"].Value = t(xmlChild.InnerText, 255);
+                                    parms["@ptype"].Value = Truncate(xmlChild.InnerText, 255);
                                     break;
                                 case "desc":
                                     xmlChild = (XmlElement)doc.ReadNode(reader);
@@ -180,7 +180,7 @@ namespace CaldaTec.BackCountryNavigator.DB {
                                     break;
                                 case "src":
                                     xmlChild = (XmlElement)doc.ReadNode(reader);
-                                    parms["@src"].Value = t(xmlChild.InnerText, 255);
+                                    parms["@src"].Value = Truncate(xmlChild.InnerText, 255);
                                     break;
                                 case "color":{
                                     xmlChild = (XmlElement)doc.ReadNode(reader);
@@ -382,16 +382,16 @@ namespace CaldaTec.BackCountryNavigator.DB {
                                                 string s = xmlChild.LocalName;
                                                 switch (s) {
                                                     case "name":
-                                                        parms["@Name"].Value = t(xmlChild.InnerText, 255);
+                                                        parms["@Name"].Value = Truncate(xmlChild.InnerText, 255);
                                                         break;
                                                     case "desc":
                                                         parms["@Description"].Value = xmlChild.InnerText;
                                                         break;
                                                     case "url":
-                                                        parms["@LinkUrl"].Value = t(xmlChild.InnerText, 255);
+                                                        parms["@LinkUrl"].Value = Truncate(xmlChild.InnerText, 255);
                                                         break;
                                                     case "urlname":
-                                                        parms["@LinkName"].Value = t(xmlChild.InnerText, 255);
+                                                        parms["@LinkName"].Value = Truncate(xmlChild.InnerText, 255);
                                                         break;
                                                     case "type":
                                                         parms["@WayPointType"].Value = xmlChild.InnerText;
@@ -403,7 +403,7 @@ namespace CaldaTec.BackCountryNavigator.DB {
                                                         parms["@Description"].Value = xmlChild.InnerText;
                                                         break;
                                                     case "sym":
-                                                        parms["@SymbolName"].Value = t(xmlChild.InnerText, 255);
+                                                        parms["@SymbolName"].Value = Truncate(xmlChild.InnerText, 255);
                                                         break;
                                                     case "cache": {
                                                             parms["@HasGeocache"].Value = true;
@@ -421,10 +421,10 @@ namespace CaldaTec.BackCountryNavigator.DB {
                                                                         sb.Append("<b>Terrain:</b>" + WebUtility.HtmlEncode(xmlCacheElement.InnerText) + "<br/>");
                                                                         break;
                                                                     case "name":
-                                                                        parms["@CacheName"].Value = t(xmlCacheElement.InnerText,255);
+                                                                        parms["@CacheName"].Value = Truncate(xmlCacheElement.InnerText,255);
                                                                         break;
                                                                     case "type":
-                                                                        parms["@CacheType"].Value = t(xmlCacheElement.InnerText,255);
+                                                                        parms["@CacheType"].Value = Truncate(xmlCacheElement.InnerText,255);
                                                                         sb.Append("<b>Type:</b>" + WebUtility.HtmlEncode(xmlCacheElement.InnerText) + "<br/>");
                                                                         break;
                                                                     case "short_description":
