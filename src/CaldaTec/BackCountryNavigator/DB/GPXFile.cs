@@ -21,9 +21,9 @@ namespace CaldaTec.BackCountryNavigator.DB {
         static void ReadTrack(XmlDocument doc, DbCommand pathCmd, XmlTextReader reader, DbConnection cn) {
             using (DbCommand cmd=(DbCommand)(pathCmd as ICloneable).Clone()) {
                 long nextID=1;
-                using (DbCommand cmd2 = cn.CreateCommand()) {
-                    cmd2.CommandText = "SELECT seq From sqlite_sequence WHERE name='Paths'";
-                    object objID = cmd2.ExecuteScalar();
+                using (DbCommand seqCmd = cn.CreateCommand()) {
+                    seqCmd.CommandText = "SELECT seq From sqlite_sequence WHERE name='Paths'";
+                    object objID = seqCmd.ExecuteScalar();
                     if (objID != null && objID!=DBNull.Value)
                         nextID = (long)objID + 1;
                 }
@@ -108,13 +108,13 @@ namespace CaldaTec.BackCountryNavigator.DB {
             using (DbCommand cmd = (DbCommand)(pathCmd as ICloneable).Clone()) {
                 long pathID = 1;
                 long nextPointID = 1;
-                using (DbCommand cmd2 = cn.CreateCommand()) {
-                    cmd2.CommandText = "SELECT seq From sqlite_sequence WHERE name='Paths'";
-                    object objID = cmd2.ExecuteScalar();
+                using (DbCommand seqCmd = cn.CreateCommand()) {
+                    seqCmd.CommandText = "SELECT seq From sqlite_sequence WHERE name='Paths'";
+                    object objID = seqCmd.ExecuteScalar();
                     if (objID != null && objID!=DBNull.Value)
                         pathID = (long)objID + 1;
-                    cmd2.CommandText = "SELECT seq FROM sqlite_sequence WHERE name='TrackPoints'";
-                    objID = cmd2.ExecuteScalar();
+                    seqCmd.CommandText = "SELECT seq FROM sqlite_sequence WHERE name='TrackPoints'";
+                    objID = seqCmd.ExecuteScalar();
                     if (objID != null && objID != DBNull.Value)
                         nextPointID = (long)objID + 1;
                 }
@@ -239,9 +239,9 @@ namespace CaldaTec.BackCountryNavigator.DB {
         }
         static void ReadTrkSeg(XmlDocument doc,XmlTextReader reader,long pkPath, DbConnection cn) {
             long nextPointID = 1;
-            using (DbCommand cmd2 = cn.CreateCommand()) {
-                cmd2.CommandText = "SELECT seq FROM sqlite_sequence WHERE name='TrackPoints'";
-                object objID = cmd2.ExecuteScalar();
+            using (DbCommand seqCmd = cn.CreateCommand()) {
+                seqCmd.CommandText = "SELECT seq FROM sqlite_sequence WHERE name='TrackPoints'";
+                object objID = seqCmd.ExecuteScalar();
                 if (objID != null && objID != DBNull.Value)
                     nextPointID = (long)objID + 1;
             }
