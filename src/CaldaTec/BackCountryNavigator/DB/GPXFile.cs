@@ -31,7 +31,7 @@ namespace CaldaTec.BackCountryNavigator.DB {
                 DbParameterCollection parms = cmd.Parameters;
                 parms["@PathType"].Value = "trail";
                 parms["@active"].Value=1; // visible
-                parms["@color"].Value = Convert.ToUInt32(0xffff00ff);
+                parms["@color"].Value = 0xffff00ff;
                 parms["@Points"].Value = DBNull.Value;
                 while (!reader.EOF) {
                     if (reader.NodeType == XmlNodeType.EndElement && (reader.LocalName == "trk" || reader.LocalName == "rte")) {
@@ -379,8 +379,7 @@ namespace CaldaTec.BackCountryNavigator.DB {
                                             parms["@Longitude"].Value = double.Parse(xmlNode.GetAttribute("lon"), CultureInfo.InvariantCulture);
                                             parms["@Latitude"].Value = double.Parse(xmlNode.GetAttribute("lat"), CultureInfo.InvariantCulture);
                                             foreach (XmlElement xmlChild in xmlNode.SelectNodes("*")) {
-                                                string s = xmlChild.LocalName;
-                                                switch (s) {
+                                                switch (xmlChild.LocalName) {
                                                     case "name":
                                                         parms["@Name"].Value = Truncate(xmlChild.InnerText, 255);
                                                         break;
