@@ -73,17 +73,13 @@ namespace CaldaTec.BackCountryNavigator.DB
         public DbCommandBuilder CreateCommandBuilder() {
             // Has no adapter attached, so the caller must assign one before the builder can
             // generate commands.
-            SQLiteCommandBuilder mydsbuilder
-                    = new SQLiteCommandBuilder();
-            return mydsbuilder;
+            return new SQLiteCommandBuilder();
         }
         /// <summary>Make the bulder from the adapter </summary>
         public DbCommandBuilder CreateCommandBuilder(DbDataAdapter adapter) {
             // The cast requires an SQLiteDataAdapter and throws InvalidCastException for any other
             // adapter type.
-            SQLiteCommandBuilder mydsbuilder
-                    = new SQLiteCommandBuilder((SQLiteDataAdapter)adapter);
-            return mydsbuilder;
+            return new SQLiteCommandBuilder((SQLiteDataAdapter)adapter);
         }
 
         public DbConnection CreateConnection() {
@@ -94,17 +90,13 @@ namespace CaldaTec.BackCountryNavigator.DB
             return thisconnection;
         }
         public DbDataAdapter CreateDataAdapter() {
-            SQLiteDataAdapter myadapter
-                    = new SQLiteDataAdapter();
-            return myadapter;
+            return new SQLiteDataAdapter();
         }
         public DbDataAdapter CreateDataAdapter(string selectCommandText) {
             // The connection is opened here and passed to the adapter without being disposed, so
             // it stays open until the caller closes it.
-            SQLiteDataAdapter myadapter
-                    = new SQLiteDataAdapter(selectCommandText,
+            return new SQLiteDataAdapter(selectCommandText,
                             (SQLiteConnection)CreateConnection());
-            return myadapter;
         }
 
         /// <summary>See if the named table is there or not.
@@ -115,8 +107,7 @@ namespace CaldaTec.BackCountryNavigator.DB
                     // the name is filled, so the result is 0 when the table is absent and usually
                     // 1 when it exists.
                     DataTable tbl = thisconnection.GetSchema("Tables", new string[] {null, null, tablename, null});
-                    int rows = tbl.Rows.Count;
-                    return rows;
+                    return tbl.Rows.Count;
                     }
         }
         /// <summary>Get the subset that start with the named prefix</summary>
