@@ -288,7 +288,7 @@ namespace CaldaTec.BackCountryNavigator.Download
                         return tdl;
                     }
                     Distance d = Poslist[i].DistanceTo(Poslist[i + 1]);
-                    double distatmeters = (double)d.ToMeters().Value;
+                    double distatmeters = d.ToMeters().Value;
                     LonLatPt nextPt = new LonLatPt();
                     LonLatPt prevPt = new LonLatPt();
                     prevPt.Lat = Poslist[i].Latitude.DecimalDegrees;
@@ -541,12 +541,12 @@ namespace CaldaTec.BackCountryNavigator.Download
                                         }
                                     } while (terraCount < 3);
                                     UtmPt up1 = new UtmPt();
-                                    up1.X = ((int)tid.X) * tileMetric;
-                                    up1.Y = ((int)tid.Y) * tileMetric;
+                                    up1.X = tid.X * tileMetric;
+                                    up1.Y = tid.Y * tileMetric;
 
                                     UtmPt up2 = new UtmPt();
-                                    up2.X = ((int)(tid.X + 1)) * tileMetric;
-                                    up2.Y = ((int)(tid.Y + 1)) * tileMetric;
+                                    up2.X = (tid.X + 1) * tileMetric;
+                                    up2.Y = (tid.Y + 1) * tileMetric;
 
                                     cmd.Parameters["@TID"].Value = tileId;
                                     cmd.Parameters["@WKB_GEOMETRY"].Value = ImgData;

@@ -166,7 +166,7 @@ namespace CaldaTec.BackCountryNavigator.NControl
                     p = cmd.CreateParameter(); p.ParameterName = "@lat"; p.DbType = System.Data.DbType.Double; cmd.Parameters.Add(p);
 
 
-                    cmd.Parameters["@PathID"].Value = (long)PathId;
+                    cmd.Parameters["@PathID"].Value = PathId;
                     // The first point has no predecessor; after each insert the id just written
                     // becomes the next point's PredecessorID. With seq 20: point id 21 gets null,
                     // id 22 gets 21, id 23 gets 22.
@@ -175,12 +175,12 @@ namespace CaldaTec.BackCountryNavigator.NControl
 
                     foreach (Position pos in posList)
                     {
-                        cmd.Parameters["@lon"].Value = (double)pos.Longitude.DecimalDegrees;
-                        cmd.Parameters["@lat"].Value = (double)pos.Latitude.DecimalDegrees;
+                        cmd.Parameters["@lon"].Value = pos.Longitude.DecimalDegrees;
+                        cmd.Parameters["@lat"].Value = pos.Latitude.DecimalDegrees;
 
                         cmd.ExecuteNonQuery();
 
-                        cmd.Parameters["@PredecessorID"].Value =(long) predecessorid;
+                        cmd.Parameters["@PredecessorID"].Value = predecessorid;
                         predecessorid++;
 
                     }

@@ -165,7 +165,7 @@ namespace CaldaTec.BackCountryNavigator.NControl
                 object predecessor = pid == -1 ? DBNull.Value : (object)pid;
                 DBConnect.Instance.ExecuteNonQuery("INSERT INTO TrackPoints (PredecessorID,PathID,lon,lat,ele,ttime) "
                     + " VALUES(?,?,?,?,?,?)", predecessor, trackID,
-                    ((Position)pos).Longitude.DecimalDegrees, ((Position)pos).Latitude.DecimalDegrees, pos.Altitude.ToFeet().Value, pos.Time);
+                    pos.Longitude.DecimalDegrees, pos.Latitude.DecimalDegrees, pos.Altitude.ToFeet().Value, pos.Time);
                 PointList.Add(pos);
                 lastPosition = pos;
                 _lasttime = pos.Time;
