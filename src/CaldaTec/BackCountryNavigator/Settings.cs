@@ -101,9 +101,7 @@ namespace CaldaTec.BackCountryNavigator
                     // A missing value returns null and a non-int value fails the cast. Either way
                     // the exception lands in the empty catch and the default is kept. For example,
                     // a stored 5 reads as true and a stored 0 as false.
-                    object o = key.GetValue(name);
-                    int v = (int)o;
-                    result = v != 0;                   
+                    result = (int)key.GetValue(name) != 0;
                 }
             }
             catch (Exception)

@@ -241,16 +241,10 @@ namespace CaldaTec.BackCountryNavigator.Download
                 cmd.CommandText = sql;
                 cmd.ExecuteNonQuery();
 
-                string sql1;
-                sql1 = "CREATE INDEX IF NOT EXISTS " + tableName + "_XMAX_YMAX ON " + tableName + " (XMAX,YMAX)";
-
-                cmd.CommandText = sql1;
+                cmd.CommandText = "CREATE INDEX IF NOT EXISTS " + tableName + "_XMAX_YMAX ON " + tableName + " (XMAX,YMAX)";
                 cmd.ExecuteNonQuery();
 
-                string sql2;
-                sql2 = "CREATE INDEX IF NOT EXISTS " + tableName + "_TID_IDX ON " + tableName + " (TID)";
-
-                cmd.CommandText = sql2;
+                cmd.CommandText = "CREATE INDEX IF NOT EXISTS " + tableName + "_TID_IDX ON " + tableName + " (TID)";
                 cmd.ExecuteNonQuery();
             }
             if (surround)
@@ -396,8 +390,7 @@ namespace CaldaTec.BackCountryNavigator.Download
                         if (!tabList.tileDictionary.ContainsKey(strTileID))
                         {
                             cmd.Parameters[0].Value = strTileID;
-                            object count = cmd.ExecuteScalar();
-                            long icount = (long) count;
+                            long icount = (long)cmd.ExecuteScalar();
 
                             if (icount < 1)
                             {

@@ -467,14 +467,11 @@ namespace CaldaTec.BackCountryNavigator.NControl {
         }
 
         public override GeographicRectangle GetUTMExtent() {
-            GeographicRectangle GR = GeographicRectangle.Empty;
-
             foreach (RasterTable table in tables.GetRange(tables.Count - 2, 2)) {
                 if (DB.DBConnect.Instance.CountTables(table.TableName) > 0) {
                     using (DbConnection conn = DB.DBConnect.Instance.CreateConnection()) {
                         using(DbCommand utm = conn.CreateCommand()) {
-                            String strStmt = "SELECT TID FROM " + table.TableName + " LIMIT 1";
-                            utm.CommandText = strStmt;
+                            utm.CommandText = "SELECT TID FROM " + table.TableName + " LIMIT 1";
                             Object TID = utm.ExecuteScalar();
                             if (TID == null || TID == DBNull.Value)
                                 continue;
@@ -491,8 +488,7 @@ namespace CaldaTec.BackCountryNavigator.NControl {
                             Position New1 = new Position(ZoneLetter.C, UtmZone, new Distance(minx, DistanceUnit.Meter), new Distance(miny, DistanceUnit.Meter));
                             Position New2 = New1.TranslateTo(Azimuth.Southeast, new Distance(30, DistanceUnit.Kilometer));
 
-                            GR = new GeographicRectangle(New1, New2);
-                            return GR;
+                            return new GeographicRectangle(New1, New2);
                         }
                     }
                 }

@@ -321,8 +321,7 @@ namespace CaldaTec.BackCountryNavigator.NControl
 		/// <param name="refid">reference id</param>
 		public TrackPosition( string pos, string alt, string ttime, long refid ): base(pos,alt)
 		{
-			long time = Convert.ToInt64( ttime );
-			this.fixtime = new DateTime(time);
+			this.fixtime = new DateTime(Convert.ToInt64( ttime ));
 			this.referenceid = refid;
 		} //End of OverloadedConstructor for TrackPosition
 
@@ -367,9 +366,8 @@ namespace CaldaTec.BackCountryNavigator.NControl
 				string[] x = posString.Split('|');
 				Position pos = new Position( new Latitude(Convert.ToDouble( x[0] )), new Longitude( Convert.ToDouble(x[1] )
 					));
-				TrackPosition pp = new TrackPosition( pos, 
+				return new TrackPosition( pos, 
 					Distance.Parse(x[2]), new DateTime( Convert.ToInt64(x[3])), Convert.ToInt64( x[4] ) );
-				return pp;
 		} //End of static FromString Method
 	} //End of Class TrackPosition
 	public class VisibleTracksLayer : TrackLayer

@@ -297,8 +297,7 @@ namespace CaldaTec.BackCountryNavigator.NControl
                             _name = dr["name"].ToString();
                             _description = dr["desc"].ToString();
                             _color = Color.FromArgb((int)(Int64)dr["color"]);
-                            Int64 i = (Int64)dr["active"];
-                            _active = i > 0;
+                            _active = (Int64)dr["active"] > 0;
                         }
                     }
                 }
