@@ -188,8 +188,8 @@ namespace CaldaTec.BackCountryNavigator
             Cursor.Current = Cursors.WaitCursor;
             try
             {
-                GeoFramework.Distance ot = this.tracker.GetTotalDistance().ToStatuteMiles();
-                this.labelDistance.Text = "Length: " + ot.ToString();
+                GeoFramework.Distance length = this.tracker.GetTotalDistance().ToStatuteMiles();
+                this.labelDistance.Text = "Length: " + length.ToString();
             }
             catch (System.Exception ex)
             {

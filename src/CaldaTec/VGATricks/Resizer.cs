@@ -41,9 +41,9 @@ namespace CaldaTec.VGATricks
 			}
 			else
 			{
-				foreach(Control tmp in c.Controls)
+				foreach(Control child in c.Controls)
 				{
-					ExpandControl(tmp);
+					ExpandControl(child);
 				}
 			}
 		}

@@ -407,10 +407,10 @@ namespace CaldaTec.BackCountryNavigator.Download
         }
         private byte[] GetTileFromStream(TileId tid)
         {
-            string url = "http://www.terraserver-usa.com/tile.ashx?t={0}&s={1}&x={2}&y={3}&z={4}";
+            string urlFormat = "http://www.terraserver-usa.com/tile.ashx?t={0}&s={1}&x={2}&y={3}&z={4}";
 
-            string result = string.Format(url, tid.Theme, ((int)tid.Scale), tid.X, tid.Y, tid.Scene);
-            WebRequest request = WebRequest.Create(result);
+            string url = string.Format(urlFormat, tid.Theme, ((int)tid.Scale), tid.X, tid.Y, tid.Scene);
+            WebRequest request = WebRequest.Create(url);
             using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
             {
                 MemoryStream data = new MemoryStream();

@@ -470,20 +470,20 @@ namespace CaldaTec.BackCountryNavigator.NControl {
             foreach (RasterTable table in tables.GetRange(tables.Count - 2, 2)) {
                 if (DB.DBConnect.Instance.CountTables(table.TableName) > 0) {
                     using (DbConnection conn = DB.DBConnect.Instance.CreateConnection()) {
-                        using(DbCommand utm = conn.CreateCommand()) {
-                            utm.CommandText = "SELECT TID FROM " + table.TableName + " LIMIT 1";
-                            Object TID = utm.ExecuteScalar();
+                        using(DbCommand tidCmd = conn.CreateCommand()) {
+                            tidCmd.CommandText = "SELECT TID FROM " + table.TableName + " LIMIT 1";
+                            Object TID = tidCmd.ExecuteScalar();
                             if (TID == null || TID == DBNull.Value)
                                 continue;
 
                             string strTid = (String)TID;
 
-                            string[] temp = strTid.Split(' ');
+                            string[] tidParts = strTid.Split(' ');
 
-                            Int32 UtmZone = Convert.ToInt32(temp[0]);
+                            Int32 UtmZone = Convert.ToInt32(tidParts[0]);
 
-                            Double minx = Convert.ToDouble(temp[1]) * table.metersPerTile;
-                            Double miny = Convert.ToDouble(temp[2]) * table.metersPerTile;
+                            Double minx = Convert.ToDouble(tidParts[1]) * table.metersPerTile;
+                            Double miny = Convert.ToDouble(tidParts[2]) * table.metersPerTile;
 
                             Position New1 = new Position(ZoneLetter.C, UtmZone, new Distance(minx, DistanceUnit.Meter), new Distance(miny, DistanceUnit.Meter));
                             Position New2 = New1.TranslateTo(Azimuth.Southeast, new Distance(30, DistanceUnit.Kilometer));
