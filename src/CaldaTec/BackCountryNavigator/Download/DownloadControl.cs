@@ -11,7 +11,7 @@ namespace CaldaTec.BackCountryNavigator.Download
 {
     public partial class DownloadControl : UserControl
     {
-        private TileDownloader TD;
+        private TileDownloader downloader;
         private BackgroundWorker backgroundWorker1;
 
         private List<GeoFramework.Position> pList;
@@ -51,32 +51,32 @@ namespace CaldaTec.BackCountryNavigator.Download
         {
             if (!backgroundWorker1.IsBusy)
             {
-                TD = new TileDownloader();
-                TD.Aero = checkBoxAerial.Checked;
-                TD.Topo = checkBoxTopo.Checked;
-                TD.Urban = checkBoxUrban.Checked;
+                downloader = new TileDownloader();
+                downloader.Aero = checkBoxAerial.Checked;
+                downloader.Topo = checkBoxTopo.Checked;
+                downloader.Urban = checkBoxUrban.Checked;
                 switch (trackBarDetail.Value)
                 {
                     case 1:
-                        TD.Minscale = TerraScale.Scale64m;
+                        downloader.Minscale = TerraScale.Scale64m;
                         break;
                     case 2:
-                        TD.Minscale = TerraScale.Scale16m;
+                        downloader.Minscale = TerraScale.Scale16m;
                         break;
                     case 3:
-                        TD.Minscale = TerraScale.Scale4m;
+                        downloader.Minscale = TerraScale.Scale4m;
                         break;
                     case 4:
-                        TD.Minscale = TerraScale.Scale1m;
+                        downloader.Minscale = TerraScale.Scale1m;
                         break;
                     case 5:
-                        TD.Minscale = TerraScale.Scale250mm;
+                        downloader.Minscale = TerraScale.Scale250mm;
                         break;
                     default:
-                        TD.Minscale = TerraScale.Scale4m;
+                        downloader.Minscale = TerraScale.Scale4m;
                         break;
                 }
-                TD.Surround = surround;
+                downloader.Surround = surround;
 
                 buttonStartStop.Text = "Stop";
                 backgroundWorker1.RunWorkerAsync();
@@ -136,8 +136,8 @@ namespace CaldaTec.BackCountryNavigator.Download
         {
             using(DbConnection dc = DBConnect.Instance.CreateConnection())
             {
-                TD.DataConnection = dc;
-                TD.Download(pList, backgroundWorker1);
+                downloader.DataConnection = dc;
+                downloader.Download(pList, backgroundWorker1);
             }
             e.Cancel = backgroundWorker1.CancellationPending;
         }

@@ -23,7 +23,7 @@ namespace CaldaTec.BackCountryNavigator.NControl
 			InitializeComponent();
 		}
 
-        PropertyChangedEventHandler ae;
+        PropertyChangedEventHandler scaleChanged;
         double[] scales = new double[] {256, 128, 64, 32, 16, 8, 4, 2, 1, 0.5, 0.25, 0.125 };
         int[] rulepixels = new int[] { 100, 100, 100, 100, 100, 100, 100, 76, 76, 61,61,61};
         string[] rulelabels = new string[] { "16mi", "8mi", "4mi", "2mi", "1mi", "0.5mi", "0.25mi", "500ft", "250ft", "100ft", "50ft", "25ft" };
@@ -56,9 +56,9 @@ namespace CaldaTec.BackCountryNavigator.NControl
                         Invalidate(); //repaint
                     }
                     _index = value;
-                    if (ae != null)
+                    if (scaleChanged != null)
                     {
-                        ae.Invoke(this, new PropertyChangedEventArgs("Scaling"));
+                        scaleChanged.Invoke(this, new PropertyChangedEventArgs("Scaling"));
                     }
                 }
             }
@@ -143,12 +143,12 @@ namespace CaldaTec.BackCountryNavigator.NControl
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             add
             {
-                ae += value;
+                scaleChanged += value;
             }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             remove
             {
-                ae -= value;
+                scaleChanged -= value;
             }
         }
 
