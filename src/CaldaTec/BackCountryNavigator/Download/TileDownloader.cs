@@ -13,6 +13,7 @@ using GeoFramework;
 using GeoFramework.Gps;
 
 using CaldaTec.BackCountryNavigator.Terraserver;
+using TelbeVo.PocketTerra;
 
 namespace CaldaTec.BackCountryNavigator.Download
 {
@@ -70,13 +71,13 @@ namespace CaldaTec.BackCountryNavigator.Download
 
             switch (theme)
             {
-                case 1:
+                case PocketTerraControl.THEMEPHOTO:
                     ReportProgress(worker,MapDownLoadType.Aerial, done, needed);
                     break;
-                case 2:
+                case PocketTerraControl.THEMETOPO:
                     ReportProgress(worker, MapDownLoadType.Topo, done, needed);
                     break;
-                case 4:
+                case PocketTerraControl.THEMEURBANAREA:
                     ReportProgress(worker, MapDownLoadType.Urban, done, needed);
                     break;
                 default:
@@ -156,9 +157,9 @@ namespace CaldaTec.BackCountryNavigator.Download
             thisTheme.tableList = new List<TableDownloadList>();
             thisTheme.dtype = MapDownLoadType.Topo;
 
-            thisTheme.tableList.Add(CountTilesForThemeAndScale(ts, "RAS_64MDRG",2,Scale.Scale64m,Poslist,worker));
-            thisTheme.tableList.Add(CountTilesForThemeAndScale(ts, "RAS_16MDRG", 2, Scale.Scale16m, Poslist, worker));
-            thisTheme.tableList.Add(CountTilesForThemeAndScale(ts, "RAS_4MDRG", 2, Scale.Scale4m, Poslist, worker));
+            thisTheme.tableList.Add(CountTilesForThemeAndScale(ts, "RAS_64MDRG",PocketTerraControl.THEMETOPO,Scale.Scale64m,Poslist,worker));
+            thisTheme.tableList.Add(CountTilesForThemeAndScale(ts, "RAS_16MDRG", PocketTerraControl.THEMETOPO, Scale.Scale16m, Poslist, worker));
+            thisTheme.tableList.Add(CountTilesForThemeAndScale(ts, "RAS_4MDRG", PocketTerraControl.THEMETOPO, Scale.Scale4m, Poslist, worker));
 
             foreach (TableDownloadList tdl in thisTheme.tableList)
             {
@@ -175,10 +176,10 @@ namespace CaldaTec.BackCountryNavigator.Download
             thisTheme.tableList = new List<TableDownloadList>();
             thisTheme.dtype = MapDownLoadType.Aerial;
 
-            thisTheme.tableList.Add(CountTilesForThemeAndScale(ts, "RAS_64MDOQ", 1, Scale.Scale64m, Poslist, worker));
-            thisTheme.tableList.Add(CountTilesForThemeAndScale(ts, "RAS_16MDOQ", 1, Scale.Scale16m, Poslist, worker));
-            thisTheme.tableList.Add(CountTilesForThemeAndScale(ts, "RAS_4MDOQ", 1, Scale.Scale4m, Poslist, worker));
-            thisTheme.tableList.Add(CountTilesForThemeAndScale(ts, "RAS_1MDOQ", 1, Scale.Scale1m, Poslist, worker));
+            thisTheme.tableList.Add(CountTilesForThemeAndScale(ts, "RAS_64MDOQ", PocketTerraControl.THEMEPHOTO, Scale.Scale64m, Poslist, worker));
+            thisTheme.tableList.Add(CountTilesForThemeAndScale(ts, "RAS_16MDOQ", PocketTerraControl.THEMEPHOTO, Scale.Scale16m, Poslist, worker));
+            thisTheme.tableList.Add(CountTilesForThemeAndScale(ts, "RAS_4MDOQ", PocketTerraControl.THEMEPHOTO, Scale.Scale4m, Poslist, worker));
+            thisTheme.tableList.Add(CountTilesForThemeAndScale(ts, "RAS_1MDOQ", PocketTerraControl.THEMEPHOTO, Scale.Scale1m, Poslist, worker));
 
             foreach (TableDownloadList tdl in thisTheme.tableList)
             {
@@ -195,11 +196,11 @@ namespace CaldaTec.BackCountryNavigator.Download
             thisTheme.tableList = new List<TableDownloadList>();
             thisTheme.dtype = MapDownLoadType.Urban;
 
-            thisTheme.tableList.Add(CountTilesForThemeAndScale(ts, "RAS_64MURB", 4, Scale.Scale64m, Poslist, worker));
-            thisTheme.tableList.Add(CountTilesForThemeAndScale(ts, "RAS_16MURB", 4, Scale.Scale16m, Poslist, worker));
-            thisTheme.tableList.Add(CountTilesForThemeAndScale(ts, "RAS_4MURB", 4, Scale.Scale4m, Poslist, worker));
-            thisTheme.tableList.Add(CountTilesForThemeAndScale(ts, "RAS_1MURB", 4, Scale.Scale1m, Poslist, worker));
-            thisTheme.tableList.Add(CountTilesForThemeAndScale(ts, "RAS_250MMURB", 4, Scale.Scale250mm, Poslist, worker));
+            thisTheme.tableList.Add(CountTilesForThemeAndScale(ts, "RAS_64MURB", PocketTerraControl.THEMEURBANAREA, Scale.Scale64m, Poslist, worker));
+            thisTheme.tableList.Add(CountTilesForThemeAndScale(ts, "RAS_16MURB", PocketTerraControl.THEMEURBANAREA, Scale.Scale16m, Poslist, worker));
+            thisTheme.tableList.Add(CountTilesForThemeAndScale(ts, "RAS_4MURB", PocketTerraControl.THEMEURBANAREA, Scale.Scale4m, Poslist, worker));
+            thisTheme.tableList.Add(CountTilesForThemeAndScale(ts, "RAS_1MURB", PocketTerraControl.THEMEURBANAREA, Scale.Scale1m, Poslist, worker));
+            thisTheme.tableList.Add(CountTilesForThemeAndScale(ts, "RAS_250MMURB", PocketTerraControl.THEMEURBANAREA, Scale.Scale250mm, Poslist, worker));
 
             foreach (TableDownloadList tdl in thisTheme.tableList)
             {
