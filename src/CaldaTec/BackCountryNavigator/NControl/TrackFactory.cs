@@ -143,11 +143,11 @@ namespace CaldaTec.BackCountryNavigator.NControl
                 // Predicts the id the first inserted point will receive, the same way as PathId
                 // above.
                 long predecessorid = 1;
-                using (DbCommand cmd1 = c.CreateCommand())
+                using (DbCommand cmd = c.CreateCommand())
                 {
-                    cmd1.CommandText = "SELECT seq FROM sqlite_sequence WHERE name='TrackPoints'";
+                    cmd.CommandText = "SELECT seq FROM sqlite_sequence WHERE name='TrackPoints'";
 
-                    object o = cmd1.ExecuteScalar();
+                    object o = cmd.ExecuteScalar();
                     if (o != null && o != DBNull.Value)
                     {
                         predecessorid = (long)o+1;
