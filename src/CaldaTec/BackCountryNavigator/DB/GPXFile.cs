@@ -15,15 +15,15 @@ using System.Globalization;
 
 namespace CaldaTec.BackCountryNavigator.DB {
     class GPXFile {
-        static string t(string s,int len) {
+        static string Truncate(string s,int len) {
             return  s.Substring(0,Math.Min(len,s.Length));
         }
         static void ReadTrack(XmlDocument doc, DbCommand pathCmd, XmlTextReader reader, DbConnection cn) {
             using (DbCommand cmd=(DbCommand)(pathCmd as ICloneable).Clone()) {
                 long nextID=1;
-                using (DbCommand cmd2 = cn.CreateCommand()) {
-                    cmd2.CommandText = "SELECT seq From sqlite_sequence WHERE name='Paths'";
-                    object objID = cmd2.ExecuteScalar();
+                using (DbCommand seqCmd = cn.CreateCommand()) {
+                    seqCmd.CommandText = "SELECT seq From sqlite_sequence WHERE name='Paths'";
+                    object objID = seqCmd.ExecuteScalar();
                     if (objID != null && objID!=DBNull.Value)
                         nextID = (long)objID + 1;
                 }
@@ -31,7 +31,7 @@ namespace CaldaTec.BackCountryNavigator.DB {
                 DbParameterCollection parms = cmd.Parameters;
                 parms["@PathType"].Value = "trail";
                 parms["@active"].Value=1; // visible
-                parms["@color"].Value = Convert.ToUInt32(0xffff00ff);
+                parms["@color"].Value = 0xffff00ff;
                 parms["@Points"].Value = DBNull.Value;
                 while (!reader.EOF) {
                     if (reader.NodeType == XmlNodeType.EndElement && (reader.LocalName == "trk" || reader.LocalName == "rte")) {
@@ -46,7 +46,7 @@ namespace CaldaTec.BackCountryNavigator.DB {
                                 break;
                             case "name": {
                                     XmlElement xmlChild = (XmlElement)doc.ReadNode(reader);
-                                    parms["@name"].Value = t(xmlChild.InnerText,255);
+                                    parms["@name"].Value = Truncate(xmlChild.InnerText,255);
                                 }
                                 break;
                             case "cmt": {
@@ -56,7 +56,7 @@ namespace CaldaTec.BackCountryNavigator.DB {
                                 break;
                             case "type": {
                                     XmlElement xmlChild = (XmlElement)doc.ReadNode(reader);
-                                    parms["@ptype"].Value = t(xmlChild.InnerText, 255);
+                                    parms["@ptype"].Value = Truncate(xmlChild.InnerText, 255);
                                 }
                                 break;
                             case "desc": {
@@ -66,7 +66,7 @@ namespace CaldaTec.BackCountryNavigator.DB {
                                 break;
                             case "src": {
                                     XmlElement xmlChild = (XmlElement)doc.ReadNode(reader);
-                                    parms["@src"].Value = t(xmlChild.InnerText, 255);
+                                    parms["@src"].Value = Truncate(xmlChild.InnerText, 255);
                                 }
                                 break;
                             case "color": {
@@ -108,13 +108,13 @@ namespace CaldaTec.BackCountryNavigator.DB {
             using (DbCommand cmd = (DbCommand)(pathCmd as ICloneable).Clone()) {
                 long pathID = 1;
                 long nextPointID = 1;
-                using (DbCommand cmd2 = cn.CreateCommand()) {
-                    cmd2.CommandText = "SELECT seq From sqlite_sequence WHERE name='Paths'";
-                    object objID = cmd2.ExecuteScalar();
+                using (DbCommand seqCmd = cn.CreateCommand()) {
+                    seqCmd.CommandText = "SELECT seq From sqlite_sequence WHERE name='Paths'";
+                    object objID = seqCmd.ExecuteScalar();
                     if (objID != null && objID!=DBNull.Value)
                         pathID = (long)objID + 1;
-                    cmd2.CommandText = "SELECT seq FROM sqlite_sequence WHERE name='TrackPoints'";
-                    objID = cmd2.ExecuteScalar();
+                    seqCmd.CommandText = "SELECT seq FROM sqlite_sequence WHERE name='TrackPoints'";
+                    objID = seqCmd.ExecuteScalar();
                     if (objID != null && objID != DBNull.Value)
                         nextPointID = (long)objID + 1;
                 }
@@ -164,7 +164,7 @@ namespace CaldaTec.BackCountryNavigator.DB {
                             switch (reader.LocalName) {
                                 case "name":
                                     xmlChild = (XmlElement)doc.ReadNode(reader);
-                                    parms["@name"].Value = t(xmlChild.InnerText, 255);
+                                    parms["@name"].Value = Truncate(xmlChild.InnerText, 255);
                                     break;
                                 case "cmt":
                                     xmlChild = (XmlElement)doc.ReadNode(reader);
@@ -172,7 +172,7 @@ namespace CaldaTec.BackCountryNavigator.DB {
                                     break;
                                 case "type":
                                     xmlChild = (XmlElement)doc.ReadNode(reader);
-                                    parms["@ptype"].Value = t(xmlChild.InnerText, 255);
+                                    parms["@ptype"].Value = Truncate(xmlChild.InnerText, 255);
                                     break;
                                 case "desc":
                                     xmlChild = (XmlElement)doc.ReadNode(reader);
@@ -180,7 +180,7 @@ namespace CaldaTec.BackCountryNavigator.DB {
                                     break;
                                 case "src":
                                     xmlChild = (XmlElement)doc.ReadNode(reader);
-                                    parms["@src"].Value = t(xmlChild.InnerText, 255);
+                                    parms["@src"].Value = Truncate(xmlChild.InnerText, 255);
                                     break;
                                 case "color":{
                                     xmlChild = (XmlElement)doc.ReadNode(reader);
@@ -239,9 +239,9 @@ namespace CaldaTec.BackCountryNavigator.DB {
         }
         static void ReadTrkSeg(XmlDocument doc,XmlTextReader reader,long pkPath, DbConnection cn) {
             long nextPointID = 1;
-            using (DbCommand cmd2 = cn.CreateCommand()) {
-                cmd2.CommandText = "SELECT seq FROM sqlite_sequence WHERE name='TrackPoints'";
-                object objID = cmd2.ExecuteScalar();
+            using (DbCommand seqCmd = cn.CreateCommand()) {
+                seqCmd.CommandText = "SELECT seq FROM sqlite_sequence WHERE name='TrackPoints'";
+                object objID = seqCmd.ExecuteScalar();
                 if (objID != null && objID != DBNull.Value)
                     nextPointID = (long)objID + 1;
             }
@@ -379,19 +379,18 @@ namespace CaldaTec.BackCountryNavigator.DB {
                                             parms["@Longitude"].Value = double.Parse(xmlNode.GetAttribute("lon"), CultureInfo.InvariantCulture);
                                             parms["@Latitude"].Value = double.Parse(xmlNode.GetAttribute("lat"), CultureInfo.InvariantCulture);
                                             foreach (XmlElement xmlChild in xmlNode.SelectNodes("*")) {
-                                                string s = xmlChild.LocalName;
-                                                switch (s) {
+                                                switch (xmlChild.LocalName) {
                                                     case "name":
-                                                        parms["@Name"].Value = t(xmlChild.InnerText, 255);
+                                                        parms["@Name"].Value = Truncate(xmlChild.InnerText, 255);
                                                         break;
                                                     case "desc":
                                                         parms["@Description"].Value = xmlChild.InnerText;
                                                         break;
                                                     case "url":
-                                                        parms["@LinkUrl"].Value = t(xmlChild.InnerText, 255);
+                                                        parms["@LinkUrl"].Value = Truncate(xmlChild.InnerText, 255);
                                                         break;
                                                     case "urlname":
-                                                        parms["@LinkName"].Value = t(xmlChild.InnerText, 255);
+                                                        parms["@LinkName"].Value = Truncate(xmlChild.InnerText, 255);
                                                         break;
                                                     case "type":
                                                         parms["@WayPointType"].Value = xmlChild.InnerText;
@@ -403,7 +402,7 @@ namespace CaldaTec.BackCountryNavigator.DB {
                                                         parms["@Description"].Value = xmlChild.InnerText;
                                                         break;
                                                     case "sym":
-                                                        parms["@SymbolName"].Value = t(xmlChild.InnerText, 255);
+                                                        parms["@SymbolName"].Value = Truncate(xmlChild.InnerText, 255);
                                                         break;
                                                     case "cache": {
                                                             parms["@HasGeocache"].Value = true;
@@ -421,10 +420,10 @@ namespace CaldaTec.BackCountryNavigator.DB {
                                                                         sb.Append("<b>Terrain:</b>" + WebUtility.HtmlEncode(xmlCacheElement.InnerText) + "<br/>");
                                                                         break;
                                                                     case "name":
-                                                                        parms["@CacheName"].Value = t(xmlCacheElement.InnerText,255);
+                                                                        parms["@CacheName"].Value = Truncate(xmlCacheElement.InnerText,255);
                                                                         break;
                                                                     case "type":
-                                                                        parms["@CacheType"].Value = t(xmlCacheElement.InnerText,255);
+                                                                        parms["@CacheType"].Value = Truncate(xmlCacheElement.InnerText,255);
                                                                         sb.Append("<b>Type:</b>" + WebUtility.HtmlEncode(xmlCacheElement.InnerText) + "<br/>");
                                                                         break;
                                                                     case "short_description":

@@ -13,6 +13,7 @@ using GeoFramework;
 using GeoFramework.Gps;
 
 using CaldaTec.BackCountryNavigator.Terraserver;
+using TelbeVo.PocketTerra;
 
 namespace CaldaTec.BackCountryNavigator.Download
 {
@@ -70,13 +71,13 @@ namespace CaldaTec.BackCountryNavigator.Download
 
             switch (theme)
             {
-                case 1:
+                case PocketTerraControl.THEMEPHOTO:
                     ReportProgress(worker,MapDownLoadType.Aerial, done, needed);
                     break;
-                case 2:
+                case PocketTerraControl.THEMETOPO:
                     ReportProgress(worker, MapDownLoadType.Topo, done, needed);
                     break;
-                case 4:
+                case PocketTerraControl.THEMEURBANAREA:
                     ReportProgress(worker, MapDownLoadType.Urban, done, needed);
                     break;
                 default:
@@ -156,9 +157,9 @@ namespace CaldaTec.BackCountryNavigator.Download
             thisTheme.tableList = new List<TableDownloadList>();
             thisTheme.dtype = MapDownLoadType.Topo;
 
-            thisTheme.tableList.Add(CountTilesForThemeAndScale(ts, "RAS_64MDRG",2,Scale.Scale64m,Poslist,worker));
-            thisTheme.tableList.Add(CountTilesForThemeAndScale(ts, "RAS_16MDRG", 2, Scale.Scale16m, Poslist, worker));
-            thisTheme.tableList.Add(CountTilesForThemeAndScale(ts, "RAS_4MDRG", 2, Scale.Scale4m, Poslist, worker));
+            thisTheme.tableList.Add(CountTilesForThemeAndScale(ts, "RAS_64MDRG",PocketTerraControl.THEMETOPO,Scale.Scale64m,Poslist,worker));
+            thisTheme.tableList.Add(CountTilesForThemeAndScale(ts, "RAS_16MDRG", PocketTerraControl.THEMETOPO, Scale.Scale16m, Poslist, worker));
+            thisTheme.tableList.Add(CountTilesForThemeAndScale(ts, "RAS_4MDRG", PocketTerraControl.THEMETOPO, Scale.Scale4m, Poslist, worker));
 
             foreach (TableDownloadList tdl in thisTheme.tableList)
             {
@@ -175,10 +176,10 @@ namespace CaldaTec.BackCountryNavigator.Download
             thisTheme.tableList = new List<TableDownloadList>();
             thisTheme.dtype = MapDownLoadType.Aerial;
 
-            thisTheme.tableList.Add(CountTilesForThemeAndScale(ts, "RAS_64MDOQ", 1, Scale.Scale64m, Poslist, worker));
-            thisTheme.tableList.Add(CountTilesForThemeAndScale(ts, "RAS_16MDOQ", 1, Scale.Scale16m, Poslist, worker));
-            thisTheme.tableList.Add(CountTilesForThemeAndScale(ts, "RAS_4MDOQ", 1, Scale.Scale4m, Poslist, worker));
-            thisTheme.tableList.Add(CountTilesForThemeAndScale(ts, "RAS_1MDOQ", 1, Scale.Scale1m, Poslist, worker));
+            thisTheme.tableList.Add(CountTilesForThemeAndScale(ts, "RAS_64MDOQ", PocketTerraControl.THEMEPHOTO, Scale.Scale64m, Poslist, worker));
+            thisTheme.tableList.Add(CountTilesForThemeAndScale(ts, "RAS_16MDOQ", PocketTerraControl.THEMEPHOTO, Scale.Scale16m, Poslist, worker));
+            thisTheme.tableList.Add(CountTilesForThemeAndScale(ts, "RAS_4MDOQ", PocketTerraControl.THEMEPHOTO, Scale.Scale4m, Poslist, worker));
+            thisTheme.tableList.Add(CountTilesForThemeAndScale(ts, "RAS_1MDOQ", PocketTerraControl.THEMEPHOTO, Scale.Scale1m, Poslist, worker));
 
             foreach (TableDownloadList tdl in thisTheme.tableList)
             {
@@ -195,11 +196,11 @@ namespace CaldaTec.BackCountryNavigator.Download
             thisTheme.tableList = new List<TableDownloadList>();
             thisTheme.dtype = MapDownLoadType.Urban;
 
-            thisTheme.tableList.Add(CountTilesForThemeAndScale(ts, "RAS_64MURB", 4, Scale.Scale64m, Poslist, worker));
-            thisTheme.tableList.Add(CountTilesForThemeAndScale(ts, "RAS_16MURB", 4, Scale.Scale16m, Poslist, worker));
-            thisTheme.tableList.Add(CountTilesForThemeAndScale(ts, "RAS_4MURB", 4, Scale.Scale4m, Poslist, worker));
-            thisTheme.tableList.Add(CountTilesForThemeAndScale(ts, "RAS_1MURB", 4, Scale.Scale1m, Poslist, worker));
-            thisTheme.tableList.Add(CountTilesForThemeAndScale(ts, "RAS_250MMURB", 4, Scale.Scale250mm, Poslist, worker));
+            thisTheme.tableList.Add(CountTilesForThemeAndScale(ts, "RAS_64MURB", PocketTerraControl.THEMEURBANAREA, Scale.Scale64m, Poslist, worker));
+            thisTheme.tableList.Add(CountTilesForThemeAndScale(ts, "RAS_16MURB", PocketTerraControl.THEMEURBANAREA, Scale.Scale16m, Poslist, worker));
+            thisTheme.tableList.Add(CountTilesForThemeAndScale(ts, "RAS_4MURB", PocketTerraControl.THEMEURBANAREA, Scale.Scale4m, Poslist, worker));
+            thisTheme.tableList.Add(CountTilesForThemeAndScale(ts, "RAS_1MURB", PocketTerraControl.THEMEURBANAREA, Scale.Scale1m, Poslist, worker));
+            thisTheme.tableList.Add(CountTilesForThemeAndScale(ts, "RAS_250MMURB", PocketTerraControl.THEMEURBANAREA, Scale.Scale250mm, Poslist, worker));
 
             foreach (TableDownloadList tdl in thisTheme.tableList)
             {
@@ -241,16 +242,10 @@ namespace CaldaTec.BackCountryNavigator.Download
                 cmd.CommandText = sql;
                 cmd.ExecuteNonQuery();
 
-                string sql1;
-                sql1 = "CREATE INDEX IF NOT EXISTS " + tableName + "_XMAX_YMAX ON " + tableName + " (XMAX,YMAX)";
-
-                cmd.CommandText = sql1;
+                cmd.CommandText = "CREATE INDEX IF NOT EXISTS " + tableName + "_XMAX_YMAX ON " + tableName + " (XMAX,YMAX)";
                 cmd.ExecuteNonQuery();
 
-                string sql2;
-                sql2 = "CREATE INDEX IF NOT EXISTS " + tableName + "_TID_IDX ON " + tableName + " (TID)";
-
-                cmd.CommandText = sql2;
+                cmd.CommandText = "CREATE INDEX IF NOT EXISTS " + tableName + "_TID_IDX ON " + tableName + " (TID)";
                 cmd.ExecuteNonQuery();
             }
             if (surround)
@@ -288,7 +283,7 @@ namespace CaldaTec.BackCountryNavigator.Download
                         return tdl;
                     }
                     Distance d = Poslist[i].DistanceTo(Poslist[i + 1]);
-                    double distatmeters = (double)d.ToMeters().Value;
+                    double distatmeters = d.ToMeters().Value;
                     LonLatPt nextPt = new LonLatPt();
                     LonLatPt prevPt = new LonLatPt();
                     prevPt.Lat = Poslist[i].Latitude.DecimalDegrees;
@@ -396,8 +391,7 @@ namespace CaldaTec.BackCountryNavigator.Download
                         if (!tabList.tileDictionary.ContainsKey(strTileID))
                         {
                             cmd.Parameters[0].Value = strTileID;
-                            object count = cmd.ExecuteScalar();
-                            long icount = (long) count;
+                            long icount = (long)cmd.ExecuteScalar();
 
                             if (icount < 1)
                             {
@@ -414,10 +408,10 @@ namespace CaldaTec.BackCountryNavigator.Download
         }
         private byte[] GetTileFromStream(TileId tid)
         {
-            string url = "http://www.terraserver-usa.com/tile.ashx?t={0}&s={1}&x={2}&y={3}&z={4}";
+            string urlFormat = "http://www.terraserver-usa.com/tile.ashx?t={0}&s={1}&x={2}&y={3}&z={4}";
 
-            string result = string.Format(url, tid.Theme, ((int)tid.Scale), tid.X, tid.Y, tid.Scene);
-            WebRequest request = WebRequest.Create(result);
+            string url = string.Format(urlFormat, tid.Theme, ((int)tid.Scale), tid.X, tid.Y, tid.Scene);
+            WebRequest request = WebRequest.Create(url);
             using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
             {
                 MemoryStream data = new MemoryStream();
@@ -541,12 +535,12 @@ namespace CaldaTec.BackCountryNavigator.Download
                                         }
                                     } while (terraCount < 3);
                                     UtmPt up1 = new UtmPt();
-                                    up1.X = ((int)tid.X) * tileMetric;
-                                    up1.Y = ((int)tid.Y) * tileMetric;
+                                    up1.X = tid.X * tileMetric;
+                                    up1.Y = tid.Y * tileMetric;
 
                                     UtmPt up2 = new UtmPt();
-                                    up2.X = ((int)(tid.X + 1)) * tileMetric;
-                                    up2.Y = ((int)(tid.Y + 1)) * tileMetric;
+                                    up2.X = (tid.X + 1) * tileMetric;
+                                    up2.Y = (tid.Y + 1) * tileMetric;
 
                                     cmd.Parameters["@TID"].Value = tileId;
                                     cmd.Parameters["@WKB_GEOMETRY"].Value = ImgData;

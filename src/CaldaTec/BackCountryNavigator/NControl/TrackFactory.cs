@@ -143,11 +143,11 @@ namespace CaldaTec.BackCountryNavigator.NControl
                 // Predicts the id the first inserted point will receive, the same way as PathId
                 // above.
                 long predecessorid = 1;
-                using (DbCommand cmd1 = c.CreateCommand())
+                using (DbCommand cmd = c.CreateCommand())
                 {
-                    cmd1.CommandText = "SELECT seq FROM sqlite_sequence WHERE name='TrackPoints'";
+                    cmd.CommandText = "SELECT seq FROM sqlite_sequence WHERE name='TrackPoints'";
 
-                    object o = cmd1.ExecuteScalar();
+                    object o = cmd.ExecuteScalar();
                     if (o != null && o != DBNull.Value)
                     {
                         predecessorid = (long)o+1;
@@ -166,7 +166,7 @@ namespace CaldaTec.BackCountryNavigator.NControl
                     p = cmd.CreateParameter(); p.ParameterName = "@lat"; p.DbType = System.Data.DbType.Double; cmd.Parameters.Add(p);
 
 
-                    cmd.Parameters["@PathID"].Value = (long)PathId;
+                    cmd.Parameters["@PathID"].Value = PathId;
                     // The first point has no predecessor; after each insert the id just written
                     // becomes the next point's PredecessorID. With seq 20: point id 21 gets null,
                     // id 22 gets 21, id 23 gets 22.
@@ -175,12 +175,12 @@ namespace CaldaTec.BackCountryNavigator.NControl
 
                     foreach (Position pos in posList)
                     {
-                        cmd.Parameters["@lon"].Value = (double)pos.Longitude.DecimalDegrees;
-                        cmd.Parameters["@lat"].Value = (double)pos.Latitude.DecimalDegrees;
+                        cmd.Parameters["@lon"].Value = pos.Longitude.DecimalDegrees;
+                        cmd.Parameters["@lat"].Value = pos.Latitude.DecimalDegrees;
 
                         cmd.ExecuteNonQuery();
 
-                        cmd.Parameters["@PredecessorID"].Value =(long) predecessorid;
+                        cmd.Parameters["@PredecessorID"].Value = predecessorid;
                         predecessorid++;
 
                     }

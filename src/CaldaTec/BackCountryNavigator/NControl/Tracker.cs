@@ -165,7 +165,7 @@ namespace CaldaTec.BackCountryNavigator.NControl
                 object predecessor = pid == -1 ? DBNull.Value : (object)pid;
                 DBConnect.Instance.ExecuteNonQuery("INSERT INTO TrackPoints (PredecessorID,PathID,lon,lat,ele,ttime) "
                     + " VALUES(?,?,?,?,?,?)", predecessor, trackID,
-                    ((Position)pos).Longitude.DecimalDegrees, ((Position)pos).Latitude.DecimalDegrees, pos.Altitude.ToFeet().Value, pos.Time);
+                    pos.Longitude.DecimalDegrees, pos.Latitude.DecimalDegrees, pos.Altitude.ToFeet().Value, pos.Time);
                 PointList.Add(pos);
                 lastPosition = pos;
                 _lasttime = pos.Time;
@@ -297,8 +297,7 @@ namespace CaldaTec.BackCountryNavigator.NControl
                             _name = dr["name"].ToString();
                             _description = dr["desc"].ToString();
                             _color = Color.FromArgb((int)(Int64)dr["color"]);
-                            Int64 i = (Int64)dr["active"];
-                            _active = i > 0;
+                            _active = (Int64)dr["active"] > 0;
                         }
                     }
                 }
