@@ -326,7 +326,6 @@ namespace TelbeVo.PocketTerra
             catch (Exception ex)
             {
                 Logger.E(GetType(), "OnPaint", ex);
-                string errormsg = ex.Message;
                 Cursor.Current = Cursors.Default;
                 Cursor.Show();
                 RegenFlag = false;
@@ -1512,8 +1511,6 @@ namespace TelbeVo.PocketTerra
                                 "PROJ", "-I", "+proj=tmerc", "+ellps=WGS84", "+lon_0=" + centralmeridian.ToString(CultureInfo.InvariantCulture),
                                 "+lat_0=0", "+k=0.9996000", "+x_0=500000", "+y_0=0", "+units=m"
                             };
-            string str = "+lon_0=" + centralmeridian;
-
             var projection = new Proj(args);
             var source = new XY(UTMPoint.X, UTMPoint.Y);
             XY dest = projection.ProcessXY(source);
@@ -1532,8 +1529,6 @@ namespace TelbeVo.PocketTerra
         {
             double centralmeridian = 183 - (UTMZone*6);
             centralmeridian = -(centralmeridian/180)*3.141592654;
-            string TheResult = "+lon_0=" + centralmeridian;
-
             string[] args = {
                                 "PROJ", "+proj=tmerc", "+ellps=WGS84", "+lon_0=" + centralmeridian.ToString(CultureInfo.InvariantCulture), "+lat_0=0",
                                 "+k=0.9996000", "+x_0=500000", "+y_0=0", "+units=m"
@@ -1553,8 +1548,6 @@ namespace TelbeVo.PocketTerra
             int leftzone = (int) ((LonLatPoint.Lon + 180)/6) + 1; //leftmost
             double centralmeridian = 183 - (leftzone*6);
             centralmeridian = -(centralmeridian/180)*3.141592654;
-            string TheResult = "+lon_0=" + centralmeridian;
-
             string[] args = {
                                 "PROJ", "+proj=tmerc", "+ellps=WGS84", "+lon_0=" + centralmeridian.ToString(CultureInfo.InvariantCulture), "+lat_0=0",
                                 "+k=0.9996000", "+x_0=500000", "+y_0=0", "+units=m"

@@ -195,7 +195,6 @@ namespace TelbeVo.PocketTerra
             else
                 NumberOfLayers = 3;
             DPEA.PercentOfLayersDone = (int)((DLIndex / NumberOfLayers) * 100.0);
-            double MetersPerPixel = 1 << ((int)scale - 10);
             ReallyDownloadPocketTerraLayer(this.Latitude, this.Longitude, WidthInMeters, HeightInMeters, TableName, theme, scale);
             if (true == this.StopDownloadFlag)
             {
@@ -350,7 +349,6 @@ namespace TelbeVo.PocketTerra
                         TileId tid = abb.NorthWest.TileMeta.Id;
                         tid.X = X;
                         tid.Y = Y;
-                        int z = tid.Scene;
                         MetersPerPixel = 1 << ((int)tid.Scale - 10);
 
                         string TID = tid.Scene + " " + tid.X + " " + tid.Y;
@@ -520,7 +518,6 @@ namespace TelbeVo.PocketTerra
                     {
                         String ZoneStr = Convert.ToString(i, 10); // string format of zone #
                         double Cent = ((i * 6) - 183); // Central Meridian, west of Greenwich...
-                        String Degrees = Convert.ToString(Cent);
                         String CentralMeridianStr = Convert.ToString(Cent);
                         String strSQL2 = "INSERT INTO spatial_ref_sys (srid, auth_name, auth_srid, srtext, proj4text)"
                             + "VALUES ("
