@@ -492,7 +492,6 @@ namespace CSPocketTerra
 			if(this.dataGrid1.CurrentRowIndex<0 || this.dataGrid1.CurrentRowIndex>=((DataTable)this.dataGrid1.DataSource).Rows.Count) return;
 			#endregion
 			// Find the appropriate row
-			int index = this.dataGrid1.CurrentRowIndex;
 			DataRow []drows = this.dtableList.Select("ID="+id);
 			if(drows.Length>=1)
 			{
@@ -538,7 +537,6 @@ namespace CSPocketTerra
 			if(this.dataGrid1.CurrentRowIndex<0 || this.dataGrid1.CurrentRowIndex>=((DataTable)this.dataGrid1.DataSource).Rows.Count) return;
 			#endregion
 			// Find the appropriate row
-			int index = this.dataGrid1.CurrentRowIndex;
 			DataRow []drows = this.dtableList.Select("ID="+id);
 			if(drows.Length>=1)
 			{

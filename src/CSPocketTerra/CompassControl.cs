@@ -67,8 +67,6 @@ namespace CSPocketTerra
             {
                 double b = Math.PI / 4.0 * d - m_bearing;
                 double ang = 90.0 * Math.PI / 180.0 - b;
-                double co = Math.Cos(ang);
-                double si = Math.Sin(ang);
                 int x = cx + (int)((r - 5) * Math.Cos(ang));
                 int y = cy - (int)((r - 5) * Math.Sin(ang));
 
