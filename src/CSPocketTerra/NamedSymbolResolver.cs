@@ -105,7 +105,7 @@ namespace CSPocketTerra
         public PointSymbol SymbolFromName(string name)
         {
             int i = symbols.IndexOf(name);
-            return (PointSymbol)symbols.Item(i);
+            return symbols.Item(i);
         }
  
 	}
