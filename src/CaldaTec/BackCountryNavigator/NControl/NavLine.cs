@@ -124,14 +124,14 @@ namespace CaldaTec.BackCountryNavigator.NControl
       }
       set 
       {
-        // The old receiver's handlers are removed first. The as cast keeps a null value null, and
-        // handlers are attached only when the new receiver is non-null.
+        // The old receiver's handlers are removed first, and handlers are attached only when the
+        // new receiver is non-null.
         if (GpsReceiver != null)
         {
           GpsReceiver.PositionChanged -= new GeoFramework.PositionEventHandler(GpsReceiver_PositionChanged);
           GpsReceiver.MeanDilutionOfPrecisionChanged -= new GeoFramework.Gps.DilutionOfPrecisionEventHandler(GpsReceiver_MeanDilutionOfPrecisionChanged);
         }
-        GpsReceiver = value as NmeaInterpreter;
+        GpsReceiver = value;
         if (GpsReceiver != null)
         {
           GpsReceiver.PositionChanged += new GeoFramework.PositionEventHandler(GpsReceiver_PositionChanged);
