@@ -702,7 +702,6 @@ namespace TelbeVo.PocketTerra
             {
                 case UIModeEnum.Info:
                     Graphics g = CreateGraphics();
-                    Rectangle r = new Rectangle(e.X - 2, e.Y - 2, 4, 4);
                     var p = new Pen(uIFeedbackColor);
                     g.DrawLine(p, e.X - 4, e.Y, e.X + 4, e.Y);
                     g.DrawLine(p, e.X, e.Y - 4, e.X, e.Y + 4);
